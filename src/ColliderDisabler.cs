@@ -1,0 +1,29 @@
+/*
+ * Disables every collider in Colliders when a collider tagged ColliderTag enters, or when any
+ * collider enters if tag filtering is off; they stay disabled.
+ */
+using UnityEngine;
+
+public class ColliderDisabler : MonoBehaviour 
+{
+	public Collider[] Colliders;
+    [LeftSideBool]
+    public bool EnableTriggerByTag = true;
+    public string ColliderTag = "Player";
+
+	void OnTriggerEnter(Collider col)
+	{
+        if (EnableTriggerByTag)
+        {
+            if (col.tag != ColliderTag)
+            {
+                return;
+            }
+        }
+
+		foreach(Collider col2 in Colliders)
+		{
+			col2.enabled = false;
+		}	
+	}
+}

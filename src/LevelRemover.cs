@@ -1,0 +1,64 @@
+/*
+ * Runs when the player reaches a section's checkpoint. It saves game state, sets up the new
+ * section and destroys the section held in TransformToDelete. It then makes this checkpoint the
+ * level manager's last checkpoint and current level index.
+ */
+using UnityEngine;
+
+public class LevelRemover : MonoBehaviour
+{
+    [Header("Automatic Fill")]
+    public Transform TransformToDelete;
+    public LevelInfo LevelInfo;
+    public Transform PlayerCheckPoint;
+
+	void OnTriggerEnter(Collider other)
+    {
+        if (other.tag == "Player")
+        {  
+            // Without a checkpoint the trigger does nothing at all, including the destroy.
+            if (!PlayerCheckPoint)
+            {
+                return;
+            }
+
+            var lm = Singleton<IManagerFactory>.Instance.LevelManager;
+
+            var pccp = PlayerCheckPoint.GetComponent<IPlayerCheckpoint>();
+            var lmlccp = lm.LastCheckpoint.GetComponent<IPlayerCheckpoint>();
+            var pcls = Singleton<PlayerManager>.Instance.Player.GetComponent<PlayerCharacter>();
+						
+            // When crossing into a different level index, state is first saved at the previous
+            // checkpoint, before this one becomes current.
+            if (pccp.CurrentLevelIndex != lmlccp.CurrentLevelIndex)
+            {
+                lmlccp.SaveGameState(pcls);
+            }
+
+            if (LevelInfo)
+            {
+                LevelInfo.SetupLevel();
+            }
+
+            if (TransformToDelete)
+            {
+                Destroy(TransformToDelete.gameObject);
+            }
+
+            lm.LastCheckpoint = this.PlayerCheckPoint;
+
+            lm.CurrentLevelIndex = pccp.CurrentLevelIndex;
+
+            pccp.SaveGameState(pcls);
+        }
+	}
+
+    /// <summary>
+    /// True while the assigned transform exists; Unity's overloaded null check makes it false once
+    /// that object has been destroyed.
+    /// </summary>
+    public bool IsLevelLoaded()
+    {
+        return TransformToDelete != null;
+    }
+}
