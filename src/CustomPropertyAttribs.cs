@@ -78,7 +78,7 @@ public class LayersCullName : PropertyAttribute
 /// <summary>
 /// Sets a bool variable as (True | False) replacing the checkbox UI.
 /// </summary>
-public class LeftSideBool : PropertyAttribute
+public class LeftSideBoolAttribute : PropertyAttribute
 {
 }
 

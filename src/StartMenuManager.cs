@@ -51,7 +51,7 @@ public class StartMenuManager : MonoBehaviour {
 		// index.
 		string sceneIndex = settings.Settings["Level"].Get("LevelIndex");
 		int sceneToLoad = -1;
-		int.TryParse(sceneIndex, out sceneToLoad);
+		if (!int.TryParse(sceneIndex, out sceneToLoad)) sceneToLoad = -1;
 		if (sceneToLoad == -1)
 		{
 			Debug.Log("Scene index is not a valid number.");

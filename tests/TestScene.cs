@@ -1,0 +1,40 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Base of the tests: a fresh engine and a temporary local application data folder for each test.
+/// </summary>
+public abstract class TestScene : IDisposable
+{
+	protected readonly string DataHome;
+
+	protected TestScene()
+	{
+		Engine.Reset();
+		DataHome = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(DataHome);
+		Environment.SetEnvironmentVariable("XDG_DATA_HOME", DataHome);
+	}
+
+	/// <summary>
+	/// The manager object as the start menu scene holds it: environment, factory and savegame manager.
+	/// </summary>
+	protected SaveGameManager AddManagers(GameObject go)
+	{
+		IEnvironment env = go.AddComponent<IEnvironment>();
+		env.companyName = "TestCompany";
+		env.productName = "TestGame";
+		go.AddComponent<ManagerFactoryGeneral>().Environment = env;
+		return go.AddComponent<SaveGameManager>();
+	}
+
+	public void Dispose()
+	{
+		Engine.Reset();
+		Directory.Delete(DataHome, true);
+	}
+}
