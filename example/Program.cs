@@ -31,8 +31,8 @@ public static class Program
 			{
 				case "click": Click(a[1]); Engine.Step(Dt); break;
 				case "axis": Input.SetAxis(a[1], float.Parse(a[2])); Engine.Step(Dt); break;
-				case "button": Input.PressButton(a[1]); Engine.Step(Dt); break;
-				case "key": Input.PressKey(Enum.Parse<KeyCode>(a[1])); Engine.Step(Dt); break;
+				case "button": Input.SetButton(a[1], true); Engine.Step(Dt); Input.SetButton(a[1], false); break;
+				case "key": Input.SetKey(Enum.Parse<KeyCode>(a[1]), true); Engine.Step(Dt); Input.SetKey(Enum.Parse<KeyCode>(a[1]), false); break;
 				case "frames": Engine.Run(int.Parse(a[1]), Dt); break;
 				case "seconds": Engine.Run((int)Math.Round(float.Parse(a[1]) / Dt), Dt); break;
 				case "quit": Application.Quit(); break;
@@ -47,7 +47,7 @@ public static class Program
 	/// </summary>
 	private static void Click(string name)
 	{
-		foreach (UIButton b in Object.FindObjectsOfType<UIButton>())
+		foreach (UIButton b in UnityEngine.Object.FindObjectsOfType<UIButton>())
 			if (b.name == name || b.onClick.Exists(d => d.methodName == name))
 			{
 				b.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
@@ -63,7 +63,7 @@ public static class Program
 		PlayerCharacter pc = p != null ? p.GetComponent<PlayerCharacter>() : null;
 		if (pc != null) s += " | player " + p.transform.position + " hp " + pc.CurrentHitPoints + " " + pc.CurrentState;
 		s += " | timeScale " + Time.timeScale + " | menus:";
-		foreach (TweenScale t in Object.FindObjectsOfType<TweenScale>()) s += " " + t.name;
+		foreach (TweenScale t in UnityEngine.Object.FindObjectsOfType<TweenScale>()) s += " " + t.name;
 		Console.WriteLine(s);
 	}
 }

@@ -690,6 +690,7 @@ namespace UnityEngine
 				: c.waitFor is AsyncOperation && ((AsyncOperation)c.waitFor).isDone);
 			foreach (Component c in Live<Component>(true)) c.EngineUpdate();
 			foreach (Behaviour b in Live<Behaviour>(true)) Call(b, "LateUpdate", null, false);
+			GUI.BeginFrame();
 			foreach (Behaviour b in Live<Behaviour>(true)) Call(b, "OnGUI", null, false);
 			Resume(c => c.waitFor is WaitForEndOfFrame);
 
@@ -726,6 +727,7 @@ namespace UnityEngine
 			Time.timeScale = 1f;
 			Time.fixedDeltaTime = 0.02f;
 			Input.Reset();
+			GUI.Reset();
 		}
 
 		/// <summary>
@@ -838,8 +840,10 @@ namespace UnityEngine
 			if (go != null)
 			{
 				foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
-				foreach (Component c in go.components.ToArray()) DestroyNow(c);
+				foreach (Component c in go.components.ToArray())
+					if (!(c is Transform)) DestroyNow(c);
 				go.destroyed = true;
+				go.transform.destroyed = true;
 				if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
 				objects.Remove(go);
 				return;
