@@ -125,6 +125,7 @@ public static class Scenes
 		PlayerCheckpoint cp1 = Checkpoint("CheckPoint1", 0f, 0);
 		PlayerCheckpoint cp2 = Checkpoint("CheckPoint2", 6f, 1);
 		cp1.IsFirstPoint = true;
+		cp1.ForceSpecificHitPoints = true;
 		level.FirstLevelCheckpoint = cp1.transform;
 		level.CheckPoints = new Transform[] { cp1.transform, cp2.transform };
 
@@ -154,7 +155,7 @@ public static class Scenes
 		DamageTrigger damage = Add<DamageTrigger>(hurt);
 		damage.Damage = Add<CharacterDamage>(hurt);
 		damage.Damage.DamageInfo = new DamageInfo(25f, DamageType.Melee);
-		Box(Make("DeadTrigger", 0f, 0f, 17f), 12f, 3f, 1f, true).gameObject.AddComponent<DeadTrigger>();
+		Box(Make("DeadTrigger", -5f, 0f, 17f), 2f, 3f, 4f, true).gameObject.AddComponent<DeadTrigger>();
 		Box(Make("WinTrigger", 0f, 0f, 30f), 12f, 3f, 1f, true).gameObject.AddComponent<WinTrigger>();
 
 		GameObject enemy = Make("Enemy", -4f, 0f, 12f);
