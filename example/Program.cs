@@ -50,6 +50,7 @@ public static class Program
 		foreach (UIButton b in UnityEngine.Object.FindObjectsOfType<UIButton>())
 			if (b.name == name || b.onClick.Exists(d => d.methodName == name))
 			{
+				if (!b.isEnabled) Console.WriteLine(b.name + " is disabled");
 				b.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 				return;
 			}
