@@ -35,6 +35,8 @@ public abstract class TestScene : IDisposable
 	public void Dispose()
 	{
 		Engine.Reset();
-		Directory.Delete(DataHome, true);
+		// The game appends "\\<company>/<product>/" to the folder as on Windows, which makes a sibling folder here.
+		foreach (string dir in Directory.GetDirectories(Path.GetTempPath(), Path.GetFileName(DataHome) + "*"))
+			Directory.Delete(dir, true);
 	}
 }
