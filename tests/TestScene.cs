@@ -35,7 +35,7 @@ public abstract class TestScene : IDisposable
 	public void Dispose()
 	{
 		Engine.Reset();
-		// The game appends "\\<company>/<product>/" to the folder as on Windows, which makes a sibling folder here.
+		// The game appends "\<company>/<product>/" to the folder as on Windows, which makes a sibling folder here.
 		foreach (string dir in Directory.GetDirectories(Path.GetTempPath(), Path.GetFileName(DataHome) + "*"))
 			Directory.Delete(dir, true);
 	}
