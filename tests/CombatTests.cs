@@ -1,0 +1,249 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Combat, damage, healing and enemies, through the scripts as the frame loop runs them.
+/// </summary>
+public class CombatTests : TestScene
+{
+	private readonly List<GameObject> roots = new List<GameObject>();
+	private LevelManagerGeneral level;
+
+	private GameObject Make(string name, float x, float y, float z, GameObject parent = null)
+	{
+		GameObject go = new GameObject(name);
+		if (parent == null)
+		{
+			go.SetActive(false);
+			roots.Add(go);
+		}
+		else go.transform.SetParent(parent.transform, false);
+		go.transform.localPosition = new Vector3(x, y, z);
+		return go;
+	}
+
+	private void ActivateAll()
+	{
+		foreach (GameObject go in roots) go.SetActive(true);
+		roots.Clear();
+		Engine.Step();
+	}
+
+	private static BoxCollider Box(GameObject go, float size, bool trigger)
+	{
+		BoxCollider b = go.AddComponent<BoxCollider>();
+		b.size = new Vector3(size, size, size);
+		b.isTrigger = trigger;
+		return b;
+	}
+
+	private static T Body<T>(GameObject go, float hp) where T : ICharacter
+	{
+		CharacterController cc = go.AddComponent<CharacterController>();
+		cc.radius = 0.3f;
+		cc.height = 1.2f;
+		T c = go.AddComponent<T>();
+		c.MaxHitPoints = c.CurrentHitPoints = hp;
+		c.AttrituteList = new Attribute[0];
+		return c;
+	}
+
+	/// <summary>
+	/// Managers as the level scene holds them (factory, level manager with Effects, combat system,
+	/// player manager) and the player far from everything at x = 50.
+	/// </summary>
+	private PlayerCharacter Scene()
+	{
+		GameObject mgr = Make("Managers", 0f, 0f, 0f);
+		AddManagers(mgr);
+		ManagerFactoryGeneral factory = mgr.GetComponent<ManagerFactoryGeneral>();
+		factory.LevelManager = level = mgr.AddComponent<LevelManagerGeneral>();
+		level.CheckPoints = new Transform[0];
+		level.Effects = Make("Effects", 0f, 0f, 0f).transform;
+		factory.CombatSystem = mgr.AddComponent<CombatSystemGeneral>();
+		GameObject player = Make("Tomas", 50f, 0f, 0f);
+		player.tag = "Player";
+		mgr.AddComponent<PlayerManager>().Player = player.transform;
+		return Body<PlayerCharacter>(player, 100f);
+	}
+
+	private static void MoveTo(Component c, float x, float y, float z)
+	{
+		c.transform.position = new Vector3(x, y, z);
+		Engine.Step();
+	}
+
+	private static AudioSource Audio(GameObject go)
+	{
+		AudioSource a = go.AddComponent<AudioSource>();
+		a.clip = new AudioClip { length = 10f };
+		return a;
+	}
+
+	[Fact]
+	public void ApplyDamageKeepsHitPointsInRangeKillsAtZeroAndSkipsInvulnerable()
+	{
+		PlayerCharacter pc = Scene();
+		ActivateAll();
+		pc.CurrentHitPoints = 15f;
+		pc.ApplyDamage(5f);
+		Assert.Equal(10f, pc.CurrentHitPoints);
+		Assert.Equal(CharacterStatus.Normal, pc.CurrentState);
+		pc.ApplyDamage(-500f);
+		Assert.Equal(100f, pc.CurrentHitPoints);
+		pc.CurrentState = CharacterStatus.Invulnerable;
+		pc.ApplyDamage(new DamageInfo(150f, DamageType.Range));
+		Assert.Equal(100f, pc.CurrentHitPoints);
+		pc.CurrentState = CharacterStatus.Normal;
+		pc.ApplyDamage(new DamageInfo(150f, DamageType.Range));
+		Assert.Equal(0f, pc.CurrentHitPoints);
+		Assert.Equal(CharacterStatus.Dead, pc.CurrentState);
+	}
+
+	[Fact]
+	public void HealCharacterClampsBetweenOneAndMaxAndSkipsTheDead()
+	{
+		PlayerCharacter pc = Scene();
+		ActivateAll();
+		pc.CurrentHitPoints = 90f;
+		pc.HealCharacter(30f);
+		Assert.Equal(100f, pc.CurrentHitPoints);
+		pc.CurrentHitPoints = 5f;
+		pc.HealCharacter(-10f);
+		Assert.Equal(1f, pc.CurrentHitPoints);
+		pc.CurrentHitPoints = 0f;
+		pc.CurrentState = CharacterStatus.Dead;
+		pc.HealCharacter(50f);
+		Assert.Equal(0f, pc.CurrentHitPoints);
+	}
+
+	[Fact]
+	public void CharacterAttributesItemsSoundScoreAndDifficulty()
+	{
+		PlayerCharacter pc = Scene();
+		ActivateAll();
+		pc.AttrituteList = new[] { new Attribute { Name = "Fuerza", CurrentValue = 3, OriginalValue = 8 } };
+		Assert.True(pc.IsAttributePresent("Fuerza"));
+		Assert.False(pc.IsAttributePresent("Magia"));
+		pc.RestoreAttribute("Magia");
+		pc.RestoreAttribute("Fuerza");
+		Assert.Equal(8, pc.AttrituteList[0].CurrentValue);
+		Item item = new Item { Name = "Llave", Amount = 1 };
+		Assert.False(pc.AddItem(item));
+		Assert.False(pc.RemoveItem(item));
+		Assert.False(pc.RemoveItem(item, 2));
+		Assert.Equal(5f, pc.GetDamageResistance(DamageType.Range));
+		AudioSource a = Audio(pc.gameObject);
+		pc.PlaySound(a);
+		Assert.True(a.isPlaying);
+		pc.IncreaseScore(5f);
+		pc.ReduceScore(8f);
+		Assert.Equal(0f, pc.Score);
+		pc.IncreaseScore(4f);
+		pc.ReduceScore(1f);
+		Assert.Equal(3f, pc.Score);
+		CharacterAI ai = Body<CharacterAI>(Make("Enemy", -50f, 0f, 0f), 100f);
+		ai.SetDifficulty(Difficulty.Hard);
+		Assert.Equal(Difficulty.Hard, ai.GetDifficulty());
+	}
+
+	[Fact]
+	public void DestroyingACharacterRaisesOnCharacterDestroyForItsSubscribers()
+	{
+		PlayerCharacter pc = Scene();
+		CharacterAI ai = Body<CharacterAI>(Make("Enemy", -50f, 0f, 0f), 100f);
+		ActivateAll();
+		Transform got = null;
+		ai.OnCharacterDestroy += t => got = t;
+		Transform aiTransform = ai.transform;
+		Object.Destroy(ai.gameObject);
+		Engine.Step();
+		Assert.Same(aiTransform, got);
+		Object.Destroy(pc.gameObject);
+		Engine.Step();
+	}
+
+	[Fact]
+	public void CombatSystemCalculatesDamageFromAttackAndResistanceAndAppliesIt()
+	{
+		PlayerCharacter pc = Scene();
+		CharacterAI ai = Body<CharacterAI>(Make("Enemy", -50f, 0f, 0f), 100f);
+		ActivateAll();
+		ICombatSystem combat = Singleton<ICombatSystem>.Instance;
+		Assert.IsType<CombatSystemGeneral>(combat);
+		DamageInfo hit = combat.CalculateDamage(ai, pc);
+		Assert.Equal(15f, hit.DamageAmount);
+		Assert.Equal(DamageType.Melee, hit.DamageType);
+		Assert.Same(ai, hit.Caster);
+		combat.ApplyDamage(pc, hit);
+		Assert.Equal(85f, pc.CurrentHitPoints);
+		combat.ApplyDamage(ai, new DamageInfo(30f, DamageType.Range, pc));
+		Assert.Equal(70f, ai.CurrentHitPoints);
+		Assert.Null(combat.CalculateDamage(null, pc));
+	}
+
+	private DamageTrigger Hurt(GameObject go, float amount, ICharacter caster)
+	{
+		Box(go, 2f, true);
+		DamageTrigger t = go.AddComponent<DamageTrigger>();
+		t.Damage = go.AddComponent<CharacterDamage>();
+		t.Damage.DamageInfo = new DamageInfo(amount, DamageType.Melee, caster);
+		return t;
+	}
+
+	[Fact]
+	public void DamageTriggerHitsOncePerEntryWithEffectAndSkipsItsCaster()
+	{
+		PlayerCharacter pc = Scene();
+		CharacterAI ai = Body<CharacterAI>(Make("Enemy", 0f, 0f, 0f), 100f);
+		DamageTrigger t = Hurt(Make("Spikes", 0f, 0f, 0f), 25f, ai);
+		t.AutoClearReceivers = true;
+		t.AudioEffect = Audio(t.gameObject);
+		t.EffectPrefab = new GameObject("Sparks");
+		ActivateAll();
+		Assert.Equal(100f, ai.CurrentHitPoints);
+		MoveTo(pc, 0f, 0f, 0f);
+		Engine.Step();
+		Assert.Equal(75f, pc.CurrentHitPoints);
+		Assert.True(t.AudioEffect.isPlaying);
+		Assert.Equal(1, level.Effects.childCount);
+		Engine.Run(20, 0.02f);
+		Assert.Equal(0, level.Effects.childCount);
+		MoveTo(pc, 50f, 0f, 0f);
+		MoveTo(pc, 0f, 0f, 0f);
+		Assert.Equal(50f, pc.CurrentHitPoints);
+		t.AutoClearReceivers = false;
+		MoveTo(pc, 50f, 0f, 0f);
+		MoveTo(pc, 0f, 0f, 0f);
+		Assert.Equal(50f, pc.CurrentHitPoints);
+		Assert.Equal(100f, ai.CurrentHitPoints);
+	}
+
+	[Fact]
+	public void CharacterAIAttackEventsSwitchItsDamageTriggers()
+	{
+		PlayerCharacter pc = Scene();
+		CharacterAI ai = Body<CharacterAI>(Make("Enemy", 0f, 0f, 5f), 100f);
+		DamageTrigger t = Hurt(Make("Fist", 0f, 0f, 1f, ai.gameObject), 0f, null);
+		CharacterDamage punch = t.gameObject.AddComponent<CharacterDamage>();
+		punch.DamageInfo = new DamageInfo(40f, DamageType.Melee, ai);
+		ai.Attacks = new[] { new AttackInfo { AttackName = "Punch", AttackDamage = punch, AttackTriggers = new Collider[] { t.GetComponent<Collider>() } } };
+		t.GetComponent<Collider>().enabled = false;
+		ActivateAll();
+		MoveTo(pc, 0f, 0f, 6f);
+		Assert.Equal(100f, pc.CurrentHitPoints);
+		ai.SendMessage("StartAttack", 0);
+		Assert.True(t.GetComponent<Collider>().enabled);
+		Assert.Same(punch, t.Damage);
+		Engine.Step();
+		Assert.Equal(60f, pc.CurrentHitPoints);
+		Assert.Equal(100f, ai.CurrentHitPoints);
+		ai.SendMessage("FinishAttack", 0);
+		Assert.False(t.GetComponent<Collider>().enabled);
+		Engine.Step();
+		ai.SendMessage("StartAttack", 0);
+		Engine.Step();
+		Assert.Equal(20f, pc.CurrentHitPoints);
+	}
+}
