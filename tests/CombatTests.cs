@@ -246,4 +246,115 @@ public class CombatTests : TestScene
 		Engine.Step();
 		Assert.Equal(20f, pc.CurrentHitPoints);
 	}
+	private TrapsActivator Trap(GameObject go, colliderType type, Animator arbol)
+	{
+		Box(go, 2f, true);
+		TrapsActivator t = go.AddComponent<TrapsActivator>();
+		t.Type = type;
+		t.Arbol = arbol.gameObject;
+		t.AudioHit = Audio(go);
+		t.AudioAtack = Audio(go);
+		t.MinDamage = 5;
+		t.MaxDamage = 10;
+		return t;
+	}
+
+	[Fact]
+	public void TrapAlertColliderWarnsAndAttackColliderActivatesOnlyForThePlayer()
+	{
+		PlayerCharacter pc = Scene();
+		Animator arbol = Make("Arbol", 0f, 0f, 20f).AddComponent<Animator>();
+		TrapsActivator alert = Trap(Make("Alert", 0f, 0f, 0f), colliderType.Alert, arbol);
+		TrapsActivator attack = Trap(Make("Attack", 0f, 0f, 10f), colliderType.Attack, arbol);
+		CharacterAI ai = Body<CharacterAI>(Make("Enemy", 0f, 0f, -10f), 100f);
+		ActivateAll();
+		MoveTo(pc, 0f, 0f, 0f);
+		Assert.True(arbol.GetBool("Alert"));
+		Assert.False(arbol.GetBool("activate"));
+		Assert.True(alert.AudioHit.isPlaying);
+		MoveTo(ai, 0f, 0f, 10f);
+		Assert.False(arbol.GetBool("activate"));
+		Assert.True(attack.AudioAtack.isPlaying);
+		MoveTo(pc, 0f, 0f, 10f);
+		Assert.False(arbol.GetBool("Alert"));
+		Assert.False(alert.AudioHit.isPlaying);
+		Assert.True(arbol.GetBool("activate"));
+		MoveTo(pc, 50f, 0f, 0f);
+		Assert.False(arbol.GetBool("activate"));
+		Assert.True(attack.AudioHit.isPlaying);
+	}
+
+	[Fact]
+	public void MeleeDamageHitsOnceOnlyWhileTheAttackIsActivated()
+	{
+		PlayerCharacter pc = Scene();
+		Animator arbol = Make("Arbol", 0f, 0f, 20f).AddComponent<Animator>();
+		TrapsActivator trap = Trap(Make("Attack", 0f, 0f, 20f), colliderType.Attack, arbol);
+		trap.Effect = new GameObject("Splinters");
+		GameObject branch = Make("Branch", 0f, 0f, 0f);
+		Box(branch, 2f, true);
+		branch.AddComponent<MeleeDamage>().AttackActivator = trap;
+		branch.AddComponent<AttackActivator>().Trap = trap;
+		ActivateAll();
+		MoveTo(pc, 0f, 0f, 0f);
+		Assert.Equal(100f, pc.CurrentHitPoints);
+		MoveTo(pc, 50f, 0f, 0f);
+		branch.SendMessage("ActivateAttack");
+		Assert.True(trap.Attacking);
+		MoveTo(pc, 0f, 0f, 0f);
+		Assert.InRange(pc.CurrentHitPoints, 91f, 95f);
+		Assert.False(trap.Attacking);
+		Assert.True(trap.AudioHit.isPlaying);
+		Assert.Equal(1, level.Effects.childCount);
+		branch.SendMessage("ActivateAttack");
+		branch.SendMessage("DeactivateAttack");
+		float hp = pc.CurrentHitPoints;
+		MoveTo(pc, 50f, 0f, 0f);
+		MoveTo(pc, 0f, 0f, 0f);
+		Assert.Equal(hp, pc.CurrentHitPoints);
+	}
+
+	[Fact]
+	public void RangeDamageHitsThePlayerAndRearmsItsTriggerAfterADelay()
+	{
+		PlayerCharacter pc = Scene();
+		Animator arbol = Make("Arbol", 0f, 0f, 20f).AddComponent<Animator>();
+		TrapsActivator trap = Trap(Make("Attack", 0f, 0f, 20f), colliderType.Attack, arbol);
+		GameObject thorn = Make("Thorn", 0f, 0f, 0f);
+		BoxCollider box = Box(thorn, 2f, true);
+		thorn.AddComponent<RangeDamage>().AttackActivator = trap;
+		ActivateAll();
+		MoveTo(pc, 0f, 0f, 0f);
+		Assert.InRange(pc.CurrentHitPoints, 91f, 95f);
+		Assert.True(trap.AudioHit.isPlaying);
+		Assert.False(box.enabled);
+		MoveTo(pc, 50f, 0f, 0f);
+		Engine.Run(54, 0.02f);
+		Assert.False(box.enabled);
+		Engine.Run(10, 0.02f);
+		Assert.True(box.enabled);
+		MoveTo(pc, 0f, 0f, 0f);
+		Assert.InRange(pc.CurrentHitPoints, 81f, 90f);
+	}
+
+	[Theory]
+	[InlineData(TypeOfTrigger.Activator, true)]
+	[InlineData(TypeOfTrigger.Deactivator, false)]
+	public void ObstacleTriggerSetsItsObstaclesWhenThePlayerEnters(TypeOfTrigger type, bool active)
+	{
+		PlayerCharacter pc = Scene();
+		GameObject wall = Make("Wall", 0f, 0f, 30f);
+		CharacterAI ai = Body<CharacterAI>(Make("Enemy", 0f, 0f, -10f), 100f);
+		GameObject go = Make("Obstacle", 0f, 0f, 0f);
+		Box(go, 2f, true);
+		ObstacleTrigger t = go.AddComponent<ObstacleTrigger>();
+		t.Obstacle = new[] { wall };
+		t.TriggerType = type;
+		ActivateAll();
+		wall.SetActive(!active);
+		MoveTo(ai, 0f, 0f, 0f);
+		Assert.Equal(!active, wall.activeSelf);
+		MoveTo(pc, 0f, 0f, 0f);
+		Assert.Equal(active, wall.activeSelf);
+	}
 }
