@@ -357,4 +357,139 @@ public class CombatTests : TestScene
 		MoveTo(pc, 0f, 0f, 0f);
 		Assert.Equal(active, wall.activeSelf);
 	}
+	[Fact]
+	public void DeadTriggerKillsThePlayerThroughPlayerManager()
+	{
+		PlayerCharacter pc = Scene();
+		Box(Make("Pit", 0f, 0f, 0f), 2f, true).gameObject.AddComponent<DeadTrigger>();
+		ActivateAll();
+		MoveTo(pc, 0f, 0f, 0f);
+		Assert.Equal(0f, pc.CurrentHitPoints);
+		Assert.Equal(CharacterStatus.Dead, pc.CurrentState);
+	}
+
+	[Fact]
+	public void HPRegenerationHealsScoresHidesAndRearmsAfterTwoSeconds()
+	{
+		PlayerCharacter pc = Scene();
+		GameObject effects = Make("Effects", 0f, 0f, 0f, pc.gameObject);
+		GameObject go = Make("Heart", 0f, 0f, 0f);
+		Box(go, 2f, true);
+		HPRegeneration hp = go.AddComponent<HPRegeneration>();
+		hp.AmountHPToRegenerate = 20;
+		hp.Audio = Audio(go);
+		hp.Effect = new GameObject("Glow");
+		ActivateAll();
+		pc.CurrentHitPoints = 50f;
+		MoveTo(pc, 0f, 0f, 0f);
+		Assert.Equal(70f, pc.CurrentHitPoints);
+		Assert.Equal(20f, pc.Score);
+		Assert.False(go.activeSelf);
+		Assert.True(hp.Audio.isPlaying);
+		Assert.Equal(1, effects.transform.childCount);
+		go.SetActive(true);
+		MoveTo(pc, 50f, 0f, 0f);
+		MoveTo(pc, 0f, 0f, 0f);
+		Assert.Equal(70f, pc.CurrentHitPoints);
+		MoveTo(pc, 50f, 0f, 0f);
+		Engine.Run(100, 0.02f);
+		MoveTo(pc, 0f, 0f, 0f);
+		Assert.Equal(90f, pc.CurrentHitPoints);
+	}
+
+	private CharacterAI Enemy(int attacks, List<Collider> triggers)
+	{
+		CharacterAI ai = Body<CharacterAI>(Make("Enemy", 0f, 0f, -20f), 100f);
+		ai.Attacks = new AttackInfo[attacks];
+		for (int i = 0; i < attacks; i++)
+		{
+			DamageTrigger t = Hurt(Make("Hit" + i, 0f, 0f, 0f, ai.gameObject), 10f, ai);
+			Collider c = t.GetComponent<Collider>();
+			c.enabled = false;
+			triggers.Add(c);
+			ai.Attacks[i] = new AttackInfo { AttackDamage = t.Damage, AttackTriggers = new[] { c } };
+		}
+		return ai;
+	}
+
+	[Fact]
+	public void GolemAnimationEventsDriveAttacksDebrisSoundsFireAndTimers()
+	{
+		Scene();
+		List<Collider> hits = new List<Collider>();
+		CharacterAI ai = Enemy(2, hits);
+		GolemLogic golem = ai.gameObject.AddComponent<GolemLogic>();
+		golem.Character = ai;
+		golem.StrongAttackIndex = 1;
+		golem.Fire = Make("Fire", 0f, 0f, 0f, ai.gameObject);
+		golem.Fire.SetActive(false);
+		golem.RockPrefab = new GameObject("Rocks");
+		GameObject rock = new GameObject("Rock");
+		rock.transform.SetParent(golem.RockPrefab.transform, false);
+		rock.AddComponent<CharacterDamage>().DamageInfo = new DamageInfo(10f, DamageType.Melee);
+		golem.ResetTimersAtIdle = new[] { ai.gameObject.AddComponent<TimeCondition>() };
+		ActivateAll();
+		ai.SendMessage("StartFastAttack");
+		Assert.True(hits[0].enabled);
+		Assert.False(hits[1].enabled);
+		ai.SendMessage("FinishFastAttack");
+		ai.SendMessage("StartStrongAttack");
+		Assert.False(hits[0].enabled);
+		Assert.True(hits[1].enabled);
+		ai.SendMessage("FinishStrongAttack");
+		Assert.False(hits[1].enabled);
+		ai.SendMessage("ActivateCollider", hits[0]);
+		Assert.True(hits[0].enabled);
+		ai.SendMessage("DeactivateCollider", hits[0]);
+		Assert.False(hits[0].enabled);
+		ai.SendMessage("CreateRockDebris");
+		Transform rocks = level.Effects.GetChild(0);
+		Assert.Same(ai, rocks.GetComponentInChildren<CharacterDamage>().DamageInfo.Caster);
+		Engine.Run(270, 0.02f);
+		Assert.Equal(0, level.Effects.childCount);
+		AudioSource roar = Audio(ai.gameObject);
+		golem.PlaySound(roar);
+		golem.PlaySound(roar);
+		Assert.Equal(1, roar.playCount);
+		ai.SendMessage("StopSound", roar);
+		Assert.False(roar.isPlaying);
+		ai.SendMessage("ActivateParticle");
+		Assert.True(golem.Fire.activeSelf);
+		Assert.True(golem.ResetTimersAtIdle[0].CurrentTime > 0f);
+		ai.SendMessage("ResetTimersAtIdleFinish");
+		Assert.Equal(0f, golem.ResetTimersAtIdle[0].CurrentTime);
+	}
+
+	[Theory]
+	[InlineData("GanchoCorto", 0)]
+	[InlineData("GiroManosAbiertas", 1)]
+	[InlineData("GolpeLanzaEspinas", 2)]
+	[InlineData("GiroManosCerradas", 3)]
+	public void CactusAttackEventsOpenAndCloseTheirOwnTriggers(string attack, int index)
+	{
+		Scene();
+		List<Collider> hits = new List<Collider>();
+		CharacterAI ai = Enemy(4, hits);
+		ai.gameObject.AddComponent<CactusLogic>().Character = ai;
+		ActivateAll();
+		ai.SendMessage("StartAttack" + attack);
+		for (int i = 0; i < 4; i++) Assert.Equal(i == index, hits[i].enabled);
+		ai.SendMessage("FinishAttack" + attack);
+		Assert.False(hits[index].enabled);
+	}
+
+	[Fact]
+	public void CactusTurnsTowardItsTargetOnlyWhenItHasOne()
+	{
+		PlayerCharacter pc = Scene();
+		CharacterAI ai = Enemy(0, new List<Collider>());
+		ai.gameObject.AddComponent<CactusLogic>().Character = ai;
+		ActivateAll();
+		ai.SendMessage("OrientCharacterToTarget");
+		Assert.Equal(Quaternion.identity, ai.transform.rotation);
+		ai.Target = pc.transform;
+		pc.transform.position = ai.transform.position + Vector3.right * 5f;
+		for (int i = 0; i < 70; i++) ai.SendMessage("OrientCharacterToTarget");
+		Assert.True(Vector3.Dot(ai.transform.forward, Vector3.right) > 0.99f);
+	}
 }
