@@ -492,4 +492,82 @@ public class CombatTests : TestScene
 		for (int i = 0; i < 70; i++) ai.SendMessage("OrientCharacterToTarget");
 		Assert.True(Vector3.Dot(ai.transform.forward, Vector3.right) > 0.99f);
 	}
+	[Fact]
+	public void SierraRotationSwitchesAnimatorParticlesAndSoundAndExitClearsReceivers()
+	{
+		PlayerCharacter pc = Scene();
+		GameObject go = Make("Sierra", 0f, 0f, 0f);
+		SierraLogic saw = go.AddComponent<SierraLogic>();
+		saw.Damage = Hurt(go, 10f, null);
+		saw.Anim = go.AddComponent<Animator>();
+		saw.SierraAudio = Audio(go);
+		ParticleSystem sparks = Make("Sparks", 0f, 0f, 0f, go).AddComponent<ParticleSystem>();
+		saw.Effect = sparks.transform;
+		ActivateAll();
+		Assert.False(sparks.isPlaying);
+		go.SendMessage("StartRotation");
+		Assert.True(saw.Anim.GetBool("Activada"));
+		Assert.True(sparks.isPlaying);
+		Assert.True(saw.SierraAudio.isPlaying);
+		go.SendMessage("StopRotation");
+		Assert.False(saw.Anim.GetBool("Activada"));
+		Assert.False(sparks.isPlaying);
+		Assert.False(saw.SierraAudio.isPlaying);
+		MoveTo(pc, 0f, 0f, 0f);
+		MoveTo(pc, 50f, 0f, 0f);
+		MoveTo(pc, 0f, 0f, 0f);
+		Assert.Equal(80f, pc.CurrentHitPoints);
+	}
+
+	[Fact]
+	public void SmashRockSmashesOnEnterStopsOnExitWithSoundAndDebris()
+	{
+		PlayerCharacter pc = Scene();
+		GameObject go = Make("Rock", 0f, 0f, 0f);
+		Box(go, 2f, true);
+		SmashRockLogic rock = go.AddComponent<SmashRockLogic>();
+		rock.Anim = go.AddComponent<Animator>();
+		RuntimeAnimatorController ctl = new RuntimeAnimatorController();
+		ctl.AddState("Idle", 0);
+		ctl.AddState("Smash", 0);
+		ctl.AddState("Pull Up", 0);
+		rock.Anim.runtimeAnimatorController = ctl;
+		rock.Audio = Audio(go);
+		rock.ApplySmashEffect = true;
+		rock.EffectPrefab = new GameObject("Dust");
+		ActivateAll();
+		MoveTo(pc, 0f, 0f, 0f);
+		Assert.True(rock.Anim.GetBool("Smash"));
+		Assert.True(rock.Anim.GetBool("Pull"));
+		MoveTo(pc, 50f, 0f, 0f);
+		Assert.False(rock.Anim.GetBool("Smash"));
+		Assert.True(rock.Anim.GetBool("Pull"));
+		rock.Anim.Play("Smash");
+		Engine.Run(10, 0.02f);
+		Assert.True(rock.Audio.isPlaying);
+		rock.Anim.Play("Pull Up");
+		Engine.Run(50, 0.02f);
+		Assert.False(rock.Audio.isPlaying);
+		go.SendMessage("CreateSmashDebrisEffect");
+		Assert.Equal(1, level.Effects.childCount);
+	}
+
+	[Fact]
+	public void HitPointBarShowsPlayerHitPointsAndDelayedBarFollows()
+	{
+		Scenes.Level();
+		Engine.Run(3, 0.02f);
+		HitPointBar bar = Object.FindObjectOfType<HitPointBar>();
+		PlayerCharacter pc = bar.Character;
+		Assert.Equal(1f, bar.Bar.value);
+		pc.ApplyDamage(40f);
+		Engine.Step();
+		Assert.Equal(0.6f, bar.Bar.value, 3);
+		Assert.Equal("60", bar.HitPoints.text);
+		Assert.Equal(1f, bar.BarDelay.value);
+		Engine.Run(90, 0.02f);
+		Assert.Equal(1f, bar.BarDelay.value);
+		Engine.Run(120, 0.02f);
+		Assert.Equal(0.6f, bar.BarDelay.value, 1);
+	}
 }
