@@ -976,9 +976,9 @@ public class Camera3P : MonoBehaviour
 
                         if (distUpperLeft > ObjectOccMaxWidth)
                         {
-                            if (distance == -1 || hit.distance < distance)
+                            if (distance == -1 || d < distance)
                             {
-                                distance = hit.distance;
+                                distance = d;
                             }
                         }
 
@@ -1044,9 +1044,9 @@ public class Camera3P : MonoBehaviour
 
                         if (distLowerLeft > ObjectOccMaxWidth)
                         {
-                            if (distance == -1 || hit.distance < distance)
+                            if (distance == -1 || d < distance)
                             {
-                                distance = hit.distance;
+                                distance = d;
                             }
                         }
 
@@ -1111,9 +1111,9 @@ public class Camera3P : MonoBehaviour
 
                         if (distUpperRight > ObjectOccMaxWidth)
                         {
-                            if (distance == -1 || hit.distance < distance)
+                            if (distance == -1 || d < distance)
                             {
-                                distance = hit.distance;
+                                distance = d;
                             }
                         }
 
@@ -1176,9 +1176,9 @@ public class Camera3P : MonoBehaviour
 
                         if (distLowerRight > ObjectOccMaxWidth)
                         {
-                            if (distance == -1 || hit.distance < distance)
+                            if (distance == -1 || d < distance)
                             {
-                                distance = hit.distance;
+                                distance = d;
                             }
                         }
 
@@ -1242,9 +1242,9 @@ public class Camera3P : MonoBehaviour
 
                         if (distLowerRight > ObjectOccMaxWidth)
                         {
-                            if (distance == -1 || hit.distance < distance)
+                            if (distance == -1 || d < distance)
                             {
-                                distance = hit.distance;
+                                distance = d;
                             }
                         }
 
