@@ -61,4 +61,109 @@ public class CameraAndPuzzleTests : TestScene
 		Assert.True(cam.transform.position.z > -0.7f, "camera at z " + cam.transform.position.z);
 		Assert.False(Physics.Linecast(cam.TargetLookAt.position, cam.transform.position, out hit));
 	}
+
+	private static GameObject Walker(Vector3 pos)
+	{
+		GameObject p = new GameObject("Player");
+		p.tag = "Player";
+		p.transform.position = pos;
+		p.AddComponent<CharacterController>();
+		return p;
+	}
+
+	[Fact]
+	public void CameraControlTriggerDisablesCameraThenRestoresAfterWait()
+	{
+		GameObject player;
+		Camera3P cam = BuildCamera(out player);
+		player.AddComponent<CharacterController>();
+		player.transform.position = new Vector3(0f, 0f, 10f);
+		GameObject trig = Box("CamTrigger", new Vector3(0f, 1f, 0f), new Vector3(2f, 2f, 2f), true);
+		trig.AddComponent<CameraControlTrigger>().DeactivateControlTime = 1f;
+		Engine.Step(0.02f);
+		player.transform.position = Vector3.zero;
+		Engine.Run(2, 0.02f);
+		Assert.False(cam.EnableUpdate);
+		Assert.False(cam.EnablePlayerInput);
+		Assert.False(cam.PreventCameraOcclusion);
+		Engine.Run(60, 0.02f);
+		Assert.True(cam.EnableUpdate);
+		Assert.True(cam.EnablePlayerInput);
+		Assert.True(cam.PreventCameraOcclusion);
+	}
+
+	[Fact]
+	public void TunnelEntranceEnablesExitTogglesLinkedTunnelAndRestarts()
+	{
+		GameObject player = Walker(new Vector3(0f, 0f, 10f));
+		GameObject entrance = Box("Entrance", Vector3.zero, new Vector3(2f, 2f, 2f), true);
+		GameObject exit = Box("Exit", new Vector3(0f, 0f, 20f), new Vector3(2f, 2f, 2f), true);
+		exit.GetComponent<Collider>().enabled = false;
+		GameObject other = Box("OtherEntrance", new Vector3(0f, 0f, -20f), new Vector3(2f, 2f, 2f), true);
+		TunnelTrigger tunnel = entrance.AddComponent<TunnelTrigger>();
+		tunnel.TunnelExit = exit.GetComponent<Collider>();
+		tunnel.TunnelToogle = other.AddComponent<TunnelTrigger>();
+		Engine.Step(0.02f);
+		player.transform.position = Vector3.zero;
+		Engine.Run(2, 0.02f);
+		Assert.True(exit.GetComponent<Collider>().enabled);
+		Assert.False(entrance.GetComponent<Collider>().enabled);
+		Assert.False(other.GetComponent<Collider>().enabled);
+		tunnel.RestartTunnel();
+		Assert.False(exit.GetComponent<Collider>().enabled);
+		Assert.True(entrance.GetComponent<Collider>().enabled);
+	}
+
+	[Theory]
+	[InlineData(true, 1.5f)]
+	[InlineData(false, 5f)]
+	public void VerticalPlacementDropsOntoGroundBelow(bool ground, float expectedY)
+	{
+		if (ground)
+			Box("Ground", new Vector3(0f, 1f, 0f), new Vector3(10f, 1f, 10f));
+		GameObject rock = new GameObject("Rock");
+		rock.transform.position = new Vector3(0f, 5f, 0f);
+		VerticalPlacement place = rock.AddComponent<VerticalPlacement>();
+		Engine.Step(0.02f);
+		Assert.Equal(expectedY, rock.transform.position.y, 3);
+		Assert.Equal(ground ? 3.5f : 0f, place.HitDistance, 3);
+	}
+
+	[Theory]
+	[InlineData(true, true, false)]
+	[InlineData(true, false, true)]
+	[InlineData(false, true, true)]
+	public void FinalPuzzleOpensOnlyWhenExecutedAndAllTorchesOut(bool executed, bool allOut, bool activatorStays)
+	{
+		GameObject go = new GameObject("Puzzle");
+		FinalPuzzleSystem puzzle = go.AddComponent<FinalPuzzleSystem>();
+		puzzle.IsActivator = true;
+		puzzle.Activator = new GameObject("Activator");
+		puzzle.ToActivate = new GameObject("Door");
+		puzzle.ToActivate.SetActive(false);
+		puzzle.Antorcha1 = new GameObject("T1");
+		puzzle.Antorcha2 = new GameObject("T2");
+		puzzle.Antorcha3 = new GameObject("T3");
+		puzzle.ActivateList = new[] { new GameObject("Flame") };
+		puzzle.DeactivateList = new[] { puzzle.Antorcha1, puzzle.Antorcha2 };
+		puzzle.ActivateList[0].SetActive(false);
+		if (allOut)
+			puzzle.Antorcha3.SetActive(false);
+		if (executed)
+			go.SendMessage("ExecuteSystem");
+		Engine.Run(2, 0.02f);
+		Assert.Equal(executed, puzzle.ActivateList[0].activeSelf);
+		Assert.Equal(activatorStays, puzzle.Activator.activeSelf);
+		Assert.Equal(!activatorStays, puzzle.ToActivate.activeSelf);
+	}
+
+	[Theory]
+	[InlineData(100f, -45f, 85f, 85f)]
+	[InlineData(-50f, -45f, 85f, -45f)]
+	[InlineData(720f, -45f, 85f, 2f)]
+	public void ClampAngleClampsWithinLimits(float angle, float min, float max, float expected)
+	{
+		Assert.Equal(expected, MathHelper.ClampAngle(angle, min, max), 3);
+		Assert.Equal(expected, MathHelper.ClampOnBase(angle, min, max, 360f), 3);
+	}
 }
