@@ -166,4 +166,36 @@ public class CameraAndPuzzleTests : TestScene
 		Assert.Equal(expected, MathHelper.ClampAngle(angle, min, max), 3);
 		Assert.Equal(expected, MathHelper.ClampOnBase(angle, min, max, 360f), 3);
 	}
+
+	[Fact]
+	public void PathTriggerMovesTargetAlongPathOnEnterAndPausesOnExit()
+	{
+		GameObject player = Walker(new Vector3(0f, 0f, 10f));
+		GameObject trig = Box("PathTrigger", Vector3.zero, new Vector3(2f, 2f, 2f), true);
+		iTweenGlobalPath path = new GameObject("Path").AddComponent<iTweenGlobalPath>();
+		for (int i = 0; i < 3; i++)
+		{
+			GameObject node = new GameObject("Node" + i);
+			node.transform.position = new Vector3(i * 5f, 0f, 30f);
+			path.nodes.Add(node.transform);
+		}
+		PathTrigger pt = trig.AddComponent<PathTrigger>();
+		pt.Path = path;
+		pt.target = new GameObject("Platform");
+		pt.target.transform.position = new Vector3(0f, 0f, 30f);
+		pt.ExitAction = PathControl.Pause;
+		pt.EnterEvents = new System.Collections.Generic.List<EventDelegate>();
+		pt.ExitEvents = new System.Collections.Generic.List<EventDelegate>();
+		Engine.Step(0.02f);
+		player.transform.position = Vector3.zero;
+		Engine.Run(25, 0.04f);
+		float x = pt.target.transform.position.x;
+		Assert.True(x > 0f && x < 10f, "x " + x);
+		player.transform.position = new Vector3(0f, 0f, 10f);
+		Engine.Run(2, 0.04f);
+		x = pt.target.transform.position.x;
+		Engine.Run(10, 0.04f);
+		Assert.Equal(x, pt.target.transform.position.x, 4);
+		Assert.NotNull(pt.target.GetComponent<iTween>());
+	}
 }
