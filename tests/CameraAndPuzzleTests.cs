@@ -198,4 +198,20 @@ public class CameraAndPuzzleTests : TestScene
 		Assert.Equal(x, pt.target.transform.position.x, 4);
 		Assert.NotNull(pt.target.GetComponent<iTween>());
 	}
+
+	[Fact]
+	public void DeactivateControlRestoresSavedSettingsAfterItsTime()
+	{
+		GameObject player;
+		Camera3P cam = BuildCamera(out player);
+		Engine.Step(0.02f);
+		cam.DeactivateControl(0.5f, true);
+		Engine.Run(5, 0.02f);
+		Assert.False(cam.EnableUpdate);
+		Assert.False(cam.PreventCameraOcclusion);
+		Engine.Run(30, 0.02f);
+		Assert.True(cam.EnableUpdate);
+		Assert.True(cam.EnablePlayerInput);
+		Assert.True(cam.PreventCameraOcclusion);
+	}
 }
