@@ -53,9 +53,9 @@ public class PlayerControlTests : TestScene
 		Input.SetButton(button, false);
 	}
 
-	private static bool InState(IPlayerController p, string name)
+	private static bool InState(Component p, string name)
 	{
-		return p.Anim.GetCurrentAnimatorStateInfo(0).IsName(name);
+		return p.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName(name);
 	}
 
 	[Fact]
@@ -164,5 +164,89 @@ public class PlayerControlTests : TestScene
 		Run(0.1f);
 		Assert.Null(tomas.CurrentPlatform);
 		Assert.Null(tomas.transform.parent);
+	}
+
+	/// <summary>A floor and a second character on it, its controller states named as its scripts test them.</summary>
+	private static GameObject Menique<T>(bool capsule) where T : Component
+	{
+		GameObject floor = new GameObject("Floor");
+		floor.transform.position = new Vector3(0f, -1f, 0f);
+		BoxCollider b = floor.AddComponent<BoxCollider>();
+		b.size = new Vector3(40f, 1f, 40f);
+		b.center = new Vector3(0f, 0.5f, 0f);
+		GameObject go = new GameObject("Menique");
+		go.tag = "Player";
+		if (capsule) go.AddComponent<CapsuleCollider>().height = 1.2f;
+		else
+		{
+			CharacterController cc = go.AddComponent<CharacterController>();
+			cc.height = 1.2f;
+			cc.center = new Vector3(0f, 0.6f, 0f);
+		}
+		go.AddComponent<Rigidbody>();
+		RuntimeAnimatorController c = new RuntimeAnimatorController();
+		AnimatorState idle = c.AddState("Base Layer.Idle_01", 0);
+		AnimatorState locom = c.AddState("Base Layer.Locomotion", 0);
+		locom.velocity = new Vector3(0f, -2f, 2f);
+		locom.speedParameter = "Speed";
+		AnimatorState jump = c.AddState(capsule ? "Base Layer.ForwardJump" : "Base Layer.JumpLeftFoot", 0);
+		jump.loop = false;
+		jump.curves["ColliderHeight"] = 0.8f;
+		idle.curves["ColliderHeight"] = locom.curves["ColliderHeight"] = 1.2f;
+		idle.transitions.Add(new AnimatorTransition(locom.name, new AnimatorCondition("Speed", AnimatorConditionMode.Greater, 0.1f)));
+		idle.transitions.Add(new AnimatorTransition(jump.name, new AnimatorCondition("ForwardJump", AnimatorConditionMode.If, 0f)));
+		AnimatorTransition back = new AnimatorTransition(idle.name);
+		back.exitTime = 1f;
+		jump.transitions.Add(back);
+		go.AddComponent<Animator>().runtimeAnimatorController = c;
+		go.AddComponent<T>();
+		Run(0.1f);
+		return go;
+	}
+
+	[Fact]
+	public void MeniqueWalksJumpsAndJumpEventsSetColliderAndGravity()
+	{
+		GameObject go = Menique<MeniqueController>(false);
+		MeniqueController m = go.GetComponent<MeniqueController>();
+		CharacterController cc = go.GetComponent<CharacterController>();
+		Press("Jump");
+		Run(0.1f);
+		Assert.True(InState(m, "Base Layer.JumpLeftFoot"));
+		go.SendMessage("JumpUpdateEvent");
+		Assert.Equal(0.8f, cc.height, 3);
+		Assert.False(go.rigidbody.useGravity);
+		go.SendMessage("JumpEndEvent");
+		Assert.Equal(m.ColliderHeight, cc.height, 3);
+		Assert.True(go.rigidbody.useGravity);
+		Run(1.5f);
+
+		Input.SetAxis("Vertical", 1f);
+		Run(1f);
+		Assert.True(InState(m, "Base Layer.Locomotion"));
+		Assert.True(go.transform.position.z > 0.5f, "moved " + go.transform.position);
+		m.Dead = true;
+		Run(0.1f);
+		Assert.True(go.GetComponent<Animator>().GetBool("Dead"));
+	}
+
+	[Fact]
+	public void MeniqueCharacterControllerTakesAxesJumpsAndGroundsOnCollision()
+	{
+		GameObject go = Menique<MeniqueCharacterController>(true);
+		Animator anim = go.GetComponent<Animator>();
+		Assert.True(anim.GetBool("Grounded"));
+		Input.SetAxis("Horizontal", 0.5f);
+		Engine.Step(Dt);
+		Assert.Equal(0.5f, anim.GetFloat("Direction"));
+		Input.SetAxis("Horizontal", 0f);
+		Input.SetButton("Jump", true);
+		Engine.Step(Dt);
+		Input.SetButton("Jump", false);
+		Assert.True(anim.GetBool("ForwardJump"));
+		Run(0.2f);
+		Assert.True(anim.GetCurrentAnimatorStateInfo(0).IsName("Base Layer.ForwardJump"));
+		Assert.False(anim.GetBool("ForwardJump"));
+		Assert.Equal(0.8f, go.GetComponent<CapsuleCollider>().height, 3);
 	}
 }
