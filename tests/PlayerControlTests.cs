@@ -249,4 +249,39 @@ public class PlayerControlTests : TestScene
 		Assert.False(anim.GetBool("ForwardJump"));
 		Assert.Equal(0.8f, go.GetComponent<CapsuleCollider>().height, 3);
 	}
+
+	[Fact]
+	public void HelpersReactToThePlayerEnteringTheirTriggers()
+	{
+		TomasController tomas = Level();
+		GameObject player = tomas.gameObject;
+		Vector3 p = player.transform.position;
+		player.AddComponent<PlayerAnimTrigger>();
+		PlayerEffects fx = player.AddComponent<PlayerEffects>();
+		fx.DustTransf = new GameObject("DustPoint").transform;
+		fx.DustTransf.parent = player.transform;
+		fx.SlideDustPrefab = new GameObject("Dust").AddComponent<ParticleSystem>();
+		fx.SlideTriggerTag = "SlideZone";
+		Run(0.1f);
+		GameObject hill = Trigger<AnimatorTriggerExtended>("Hill", p + Vector3.right * 3f, new Vector3(2f, 4f, 2f));
+		hill.tag = "SlideZone";
+		PlayerTurn turn = Trigger<PlayerTurn>("Turn", p + Vector3.left * 3f, new Vector3(2f, 4f, 2f)).GetComponent<PlayerTurn>();
+		turn.Player = player.transform;
+
+		player.transform.position = p + Vector3.right * 3f;
+		Run(0.1f);
+		Assert.True(tomas.Anim.GetBool("SlideHill") && tomas.Anim.GetBool("SlideHillJump"));
+		ParticleSystem dust = player.GetComponentInChildren<ParticleSystem>();
+		Assert.NotNull(dust);
+		fx.DestroySlideDust();
+		Run(4f);
+		Assert.True(dust == null);
+		player.transform.position = p;
+		Run(0.1f);
+		Assert.False(tomas.Anim.GetBool("SlideHill") || tomas.Anim.GetBool("SlideHillJump"));
+
+		player.transform.position = p + Vector3.left * 3f;
+		Run(2f);
+		Assert.Equal(90f, player.transform.eulerAngles.y, 0);
+	}
 }
