@@ -106,11 +106,18 @@ public class PlayerControlTests : TestScene
 	{
 		TomasController tomas = Level();
 		CharacterController cc = tomas.GetComponent<CharacterController>();
+		GameObject hitbox = new GameObject("Hitbox");
+		CapsuleCollider capsule = hitbox.AddComponent<CapsuleCollider>();
+		capsule.isTrigger = true;
+		hitbox.AddComponent<CapsuleColliderUpdate>().ReferenceObject = tomas.transform;
+		Engine.Step(Dt);
 		Press("Slide");
 		Run(0.3f);
 		Assert.True(InState(tomas, "Slide System.Slide"));
 		Assert.Equal(0.6f, cc.height, 3);
 		Assert.Equal(0.3f, cc.center.y, 3);
+		Assert.Equal(0.6f, capsule.height, 3);
+		Assert.Equal(cc.center, capsule.center);
 		Run(1.2f);
 		Assert.Equal(1.2f, cc.height, 3);
 		Assert.Equal(0.6f, cc.center.y, 3);
