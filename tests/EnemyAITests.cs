@@ -1,0 +1,144 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Enemy AI: logic, actions, events, conditions, trackers and animator triggers, as the frame loop runs them.
+/// </summary>
+public class EnemyAITests : TestScene
+{
+	public class Counter : MonoBehaviour
+	{
+		public int Hits;
+		public void Hit()
+		{
+			Hits++;
+		}
+	}
+
+	private static RuntimeAnimatorController Controller()
+	{
+		RuntimeAnimatorController c = new RuntimeAnimatorController();
+		c.AddState("Base Layer.Idle", 0);
+		c.AddState("Base Layer.Attack", 0);
+		return c;
+	}
+
+	private static CharacterAction Act(string state, ForceMode mode, params MecanimTransition[] trs)
+	{
+		return new CharacterAction { StateName = state, ForceMethod = mode, MecanimTransitions = trs, Conditions = new ICondition[0], FinishConditions = new ICondition[0], ConditionsToReset = new ICondition[0] };
+	}
+
+	private static MecanimTransition BoolVar(string name, bool enter)
+	{
+		return new MecanimTransition { VariableName = name, EnterParameter = new MecanimParameter { BoolValue = enter }, ExitParameter = new MecanimParameter { BoolValue = !enter } };
+	}
+
+	private static T Body<T>(string name, float x, float z) where T : ICharacter
+	{
+		GameObject go = new GameObject(name);
+		go.transform.position = new Vector3(x, 0f, z);
+		CharacterController cc = go.AddComponent<CharacterController>();
+		cc.radius = 0.3f;
+		cc.height = 1.2f;
+		T c = go.AddComponent<T>();
+		c.MaxHitPoints = c.CurrentHitPoints = 100f;
+		return c;
+	}
+
+	/// <summary>An enemy with its logic, animator, one group and a close tracker of the given size.</summary>
+	private CharacterLogicGeneral Enemy(CharacterAction action, params ICondition[] groupConds)
+	{
+		CharacterAI ai = Body<CharacterAI>("Enemy", 0f, 0f);
+		CharacterLogicGeneral logic = ai.gameObject.AddComponent<CharacterLogicGeneral>();
+		logic.Character = ai;
+		logic.Animator = ai.gameObject.AddComponent<Animator>();
+		logic.Animator.runtimeAnimatorController = Controller();
+		ai.CharacterLogic = logic;
+		GameObject tr = new GameObject("Tracker");
+		tr.transform.SetParent(ai.transform, false);
+		BoxCollider box = tr.AddComponent<BoxCollider>();
+		box.size = new Vector3(6f, 6f, 6f);
+		box.isTrigger = true;
+		logic.CloseCharacterTracker = tr.AddComponent<CharacterTracker>();
+		logic.ActionGroups = new ActionGroup[] { new ActionGroup { Name = "G", Actions = new CharacterAction[] { action }, GroupConditions = groupConds } };
+		return logic;
+	}
+
+	[Fact]
+	public void LogicChoosesTargetFromTrackerAndRunsAndFinishesAction()
+	{
+		CharacterAction attack = Act("Attack", ForceMode.Play, BoolVar("Attacking", true));
+		CharacterLogicGeneral logic = Enemy(attack);
+		TargetPresent present = logic.gameObject.AddComponent<TargetPresent>();
+		present.Character = logic.Character;
+		TargetAbsent absent = logic.gameObject.AddComponent<TargetAbsent>();
+		absent.Character = logic.Character;
+		attack.Conditions = new ICondition[] { present };
+		attack.FinishConditions = new ICondition[] { absent };
+		CharacterAI target = Body<CharacterAI>("Target", 20f, 0f);
+		Engine.Step();
+		Engine.Step();
+		Assert.Null(logic.Character.Target);
+		Assert.False(logic.Animator.GetBool("Attacking"));
+
+		target.transform.position = new Vector3(1f, 0f, 0f);
+		Engine.Step();
+		Engine.Step();
+		Assert.Equal(target.transform, logic.Character.Target);
+		Assert.True(attack.executed);
+		Assert.True(logic.Animator.GetBool("Attacking"));
+		Assert.True(logic.Animator.GetCurrentAnimatorStateInfo(0).IsName("Base Layer.Attack"));
+		Assert.Same(attack, logic.CurrentAction);
+
+		target.transform.position = new Vector3(20f, 0f, 0f);
+		Engine.Step();
+		Engine.Step();
+		Assert.Null(logic.Character.Target);
+		Assert.False(attack.executed);
+		Assert.False(logic.Animator.GetBool("Attacking"));
+	}
+
+	[Theory]
+	[InlineData(ExecutionMode.AtTime, 1)]
+	[InlineData(ExecutionMode.ContinuouslyAfterTime, 4)]
+	[InlineData(ExecutionMode.ContinuouslyBeforeTime, 6)]
+	[InlineData(ExecutionMode.InsideRange, 3)]
+	[InlineData(ExecutionMode.OutsideRange, 7)]
+	public void ActionEventFiresAgainstStateProgressInEachMode(ExecutionMode mode, int hits)
+	{
+		CharacterAction attack = Act("Attack", ForceMode.Play);
+		CharacterLogicGeneral logic = Enemy(attack);
+		Counter counter = logic.gameObject.AddComponent<Counter>();
+		attack.ActionEvents.Add(new ActionEvent { Event = new EventDelegate(counter, "Hit"), ResetConditions = new ICondition[0], ExecTimeRange = new EventTimeRange { ExecuteMode = mode, ExactValue = 0.55f, MinValue = 0.35f, MaxValue = 0.65f } });
+		// Action plays at time 0 in the first frame's LateUpdate; then 0.1 per frame up to 0.9.
+		Engine.Run(10, 0.1f);
+		Assert.Equal(hits, counter.Hits);
+	}
+
+	[Fact]
+	public void TrackerAddsLeavingAndDestroyedCharactersOut()
+	{
+		GameObject tr = new GameObject("Tracker");
+		BoxCollider box = tr.AddComponent<BoxCollider>();
+		box.size = new Vector3(4f, 4f, 4f);
+		box.isTrigger = true;
+		CharacterTracker tracker = tr.AddComponent<CharacterTracker>();
+		CharacterAI a = Body<CharacterAI>("A", 10f, 0f);
+		CharacterAI b = Body<CharacterAI>("B", 10f, 5f);
+		Engine.Step();
+		Assert.Empty(tracker.Characters);
+		a.transform.position = Vector3.zero;
+		b.transform.position = new Vector3(0.5f, 0f, 0f);
+		Engine.Step();
+		Engine.Step();
+		Assert.Equal(new[] { a.transform, b.transform }, tracker.Characters);
+		a.transform.position = new Vector3(10f, 0f, 0f);
+		Engine.Step();
+		Assert.Equal(new[] { b.transform }, tracker.Characters);
+		Object.Destroy(b.gameObject);
+		Engine.Step();
+		Engine.Step();
+		Assert.Empty(tracker.Characters);
+	}
+}
