@@ -141,4 +141,132 @@ public class EnemyAITests : TestScene
 		Engine.Step();
 		Assert.Empty(tracker.Characters);
 	}
+
+	private static GameObject Walker(float x)
+	{
+		GameObject p = new GameObject("Tomas");
+		p.tag = "Player";
+		p.transform.position = new Vector3(x, 0f, 0f);
+		CharacterController cc = p.AddComponent<CharacterController>();
+		cc.radius = 0.3f;
+		cc.height = 1.2f;
+		p.AddComponent<Animator>().runtimeAnimatorController = Controller();
+		return p;
+	}
+
+	private static T Zone<T>() where T : Component
+	{
+		GameObject z = new GameObject("Zone");
+		BoxCollider box = z.AddComponent<BoxCollider>();
+		box.size = new Vector3(2f, 2f, 2f);
+		box.isTrigger = true;
+		return z.AddComponent<T>();
+	}
+
+	[Fact]
+	public void MecanimTriggerRunsActionOnEnterAndFinishesOnItsTimer()
+	{
+		MecanimTrigger trig = Zone<MecanimTrigger>();
+		trig.Action = Act("Attack", ForceMode.Play, BoolVar("Hit", true));
+		TimeCondition timer = trig.gameObject.AddComponent<TimeCondition>();
+		timer.WaitTime = 0.3f;
+		timer.TimerEnabled = false;
+		trig.Action.FinishConditions = new ICondition[] { timer };
+		GameObject p = Walker(10f);
+		Animator anim = p.GetComponent<Animator>();
+		Engine.Step(0.1f);
+		p.transform.position = Vector3.zero;
+		Engine.Step(0.1f);
+		Assert.True(trig.Action.Running);
+		Assert.True(anim.GetBool("Hit"));
+		Assert.True(anim.GetCurrentAnimatorStateInfo(0).IsName("Base Layer.Attack"));
+		Engine.Run(5, 0.1f);
+		Assert.False(trig.Action.Running);
+		Assert.False(anim.GetBool("Hit"));
+		Assert.False(timer.TimerEnabled);
+		Assert.Equal(0f, timer.CurrentTime);
+	}
+
+	[Fact]
+	public void AnimatorTriggersSetVariablesOnEnterAndExit()
+	{
+		AnimatorTrigger plain = Zone<AnimatorTrigger>();
+		plain.BoolVariable = "Open";
+		plain.IntVariable = "Door";
+		plain.IntValueEnter = 2;
+		plain.IntValueExit = 5;
+		AnimatorTriggerExtended ext = Zone<AnimatorTriggerExtended>();
+		ext.transform.position = new Vector3(0f, 0f, 10f);
+		ext.FloatVariable = "Speed";
+		ext.FloatValueEnter = 3f;
+		ext.FloatValueExit = 1f;
+		ext.ApplyExitVarsAfterEnterTime = true;
+		ext.ApplyExitVarsByTimeOnly = true;
+		ext.EnterTime = 0.3f;
+		GameObject p = Walker(10f);
+		Animator anim = p.GetComponent<Animator>();
+		Engine.Step(0.1f);
+		p.transform.position = Vector3.zero;
+		Engine.Step(0.1f);
+		Assert.True(anim.GetBool("Open"));
+		Assert.Equal(2, anim.GetInteger("Door"));
+		p.transform.position = new Vector3(10f, 0f, 0f);
+		Engine.Step(0.1f);
+		Assert.False(anim.GetBool("Open"));
+		Assert.Equal(5, anim.GetInteger("Door"));
+		p.transform.position = new Vector3(0f, 0f, 10f);
+		Engine.Step(0.1f);
+		Assert.Equal(3f, anim.GetFloat("Speed"));
+		Engine.Run(4, 0.1f);
+		Assert.Equal(1f, anim.GetFloat("Speed"));
+	}
+
+	[Fact]
+	public void NavLogicWalksToMovingTargetAndStops()
+	{
+		GameObject mgr = new GameObject("Managers");
+		GameObject player = new GameObject("Player");
+		mgr.AddComponent<PlayerManager>().Player = player.transform;
+		CharacterAction chase = Act("Idle", ForceMode.None);
+		chase.IsMecanimAction = false;
+		CharacterAI ai = Body<CharacterAI>("Enemy", 0f, 0f);
+		NavMeshAgent agent = ai.gameObject.AddComponent<NavMeshAgent>();
+		NavCharacterLogic logic = ai.gameObject.AddComponent<NavCharacterLogic>();
+		logic.Character = ai;
+		logic.Animator = ai.gameObject.AddComponent<Animator>();
+		logic.Animator.runtimeAnimatorController = Controller();
+		ai.CharacterLogic = logic;
+		logic.ActionGroups = new ActionGroup[] { new ActionGroup { Actions = new CharacterAction[] { chase }, GroupConditions = new ICondition[0] } };
+		chase.ActionEvents.Add(new ActionEvent { Event = new EventDelegate(logic, "UpdateDestinationToTarget"), ResetConditions = new ICondition[0], ExecTimeRange = new EventTimeRange { ExecuteMode = ExecutionMode.ContinuouslyBeforeTime, ExactValue = 2f }, ConditionsRequired = true });
+		TargetPresent present = ai.gameObject.AddComponent<TargetPresent>();
+		present.Character = ai;
+		chase.Conditions = new ICondition[] { present };
+		NavAgentHasPath hasPath = ai.gameObject.AddComponent<NavAgentHasPath>();
+		hasPath.NavAgent = agent;
+		GameObject range = new GameObject("Range");
+		range.transform.SetParent(ai.transform, false);
+		BoxCollider box = range.AddComponent<BoxCollider>();
+		box.size = new Vector3(40f, 40f, 40f);
+		box.isTrigger = true;
+		logic.RangeCharacterTracker = range.AddComponent<CharacterTracker>();
+		Transform target = Body<CharacterAI>("Target", 0f, 10f).transform;
+		Engine.Step();
+		Engine.Step();
+		Assert.Equal(target.position, agent.destination);
+		Assert.True(hasPath.CheckCondition());
+		target.position = new Vector3(10f, 0f, 0f);
+		Engine.Step();
+		Assert.Equal(target.position, agent.destination);
+		target.position = new Vector3(100f, 0f, 0f);
+		Engine.Step();
+		Assert.Null(ai.Target);
+		logic.StopMotion();
+		Vector3 at = ai.transform.position;
+		Engine.Run(5, 0.1f);
+		Assert.Equal(at, ai.transform.position);
+		Assert.False(hasPath.CheckCondition());
+		player.transform.position = new Vector3(-5f, 0f, 0f);
+		logic.UpdateDestinationToPlayer();
+		Assert.Equal(player.transform.position, agent.destination);
+	}
 }
