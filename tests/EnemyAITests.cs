@@ -269,4 +269,37 @@ public class EnemyAITests : TestScene
 		logic.UpdateDestinationToPlayer();
 		Assert.Equal(player.transform.position, agent.destination);
 	}
+
+	[Theory]
+	[InlineData(CompareMethod.Greater, 5f, true)]
+	[InlineData(CompareMethod.Less, 5f, false)]
+	[InlineData(CompareMethod.Equal, 8f, true)]
+	public void DistanceAndParameterConditionsCompare(CompareMethod method, float value, bool expected)
+	{
+		CharacterAI ai = Body<CharacterAI>("Enemy", 0f, 0f);
+		TargetDistance dist = ai.gameObject.AddComponent<TargetDistance>();
+		dist.Character = ai;
+		dist.Distance = value;
+		dist.Method = method;
+		Assert.False(dist.CheckCondition());
+		ai.Target = Body<CharacterAI>("Target", 8f, 0f).transform;
+		Animator anim = ai.gameObject.AddComponent<Animator>();
+		anim.runtimeAnimatorController = Controller();
+		anim.SetFloat("F", 8f);
+		anim.SetInteger("I", 8);
+		MecanimParameterCheck f = ai.gameObject.AddComponent<MecanimParameterCheck>();
+		f.Animator = anim;
+		f.VariableName = "F";
+		f.Method = method;
+		f.Parameter = new MecanimParameter { ParameterType = ParameterType.Float, FloatValue = 16f - value };
+		MecanimParameterCheck i = ai.gameObject.AddComponent<MecanimParameterCheck>();
+		i.Animator = anim;
+		i.VariableName = "I";
+		i.Method = method;
+		i.Parameter = new MecanimParameter { ParameterType = ParameterType.Integer, IntegerValue = 16 - (int)value };
+		Engine.Step();
+		Assert.Equal(expected, dist.CheckCondition());
+		Assert.Equal(expected, f.CheckCondition());
+		Assert.Equal(expected, i.CheckCondition());
+	}
 }
