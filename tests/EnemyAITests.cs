@@ -302,4 +302,31 @@ public class EnemyAITests : TestScene
 		Assert.Equal(expected, f.CheckCondition());
 		Assert.Equal(expected, i.CheckCondition());
 	}
+
+	[Fact]
+	public void FinishedActionResetsItsEventsForTheNextRun()
+	{
+		CharacterAction attack = Act("Attack", ForceMode.Play);
+		CharacterLogicGeneral logic = Enemy(attack);
+		TargetPresent present = logic.gameObject.AddComponent<TargetPresent>();
+		present.Character = logic.Character;
+		TargetAbsent absent = logic.gameObject.AddComponent<TargetAbsent>();
+		absent.Character = logic.Character;
+		attack.Conditions = new ICondition[] { present };
+		attack.FinishConditions = new ICondition[] { absent };
+		Counter counter = logic.gameObject.AddComponent<Counter>();
+		attack.ActionEvents.Add(new ActionEvent { Event = new EventDelegate(counter, "Hit"), ResetConditions = new ICondition[0], ExecTimeRange = new EventTimeRange { ExecuteMode = ExecutionMode.AtTime, ExactValue = 0f } });
+		CharacterAI target = Body<CharacterAI>("Target", 20f, 0f);
+		Engine.Step();
+		for (int run = 1; run <= 2; run++)
+		{
+			target.transform.position = new Vector3(1f, 0f, 0f);
+			Engine.Run(3, 0.1f);
+			Assert.Equal(run, counter.Hits);
+			target.transform.position = new Vector3(20f, 0f, 0f);
+			Engine.Run(2, 0.1f);
+			Assert.False(attack.executed);
+			Assert.True(attack.eventsReseted);
+		}
+	}
 }
