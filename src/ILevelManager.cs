@@ -160,7 +160,7 @@ public abstract class ILevelManager : Singleton<ILevelManager>
         if (savegame != null)
         {
             var sceneIndexStr = savegame.Settings["Level"].Get("LevelIndex");
-            int.TryParse(sceneIndexStr, out sceneIndex);
+            if (!int.TryParse(sceneIndexStr, out sceneIndex)) sceneIndex = -1;
 
             if( sceneIndex == -1 )
             {

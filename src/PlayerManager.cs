@@ -168,7 +168,7 @@ public class PlayerManager : Singleton<PlayerManager>
     {
         if (PlayerRagdoll != null)
         {
-            Destroy(PlayerRagdoll.gameObject);
+            DestroyImmediate(PlayerRagdoll.gameObject);
             PlayerRagdoll = null;
         }
     }

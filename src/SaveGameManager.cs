@@ -188,8 +188,8 @@ public class SaveGameManager : Singleton<SaveGameManager>
     /// <summary>
     /// Writes each section as a "[Name]" line followed by one "key=value" line per key. When
     /// usePlainText is false, each such line is serialized by BinaryFormatter and Base64-encoded,
-    /// so every record still sits on one text line for LoadFileSettingsFromFile to decode. Only the
-    /// first value of each key is written.
+    /// so every record still sits on one text line for LoadFileSettingsFromFile to decode. A key
+    /// with several values gets one line per value.
     /// </summary>
     public void SaveFileSettings(FileSettings fileSettings, string Path, FileMode fileMode = FileMode.Create)
     {        
@@ -213,7 +213,8 @@ public class SaveGameManager : Singleton<SaveGameManager>
                 string[] keys = nvc.AllKeys;
                 for (int i = 0; i < keys.Length; i++)
                 {
-                    sw.WriteLine(keys[i] + "=" + nvc.GetValues(keys[i])[0]);
+                    foreach (string value in nvc.GetValues(keys[i]))
+                        sw.WriteLine(keys[i] + "=" + value);
 
                 }
             }
@@ -232,17 +233,20 @@ public class SaveGameManager : Singleton<SaveGameManager>
                     string[] keys = nvc.AllKeys;
                     for (int i = 0; i < keys.Length; i++)
                     {
-                        // A new stream per key keeps each encoded line holding exactly one
-                        // serialized string, which is the layout ReadSerializedString accepts.
-                        stream = new MemoryStream();
+                        foreach (string value in nvc.GetValues(keys[i]))
+                        {
+                            // A new stream per value keeps each encoded line holding exactly one
+                            // serialized string, which is the layout ReadSerializedString accepts.
+                            stream = new MemoryStream();
 
-                        bfrString = keys[i] + "=" + nvc.GetValues(keys[i])[0];
+                            bfrString = keys[i] + "=" + value;
 
-                        formatter.Serialize(stream, bfrString);
-                        stream.Position = 0;
+                            formatter.Serialize(stream, bfrString);
+                            stream.Position = 0;
 
-                        bfrString = Convert.ToBase64String(stream.ToArray());
-                        sw.WriteLine(bfrString);
+                            bfrString = Convert.ToBase64String(stream.ToArray());
+                            sw.WriteLine(bfrString);
+                        }
                     }
                 }
                 finally
