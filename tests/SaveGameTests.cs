@@ -134,7 +134,7 @@ public class SaveGameTests : TestScene
 	}
 
 	[Fact]
-	public void StartMenuEnablesLoadWithSavegameRejectsBadLevelIndexExitsAndStartsNewGame()
+	public void StartMenuEnablesLoadWithSavegameRejectsBadLevelIndexExitsPlaysCinematicAndStartsNewGame()
 	{
 		LoadScene(0);
 		Engine.Run(15, Dt);
@@ -151,6 +151,16 @@ public class SaveGameTests : TestScene
 
 		Click("bt_Exit");
 		Assert.True(Application.isQuitRequested);
+
+		StartMenuManager menu = Object.FindObjectOfType<StartMenuManager>();
+		menu.StartNewGame();
+		menu.CinematicScreen = new GameObject("Cinematic");
+		menu.CinematicScreen.AddComponent<Renderer>().sharedMaterial = new Material();
+		menu.CinematicScreen.AddComponent<AudioSource>();
+		CinematicaLogic cinematic = menu.CinematicScreen.AddComponent<CinematicaLogic>();
+		cinematic.Movie = new MovieTexture();
+		menu.StartNewGame();
+		Assert.True(cinematic.Movie.isPlaying);
 
 		string file = SaveGameManager.Instance.SaveFolderPath + SaveGameManager.Instance.CurrentSavegame;
 		Click("bt_NewGame");
