@@ -291,4 +291,177 @@ public class PlayerControlTests : TestScene
 		Run(2f);
 		Assert.Equal(90f, player.transform.eulerAngles.y, 0);
 	}
+
+	/// <summary>Adds a one-second state to the player's controller, entered from idle by a bool and left at its end.</summary>
+	private static void AddState(TomasController t, string name, string flag)
+	{
+		RuntimeAnimatorController c = t.Anim.runtimeAnimatorController;
+		AnimatorState s = c.AddState(name, 0);
+		s.loop = false;
+		s.length = 3f;
+		s.curves["ColliderHeight"] = 0.8f;
+		c.states[0].transitions.Insert(0, new AnimatorTransition(name, new AnimatorCondition(flag, AnimatorConditionMode.If, 0f)));
+		AnimatorTransition back = new AnimatorTransition(c.states[0].name);
+		back.exitTime = 1f;
+		s.transitions.Add(back);
+	}
+
+	[Fact]
+	public void ClimbMovesToTheClimbPointWithTheColliderRaisedThenStands()
+	{
+		TomasController tomas = Level();
+		AddState(tomas, "Climb System.IdleToClimb", "IdleToClimb");
+		CharacterController cc = tomas.GetComponent<CharacterController>();
+		Vector3 p = tomas.transform.position;
+		JumpTrigger jt = Trigger<JumpTrigger>("ClimbZone", p, new Vector3(2f, 4f, 2f)).GetComponent<JumpTrigger>();
+		jt.JumpName = "IdleToClimb";
+		Transform top = new GameObject("top").transform;
+		top.position = p + new Vector3(0f, 1.5f, 0.5f);
+		jt.ValidClimbPoints = new[] { top };
+		Run(0.1f);
+		Input.SetAxis("Vertical", 1f);
+		Engine.Step(Dt);
+		Assert.True(tomas.Anim.GetBool("WallOutFront"));
+		Input.SetAxis("Vertical", 0f);
+		Press("Jump");
+		Run(0.7f);
+		Assert.True(InState(tomas, "Climb System.IdleToClimb"));
+		Assert.False(tomas.Anim.GetBool("IdleToClimb") || tomas.Anim.GetBool("WallOutFront"));
+		Assert.Equal(string.Empty, tomas.JumpOverride);
+		Assert.True((tomas.transform.position - top.position).magnitude < 0.05f, "at " + tomas.transform.position);
+		Assert.Equal(0.8f, cc.height, 3);
+		Assert.Equal(0.85f, cc.center.y, 3);
+		Run(1.6f);
+		Assert.Equal(0.4f, cc.center.y, 3);
+		Run(0.9f);
+		Assert.Equal(1.2f, cc.height, 3);
+		Assert.Equal(0.6f, cc.center.y, 3);
+	}
+
+	[Fact]
+	public void SlideHillRaisesTheColliderCentreUntilItsEndEvent()
+	{
+		TomasController tomas = Level();
+		AddState(tomas, "Slide System.SlideHill", "SlideHill");
+		tomas.SlideHillCenterOffset = 0.2f;
+		tomas.gameObject.AddComponent<PlayerAnimTrigger>();
+		Trigger<AnimatorTriggerExtended>("Hill", tomas.transform.position, new Vector3(2f, 4f, 2f));
+		Run(1.5f);
+		Assert.True(InState(tomas, "Slide System.SlideHill"));
+		CharacterController cc = tomas.GetComponent<CharacterController>();
+		Assert.Equal(0.8f, cc.height, 3);
+		Assert.Equal(0.6f, cc.center.y, 3);
+		tomas.SendMessage("SlideHillEndEvent");
+		Assert.False(tomas.Anim.GetBool("SlideHill") || tomas.Anim.GetBool("SlideHillJump"));
+	}
+
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void TerrainPenetrationPushesTomasBackWhileMoving(bool fix)
+	{
+		TomasController tomas = Level();
+		tomas.FixTerrainPenetration = fix;
+		Input.SetAxis("Vertical", 1f);
+		Run(1f);
+		Vector3 p = tomas.transform.position;
+		GameObject rock = new GameObject("Rock");
+		rock.transform.position = p + Vector3.up * 0.15f;
+		rock.AddComponent<BoxCollider>().size = new Vector3(2f, 0.3f, 2f);
+		Engine.Step(Dt);
+		Assert.Equal(fix, tomas.transform.position.z < p.z - 0.2f);
+	}
+
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void MeniqueBackingUpInTheAirSnapsToTheGround(bool fix)
+	{
+		GameObject go = Menique<MeniqueController>(false);
+		go.GetComponent<MeniqueController>().FixBackwardFlying = fix;
+		Input.SetAxis("Vertical", 1f);
+		Run(0.3f);
+		Input.SetAxis("Vertical", -1f);
+		Engine.Step(Dt);
+		Vector3 p = go.transform.position;
+		go.transform.position = new Vector3(p.x, 0.08f, p.z);
+		Engine.Step(Dt);
+		Assert.Equal(fix, go.transform.position.y < 0.002f);
+	}
+
+	[Theory]
+	[InlineData(OrientMethod.UseTargetDirection, 0f, 90f)]
+	[InlineData(OrientMethod.UseTargetPosition, 1.5f, 270f)]
+	public void PlayerOrientTurnsThePlayerOnEntering(OrientMethod method, float side, float yaw)
+	{
+		TomasController tomas = Level();
+		Vector3 c = tomas.transform.position + Vector3.left * 4f;
+		GameObject go = Trigger<PlayerOrient>("Orient", c, new Vector3(4f, 4f, 4f));
+		go.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+		PlayerOrient o = go.GetComponent<PlayerOrient>();
+		o.Method = method;
+		o.OrientTarget = go.transform;
+		tomas.transform.position = c + Vector3.right * side;
+		Run(1.5f);
+		Assert.Equal(yaw, tomas.transform.eulerAngles.y, 0);
+	}
+
+	[Fact]
+	public void FootstepsFollowSpeedAndJumpAndLandingPlayTheJumpSound()
+	{
+		TomasController tomas = Level();
+		PlayerSoundEffect fx = tomas.gameObject.AddComponent<PlayerSoundEffect>();
+		fx.PlayerAnimator = tomas.Anim;
+		AudioSource[] a = new AudioSource[4];
+		for (int i = 0; i < 4; i++)
+		{
+			a[i] = new GameObject("Audio" + i).AddComponent<AudioSource>();
+			a[i].clip = new AudioClip { length = 0.3f };
+		}
+		fx.CaminarTierra = a[0];
+		fx.DeslizarTierra = a[1];
+		fx.Salto = a[2];
+		fx.Deslizando = a[3];
+		Input.SetAxis("Vertical", 1f);
+		Run(1f);
+		Assert.True(a[0].isPlaying);
+		Assert.Equal(tomas.Anim.GetFloat("Speed") * 1.5f, a[0].pitch, 1);
+		Input.SetAxis("Vertical", 0f);
+		Press("Jump");
+		Run(0.1f);
+		Assert.True(a[2].isPlaying);
+		Assert.False(a[0].isPlaying);
+		Run(0.5f);
+		Assert.Equal(1, a[2].playCount);
+		Run(1f);
+		Assert.True(a[2].playCount > 1);
+		Assert.False(a[0].isPlaying);
+	}
+
+	[Fact]
+	public void HeadLookBendsTheSegmentTowardTheCameraTargetWhileEffectIsOn()
+	{
+		TomasController tomas = Level();
+		Transform spine = new GameObject("Spine").transform, neck = new GameObject("Neck").transform;
+		spine.SetParent(tomas.transform, false);
+		spine.localPosition = Vector3.up;
+		neck.SetParent(spine, false);
+		neck.localPosition = Vector3.up * 0.4f;
+		HeadLookController_IK head = tomas.gameObject.AddComponent<HeadLookController_IK>();
+		head.segments = new[] { new BendingSegment { firstTransform = spine, lastTransform = neck } };
+		Camera3P cam = Camera3P.Instance;
+		cam.SetupFromPlayer();
+		cam.HeadTargetMode = HeadTargetType.HeadTarget;
+		cam.HeadTargetTransform = new GameObject("Look").transform;
+		cam.HeadTargetTransform.position = neck.position + Vector3.right * 2f;
+		Run(3f);
+		Assert.Equal(1f, head.effect);
+		Assert.Equal(cam.HeadTargetTransform.position, head.target);
+		Assert.Equal(60f, neck.eulerAngles.y, 0);
+		Assert.Equal(30f, spine.eulerAngles.y, 0);
+		cam.EnableHeadLook = false;
+		Run(3f);
+		Assert.Equal(0f, head.effect);
+		Assert.Equal(0f, neck.eulerAngles.y, 1);
+	}
 }
