@@ -8,12 +8,42 @@ using System.Reflection;
 using System.Runtime.ExceptionServices;
 using UnityEngine;
 
-/// <summary>A callback stored as a target behaviour plus a method name, run by reflection.</summary>
+/// <summary>A callback stored as a target behaviour plus a method name and its parameters, run by reflection.</summary>
 [Serializable]
 public class EventDelegate
 {
 	public MonoBehaviour target;
 	public string methodName;
+	/// <summary>Arguments of the method, in order; none calls the parameterless method.</summary>
+	public Parameter[] parameters;
+
+	/// <summary>One argument: value when set, else the named field or property of obj, else obj.</summary>
+	[Serializable]
+	public class Parameter
+	{
+		public UnityEngine.Object obj;
+		public string field;
+		object given;
+
+		public Parameter() { }
+		public Parameter(UnityEngine.Object obj, string field) { this.obj = obj; this.field = field; }
+		public Parameter(object value) { given = value; }
+
+		public object value
+		{
+			get
+			{
+				if (given != null || !obj) return given;
+				if (string.IsNullOrEmpty(this.field)) return obj;
+				const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+				FieldInfo f = obj.GetType().GetField(this.field, flags);
+				if (f != null) return f.GetValue(obj);
+				PropertyInfo p = obj.GetType().GetProperty(this.field, flags);
+				return p != null ? p.GetValue(obj) : null;
+			}
+			set { given = value; }
+		}
+	}
 
 	public EventDelegate() { }
 
@@ -23,18 +53,19 @@ public class EventDelegate
 		this.methodName = methodName;
 	}
 
-	/// <summary>Calls the parameterless method named methodName on target. False when nothing ran.</summary>
+	/// <summary>Calls the method named methodName on target with the parameters' values. False when nothing ran.</summary>
 	public bool Execute()
 	{
 		if (!target || string.IsNullOrEmpty(methodName)) return false;
 		const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+		int count = parameters == null ? 0 : parameters.Length;
 		for (Type t = target.GetType(); t != null; t = t.BaseType)
 		{
-			MethodInfo m = t.GetMethod(methodName, flags, null, Type.EmptyTypes, null);
+			MethodInfo m = Array.Find(t.GetMethods(flags), c => c.Name == methodName && c.GetParameters().Length == count);
 			if (m == null) continue;
 			try
 			{
-				m.Invoke(target, null);
+				m.Invoke(target, count == 0 ? null : Array.ConvertAll(parameters, p => p.value));
 			}
 			catch (TargetInvocationException e)
 			{
@@ -42,7 +73,7 @@ public class EventDelegate
 			}
 			return true;
 		}
-		Debug.LogError("EventDelegate: " + target.GetType().Name + " has no parameterless method " + methodName);
+		Debug.LogError("EventDelegate: " + target.GetType().Name + " has no method " + methodName + " with " + count + " parameters");
 		return false;
 	}
 
