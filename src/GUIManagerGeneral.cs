@@ -1,5 +1,5 @@
 /*
- * Runs the pause and death menus of a level. Each frame Update reads the Escape key and the
+ * Runs the pause, death and win menus of a level. Each frame Update reads the Escape key and the
  * player's state, scales NGUI TweenScale menus in or out, freezes or restores Time.timeScale, and
  * switches camera and player input together. The menu buttons call Continue, Reiniciar,
  * LoadLastCheckPoint and Salir, and each of them sets time scale back to 1 first. ShowMenu and
@@ -122,6 +122,16 @@ public class GUIManagerGeneral : IGUIManager
                 playDeadAudio = false;
             }
 
+        }
+
+        // handle win menu
+        WinTrigger winTrigger = FindObjectOfType<WinTrigger>();
+        if (winTrigger && winTrigger.Activated && WinMenu && !WinMenu.gameObject.activeSelf)
+        {
+            ShowMenu(WinMenu);
+            DisableControl();
+            AmbientAudio.Stop();
+            WinAudio.Play();
         }
 	}
 

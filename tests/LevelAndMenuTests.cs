@@ -153,4 +153,151 @@ public class LevelAndMenuTests : TestScene
 		Engine.Run(50, Dt);
 		Assert.Equal(90f, crate.transform.eulerAngles.z, 1);
 	}
+
+	private static GameObject Piece(string name, float x)
+	{
+		GameObject piece = new GameObject(name);
+		piece.transform.position = new Vector3(x, 0f, 0f);
+		GameObject anchor = new GameObject("AnchorPoint");
+		anchor.transform.SetParent(piece.transform, false);
+		anchor.transform.localPosition = new Vector3(0f, 0f, 10f);
+		return piece;
+	}
+
+	[Fact]
+	public void EndlessTrackAdvancesWithinItsLimitAndKillPlayerOpensTheRestartWindow()
+	{
+		TomasController tomas = Level();
+		GameObject go = new GameObject("Track");
+		go.SetActive(false);
+		LevelManagerMultiplePieces track = go.AddComponent<LevelManagerMultiplePieces>();
+		GameObject start = Piece("Start", 20f);
+		track.StartPieces = new[] { start };
+		track.PiecesOptions = new[] { Piece("Piece", 100f) };
+		go.SetActive(true);
+		Trigger<LevelUpdate>("Advance", 3f);
+		Engine.Step(Dt);
+		Assert.Equal(2, Clones("Piece"));
+		Assert.Same(start, track.GetFirstPiece());
+
+		Walk(tomas, 3f);
+		Assert.True(start == null);
+		Assert.Equal(3, Clones("Piece"));
+		Assert.Equal(3, track.TotalPiecesGenerated);
+		Assert.Equal(new Vector3(20f, 0f, 10f), track.GetFirstPiece().transform.position);
+		Assert.NotNull(System.Array.Find(Object.FindObjectsOfType<GameObject>(), g => g.transform.position == new Vector3(20f, 0f, 30f)));
+		track.GeneratePieces();
+		Assert.Equal(3, Clones("Piece"));
+
+		PlayerManager.Instance.RagdollPrefab = new GameObject("Ragdoll").transform;
+		PlayerManager.Instance.KillPlayer();
+		Engine.Step(Dt);
+		Assert.Contains("Game Over. Desea reiniciar?", GUI.drawn);
+		GUI.Click("Reiniciar");
+		Run(0.1f);
+		Assert.False(track.ShowRestartExitWindow);
+		Assert.Equal(CharacterStatus.Normal, tomas.playerChar.CurrentState);
+		Assert.Equal(100f, tomas.playerChar.CurrentHitPoints);
+		PlayerManager.Instance.KillPlayer();
+		GUI.Click("Salir");
+		Run(0.1f);
+		Assert.True(Application.isQuitRequested);
+	}
+
+	[Fact]
+	public void EscapePausesAndContinueResumes()
+	{
+		TomasController tomas = Level();
+		Key(KeyCode.Escape);
+		Assert.True(Gui.PauseMenu.gameObject.activeSelf);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.False(tomas.EnablePlayerInput);
+		Assert.True(Gui.IsPaused && Camera3P.Instance.ShowCursor);
+		Click("bt_Continue");
+		Assert.Equal(1f, Time.timeScale);
+		Assert.True(tomas.EnablePlayerInput);
+		Assert.False(Gui.IsPaused || Camera3P.Instance.ShowCursor);
+		Run(0.8f);
+		Assert.False(Gui.PauseMenu.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void EscapeIsIgnoredDuringTheMenuTransition()
+	{
+		Level();
+		Input.SetKey(KeyCode.Escape, true);
+		Run(0.6f);
+		Assert.True(Gui.PauseMenu.gameObject.activeSelf);
+		Assert.Equal(0f, Time.timeScale);
+		Run(0.2f);
+		Input.SetKey(KeyCode.Escape, false);
+		Assert.Equal(1f, Time.timeScale);
+		Run(0.8f);
+		Assert.False(Gui.PauseMenu.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void DeathShowsTheDeadMenuOnceAndLoadLastCheckPointRespawns()
+	{
+		TomasController tomas = Level();
+		tomas.transform.position = new Vector3(0f, 0f, 4f);
+		tomas.playerChar.ApplyDamage(1000f);
+		Run(1f);
+		Key(KeyCode.Escape);
+		Assert.True(Gui.DeadMenu.gameObject.activeSelf);
+		Assert.False(Gui.PauseMenu.gameObject.activeSelf);
+		Assert.Equal(1, Gui.DeadAudio.playCount);
+		Assert.False(tomas.EnablePlayerInput);
+		Click("bt_LoadLastCheckPoint");
+		Assert.False(Gui.DeadMenu.gameObject.activeSelf);
+		Assert.Equal(CharacterStatus.Normal, tomas.playerChar.CurrentState);
+		Assert.Equal(new Vector3(0f, 0f, 1.5f), tomas.transform.position);
+		Assert.True(tomas.EnablePlayerInput);
+	}
+
+	[Fact]
+	public void MissingDeadMenuLeavesEscapeAndDeathWithoutMenus()
+	{
+		TomasController tomas = Level();
+		Gui.DeadMenu = null;
+		Key(KeyCode.Escape);
+		Assert.False(Gui.PauseMenu.gameObject.activeSelf);
+		tomas.playerChar.ApplyDamage(1000f);
+		Run(0.2f);
+		Assert.Equal(0, Gui.DeadAudio.playCount);
+		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Theory]
+	[InlineData("bt_Reiniciar", true, 2)]
+	[InlineData("bt_Salir", false, 0)]
+	public void MenuButtonsLoadTheirLevel(string button, bool die, int level)
+	{
+		Application.RegisterScene("StartMenu", Scenes.StartMenu);
+		Application.RegisterScene("Level", Scenes.Level);
+		Application.RegisterScene("Level2", Scenes.Level);
+		TomasController tomas = Level();
+		GameObject.Find("CheckPoint1").GetComponent<PlayerCheckpoint>().CurrentLevelIndex = 2;
+		if (die) tomas.playerChar.ApplyDamage(1000f);
+		else Key(KeyCode.Escape);
+		Run(0.2f);
+		GameObject.Find(button).SendMessage("OnClick");
+		Run(0.1f);
+		Assert.Equal(level, Application.loadedLevel);
+		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Fact]
+	public void WinTriggerShowsTheWinMenu()
+	{
+		TomasController tomas = Level();
+		Gui.AmbientAudio.Play();
+		Walk(tomas, 30f);
+		Assert.True(Gui.WinMenu.gameObject.activeSelf);
+		Assert.Equal(1, Gui.WinAudio.playCount);
+		Assert.False(Gui.AmbientAudio.isPlaying);
+		Assert.False(tomas.EnablePlayerInput);
+		Run(0.5f);
+		Assert.Equal(1, Gui.WinAudio.playCount);
+	}
 }
