@@ -300,4 +300,139 @@ public class LevelAndMenuTests : TestScene
 		Run(0.5f);
 		Assert.Equal(1, Gui.WinAudio.playCount);
 	}
+
+	[Fact]
+	public void MessagesShowOnEnteringAndHideAfterTheirTime()
+	{
+		TomasController tomas = Level();
+		InformationMessage info = Trigger<InformationMessage>("Info", 3f);
+		info.Message = new GameObject("InfoLabel");
+		info.Message.SetActive(false);
+		info.MessageShowTime = 1f;
+		BackgroundFadeOut fade = Trigger<BackgroundFadeOut>("Fade", 3f);
+		fade.Background = new GameObject("Background");
+		Material shared = fade.Background.AddComponent<Renderer>().sharedMaterial = new Material();
+		DevelopmentMessage dev = new GameObject("Dev").AddComponent<DevelopmentMessage>();
+		dev.Message = new GameObject("DevText").AddComponent<GUIText>();
+		dev.MessageShowTime = 1f;
+		Walk(tomas, 3f);
+		Assert.True(info.Message.activeSelf && dev.Message.gameObject.activeSelf);
+		Assert.Equal(490f, dev.Message.pixelOffset.y);
+		Run(1f);
+		Assert.False(info.Message.activeSelf || info.gameObject.activeSelf || dev.Message.gameObject.activeSelf);
+		Assert.InRange(fade.BackGroundMat.GetColor("_Color").a, 0.1f, 0.99f);
+		Run(5f);
+		Assert.Equal(0f, fade.Background.renderer.sharedMaterial.GetColor("_Color").a);
+		Assert.Equal(1f, shared.GetColor("_Color").a);
+	}
+
+	private static List<string> Logs()
+	{
+		List<string> logs = new List<string>();
+		Application.logMessageReceived += (text, trace, type) => logs.Add(text);
+		return logs;
+	}
+
+	private static EventDelegate Call(MonoBehaviour target, string method, params object[] args)
+	{
+		EventDelegate d = new EventDelegate(target, method);
+		d.parameters = System.Array.ConvertAll(args, a => a is Object ? new EventDelegate.Parameter((Object)a, null) : new EventDelegate.Parameter(a));
+		return d;
+	}
+
+	[Fact]
+	public void InteractiveMessageShowsItsPromptAndRunsItsEventsOnItsKey()
+	{
+		TomasController tomas = Level();
+		List<string> logs = Logs();
+		GameObject prompt = new GameObject("Prompt");
+		prompt.AddComponent<UILabel>();
+		InteractiveMessage msg = Trigger<InteractiveMessage>("Lever", 3f);
+		msg.MessagePrefab = prompt;
+		msg.Events = new List<EventDelegate> { Call(new GameObject().AddComponent<EventDelegateTest>(), "EventStringTest", "pulled") };
+		Walk(tomas, 3f);
+		Assert.Same(Gui.UIRootTransform, GameObject.Find("Prompt(Clone)").transform.parent);
+		Walk(tomas, 1.5f);
+		Assert.Null(GameObject.Find("Prompt(Clone)"));
+		Walk(tomas, 3f);
+		Assert.NotNull(GameObject.Find("Prompt(Clone)"));
+		Input.SetAxis("Interaction", 1f);
+		Run(0.2f);
+		Assert.Null(GameObject.Find("Prompt(Clone)"));
+		Assert.Single(logs, "String test executed: pulled");
+	}
+
+	[Theory]
+	[InlineData(true, "LoadNextLevel", 2)]
+	[InlineData(false, "FirstLevel", 0)]
+	public void CinematicTriggerPlaysTheCinematicUntilSkippedOrOverThenLoads(bool skip, string then, int level)
+	{
+		Application.RegisterScene("StartMenu", Scenes.StartMenu);
+		Application.RegisterScene("Level", Scenes.Level);
+		Application.RegisterScene("Level2", Scenes.Level);
+		Application.LoadLevel(1);
+		Run(0.2f);
+		TomasController tomas = GameObject.FindWithTag("Player").GetComponent<TomasController>();
+		GameObject screen = new GameObject("Screen");
+		screen.SetActive(false);
+		screen.AddComponent<Renderer>().sharedMaterial = new Material();
+		screen.AddComponent<AudioSource>();
+		CinematicaLogic cine = screen.AddComponent<CinematicaLogic>();
+		cine.Movie = new MovieTexture { duration = 2f };
+		GameObject hud = new GameObject("Hud");
+		cine.ToDeactivateOnVideo = new[] { hud };
+		cine.ToActivateOnVideo = cine.ToDeactivateAfterVideo = new[] { screen };
+		cine.ToActivateAfterVideo = new[] { hud };
+		cine.OnKey = new List<EventDelegate> { new EventDelegate(cine, "FinishCinematic"), new EventDelegate(cine, then) };
+		Trigger<CinematicTrigger>("Cinematic", 3f).Events = new List<EventDelegate> { new EventDelegate(cine, "PlayCinematic"), new EventDelegate(cine, "PlayingCinematic") };
+		Walk(tomas, 6f);
+		Assert.True(SaveGameManager.Instance.IsSavegameCreated());
+
+		Walk(tomas, 3f);
+		Assert.True(cine.Movie.isPlaying && screen.activeSelf && !hud.activeSelf);
+		Assert.Same(cine.Movie, screen.renderer.material.mainTexture);
+		Assert.False(tomas.EnablePlayerInput);
+		Assert.Equal(CharacterStatus.Invulnerable, tomas.playerChar.CurrentState);
+		if (skip) Key(KeyCode.Space);
+		else Run(1.9f);
+		Assert.False(cine.Movie.isPlaying || screen.activeSelf || !hud.activeSelf);
+		Assert.True(tomas.EnablePlayerInput);
+		Assert.Equal(CharacterStatus.Normal, tomas.playerChar.CurrentState);
+		Assert.Equal(skip, SaveGameManager.Instance.IsSavegameCreated());
+		Engine.Step(Dt);
+		Assert.Equal(level, Application.loadedLevel);
+	}
+
+	[Fact]
+	public void EventDelegateTestRunsItsThreeListsWithTheirParameters()
+	{
+		List<string> logs = Logs();
+		Transform a = new GameObject("A").transform, b = new GameObject("B").transform;
+		GameObject go = new GameObject("Events");
+		go.SetActive(false);
+		EventDelegateTest t = go.AddComponent<EventDelegateTest>();
+		t.EventList.Add(Call(t, "EventTest"));
+		t.EventArray = new[] { Call(t, "EventStringTest", "hi") };
+		t.NGUIEventList = new List<EventDelegate> { Call(t, "EventTransformTest", a), Call(t, "EventTwoTransformTest", a, b) };
+		go.SetActive(true);
+		Engine.Step(Dt);
+		Assert.Equal(new[] { "event executed at start", "String test executed: hi", "Transform test from obj: A", "2 Transforms recevied: 'A' and 'B'." }, logs);
+	}
+
+	[Fact]
+	public void GenericEventLoaderRunsEveryGroupInOrderOnEntering()
+	{
+		TomasController tomas = Level();
+		List<string> logs = Logs();
+		EventDelegateTest t = new GameObject("Target").AddComponent<EventDelegateTest>();
+		t.EventArray = new EventDelegate[0];
+		GenericEventLoader loader = Trigger<GenericEventLoader>("Events", 3f);
+		loader.Events = new List<EventsGroup>
+		{
+			new EventsGroup { EventsList = new List<EventDelegate> { Call(t, "EventStringTest", "1"), Call(t, "EventStringTest", "2") } },
+			new EventsGroup { EventsList = new List<EventDelegate> { Call(t, "EventStringTest", "3") } }
+		};
+		Walk(tomas, 3f);
+		Assert.Equal(new[] { "String test executed: 1", "String test executed: 2", "String test executed: 3" }, logs.FindAll(l => l.StartsWith("String")));
+	}
 }
