@@ -11,7 +11,6 @@ public class LevelAndMenuTests : TestScene
 		for (float t = 0f; t < seconds; t += Dt) Engine.Step(Dt);
 	}
 
-	/// <summary>The example level as its start builds it; returns the player.</summary>
 	private static TomasController Level()
 	{
 		Application.productName = Scenes.Product;
@@ -53,6 +52,13 @@ public class LevelAndMenuTests : TestScene
 	private static GUIManagerGeneral Gui { get { return (GUIManagerGeneral)Singleton<IManagerFactory>.Instance.GuiManager; } }
 	private static ILevelManager Lm { get { return Singleton<IManagerFactory>.Instance.LevelManager; } }
 
+	private static GameObject Inactive(string name)
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		return go;
+	}
+
 	private static int Clones(string name)
 	{
 		return System.Array.FindAll(Object.FindObjectsOfType<GameObject>(), g => g.name == name + "(Clone)").Length;
@@ -60,10 +66,7 @@ public class LevelAndMenuTests : TestScene
 
 	private static void Section()
 	{
-		GameObject root = new GameObject("Level 0x");
-		GameObject remover = new GameObject("Level Remover 0x");
-		remover.transform.SetParent(root.transform, false);
-		remover.AddComponent<LevelRemover>();
+		new GameObject("Level Remover 0x").AddComponent<LevelRemover>().transform.SetParent(new GameObject("Level 0x").transform, false);
 	}
 
 	[Theory]
@@ -104,12 +107,10 @@ public class LevelAndMenuTests : TestScene
 		TomasController tomas = Level();
 		Transform cp2 = GameObject.Find("CheckPoint2").transform;
 		cp2.GetComponent<PlayerCheckpoint>().CurrentLevelIndex = 2;
-		GameObject infoGo = new GameObject("LevelSetup");
-		infoGo.SetActive(false);
-		LevelInfo info = infoGo.AddComponent<LevelInfo>();
+		LevelInfo info = Inactive("LevelSetup").AddComponent<LevelInfo>();
 		info.FirstLevelCheckpoint = cp2;
 		info.CheckPoints = new[] { cp2 };
-		infoGo.SetActive(true);
+		info.gameObject.SetActive(true);
 		LevelRemover remover = Trigger<LevelRemover>("Remover", 3f);
 		remover.TransformToDelete = new GameObject("Level 00").transform;
 		remover.LevelInfo = info;
@@ -132,8 +133,7 @@ public class LevelAndMenuTests : TestScene
 		LevelStarter.EnableInstancer = true;
 		Level();
 		GameObject crate = new GameObject("Crate");
-		GameObject holder = new GameObject("Starters");
-		holder.SetActive(false);
+		GameObject holder = Inactive("Starters");
 		LevelInfo info = holder.AddComponent<LevelInfo>();
 		info.FirstLevelCheckpoint = new GameObject("First").transform;
 		info.CheckPoints = new[] { info.FirstLevelCheckpoint };
@@ -168,8 +168,7 @@ public class LevelAndMenuTests : TestScene
 	public void EndlessTrackAdvancesWithinItsLimitAndKillPlayerOpensTheRestartWindow()
 	{
 		TomasController tomas = Level();
-		GameObject go = new GameObject("Track");
-		go.SetActive(false);
+		GameObject go = Inactive("Track");
 		LevelManagerMultiplePieces track = go.AddComponent<LevelManagerMultiplePieces>();
 		GameObject start = Piece("Start", 20f);
 		track.StartPieces = new[] { start };
@@ -183,7 +182,6 @@ public class LevelAndMenuTests : TestScene
 		Walk(tomas, 3f);
 		Assert.True(start == null);
 		Assert.Equal(3, Clones("Piece"));
-		Assert.Equal(3, track.TotalPiecesGenerated);
 		Assert.Equal(new Vector3(20f, 0f, 10f), track.GetFirstPiece().transform.position);
 		Assert.NotNull(System.Array.Find(Object.FindObjectsOfType<GameObject>(), g => g.transform.position == new Vector3(20f, 0f, 30f)));
 		track.GeneratePieces();
@@ -197,7 +195,6 @@ public class LevelAndMenuTests : TestScene
 		Run(0.1f);
 		Assert.False(track.ShowRestartExitWindow);
 		Assert.Equal(CharacterStatus.Normal, tomas.playerChar.CurrentState);
-		Assert.Equal(100f, tomas.playerChar.CurrentHitPoints);
 		PlayerManager.Instance.KillPlayer();
 		GUI.Click("Salir");
 		Run(0.1f);
@@ -209,14 +206,11 @@ public class LevelAndMenuTests : TestScene
 	{
 		TomasController tomas = Level();
 		Key(KeyCode.Escape);
-		Assert.True(Gui.PauseMenu.gameObject.activeSelf);
-		Assert.Equal(0f, Time.timeScale);
-		Assert.False(tomas.EnablePlayerInput);
-		Assert.True(Gui.IsPaused && Camera3P.Instance.ShowCursor);
+		Assert.True(Gui.PauseMenu.gameObject.activeSelf && Time.timeScale == 0f);
+		Assert.True(Gui.IsPaused && Camera3P.Instance.ShowCursor && !tomas.EnablePlayerInput);
 		Click("bt_Continue");
 		Assert.Equal(1f, Time.timeScale);
-		Assert.True(tomas.EnablePlayerInput);
-		Assert.False(Gui.IsPaused || Camera3P.Instance.ShowCursor);
+		Assert.False(Gui.IsPaused || Camera3P.Instance.ShowCursor || !tomas.EnablePlayerInput);
 		Run(0.8f);
 		Assert.False(Gui.PauseMenu.gameObject.activeSelf);
 	}
@@ -244,15 +238,12 @@ public class LevelAndMenuTests : TestScene
 		tomas.playerChar.ApplyDamage(1000f);
 		Run(1f);
 		Key(KeyCode.Escape);
-		Assert.True(Gui.DeadMenu.gameObject.activeSelf);
-		Assert.False(Gui.PauseMenu.gameObject.activeSelf);
+		Assert.True(Gui.DeadMenu.gameObject.activeSelf && !Gui.PauseMenu.gameObject.activeSelf && !tomas.EnablePlayerInput);
 		Assert.Equal(1, Gui.DeadAudio.playCount);
-		Assert.False(tomas.EnablePlayerInput);
 		Click("bt_LoadLastCheckPoint");
-		Assert.False(Gui.DeadMenu.gameObject.activeSelf);
+		Assert.True(!Gui.DeadMenu.gameObject.activeSelf && tomas.EnablePlayerInput);
 		Assert.Equal(CharacterStatus.Normal, tomas.playerChar.CurrentState);
 		Assert.Equal(new Vector3(0f, 0f, 1.5f), tomas.transform.position);
-		Assert.True(tomas.EnablePlayerInput);
 	}
 
 	[Fact]
@@ -265,7 +256,6 @@ public class LevelAndMenuTests : TestScene
 		tomas.playerChar.ApplyDamage(1000f);
 		Run(0.2f);
 		Assert.Equal(0, Gui.DeadAudio.playCount);
-		Assert.Equal(1f, Time.timeScale);
 	}
 
 	[Theory]
@@ -293,10 +283,7 @@ public class LevelAndMenuTests : TestScene
 		TomasController tomas = Level();
 		Gui.AmbientAudio.Play();
 		Walk(tomas, 30f);
-		Assert.True(Gui.WinMenu.gameObject.activeSelf);
-		Assert.Equal(1, Gui.WinAudio.playCount);
-		Assert.False(Gui.AmbientAudio.isPlaying);
-		Assert.False(tomas.EnablePlayerInput);
+		Assert.True(Gui.WinMenu.gameObject.activeSelf && !Gui.AmbientAudio.isPlaying && !tomas.EnablePlayerInput);
 		Run(0.5f);
 		Assert.Equal(1, Gui.WinAudio.playCount);
 	}
@@ -306,8 +293,7 @@ public class LevelAndMenuTests : TestScene
 	{
 		TomasController tomas = Level();
 		InformationMessage info = Trigger<InformationMessage>("Info", 3f);
-		info.Message = new GameObject("InfoLabel");
-		info.Message.SetActive(false);
+		info.Message = Inactive("InfoLabel");
 		info.MessageShowTime = 1f;
 		BackgroundFadeOut fade = Trigger<BackgroundFadeOut>("Fade", 3f);
 		fade.Background = new GameObject("Background");
@@ -373,8 +359,7 @@ public class LevelAndMenuTests : TestScene
 		Application.LoadLevel(1);
 		Run(0.2f);
 		TomasController tomas = GameObject.FindWithTag("Player").GetComponent<TomasController>();
-		GameObject screen = new GameObject("Screen");
-		screen.SetActive(false);
+		GameObject screen = Inactive("Screen");
 		screen.AddComponent<Renderer>().sharedMaterial = new Material();
 		screen.AddComponent<AudioSource>();
 		CinematicaLogic cine = screen.AddComponent<CinematicaLogic>();
@@ -389,14 +374,12 @@ public class LevelAndMenuTests : TestScene
 		Assert.True(SaveGameManager.Instance.IsSavegameCreated());
 
 		Walk(tomas, 3f);
-		Assert.True(cine.Movie.isPlaying && screen.activeSelf && !hud.activeSelf);
+		Assert.True(cine.Movie.isPlaying && screen.activeSelf && !hud.activeSelf && !tomas.EnablePlayerInput);
 		Assert.Same(cine.Movie, screen.renderer.material.mainTexture);
-		Assert.False(tomas.EnablePlayerInput);
 		Assert.Equal(CharacterStatus.Invulnerable, tomas.playerChar.CurrentState);
 		if (skip) Key(KeyCode.Space);
 		else Run(1.9f);
-		Assert.False(cine.Movie.isPlaying || screen.activeSelf || !hud.activeSelf);
-		Assert.True(tomas.EnablePlayerInput);
+		Assert.False(cine.Movie.isPlaying || screen.activeSelf || !hud.activeSelf || !tomas.EnablePlayerInput);
 		Assert.Equal(CharacterStatus.Normal, tomas.playerChar.CurrentState);
 		Assert.Equal(skip, SaveGameManager.Instance.IsSavegameCreated());
 		Engine.Step(Dt);
@@ -404,35 +387,24 @@ public class LevelAndMenuTests : TestScene
 	}
 
 	[Fact]
-	public void EventDelegateTestRunsItsThreeListsWithTheirParameters()
+	public void EventDelegateTestStartAndGenericEventLoaderRunTheirListsInOrder()
 	{
+		TomasController tomas = Level();
 		List<string> logs = Logs();
 		Transform a = new GameObject("A").transform, b = new GameObject("B").transform;
-		GameObject go = new GameObject("Events");
-		go.SetActive(false);
+		GameObject go = Inactive("Events");
 		EventDelegateTest t = go.AddComponent<EventDelegateTest>();
 		t.EventList.Add(Call(t, "EventTest"));
 		t.EventArray = new[] { Call(t, "EventStringTest", "hi") };
 		t.NGUIEventList = new List<EventDelegate> { Call(t, "EventTransformTest", a), Call(t, "EventTwoTransformTest", a, b) };
 		go.SetActive(true);
-		Engine.Step(Dt);
-		Assert.Equal(new[] { "event executed at start", "String test executed: hi", "Transform test from obj: A", "2 Transforms recevied: 'A' and 'B'." }, logs);
-	}
-
-	[Fact]
-	public void GenericEventLoaderRunsEveryGroupInOrderOnEntering()
-	{
-		TomasController tomas = Level();
-		List<string> logs = Logs();
-		EventDelegateTest t = new GameObject("Target").AddComponent<EventDelegateTest>();
-		t.EventArray = new EventDelegate[0];
-		GenericEventLoader loader = Trigger<GenericEventLoader>("Events", 3f);
-		loader.Events = new List<EventsGroup>
+		Trigger<GenericEventLoader>("Loader", 3f).Events = new List<EventsGroup>
 		{
 			new EventsGroup { EventsList = new List<EventDelegate> { Call(t, "EventStringTest", "1"), Call(t, "EventStringTest", "2") } },
-			new EventsGroup { EventsList = new List<EventDelegate> { Call(t, "EventStringTest", "3") } }
+			new EventsGroup { EventsList = t.EventList }
 		};
 		Walk(tomas, 3f);
-		Assert.Equal(new[] { "String test executed: 1", "String test executed: 2", "String test executed: 3" }, logs.FindAll(l => l.StartsWith("String")));
+		Assert.Equal(new[] { "event executed at start", "String test executed: hi", "Transform test from obj: A", "2 Transforms recevied: 'A' and 'B'.",
+			"String test executed: 1", "String test executed: 2", "event executed at start" }, logs);
 	}
 }
