@@ -214,4 +214,211 @@ public class CameraAndPuzzleTests : TestScene
 		Assert.True(cam.EnablePlayerInput);
 		Assert.True(cam.PreventCameraOcclusion);
 	}
+
+	[Theory]
+	[InlineData(-100f, 85f, false)]
+	[InlineData(100f, -45f, true)]
+	public void MouseAxesOrbitCameraWithinPitchLimits(float mouseYAxis, float pitch, bool cursor)
+	{
+		GameObject player;
+		Camera3P cam = BuildCamera(out player);
+		cam.ShowCursor = cursor;
+		Screen.showCursor = !cursor;
+		Input.SetAxis("Mouse X", 10f);
+		Input.SetAxis("Mouse Y", mouseYAxis);
+		Engine.Step(0.02f);
+		Assert.Equal(cursor, Screen.showCursor);
+		Screen.showCursor = true;
+		Assert.Equal(40f, cam.mouseX, 3);
+		Assert.Equal(pitch, cam.mouseY, 3);
+		Vector3 expected = cam.TargetLookAt.position + Quaternion.Euler(pitch, 40f, 0f) * new Vector3(0f, 0f, -3f);
+		Assert.True(Vector3.Distance(expected, cam.transform.position) < 0.001f, "camera at " + cam.transform.position);
+	}
+
+	[Theory]
+	[InlineData(true, false, 0.5f, "Untagged", false)]
+	[InlineData(true, true, 0.5f, "Untagged", true)]
+	[InlineData(false, false, 0.1f, "Untagged", false)]
+	[InlineData(false, false, 0.1f, "Wall", true)]
+	public void OcclusionCountsTriggersAndThinPropsOnlyAsConfigured(bool trigger, bool hitTrigger, float thickness, string tag, bool pulled)
+	{
+		GameObject player;
+		Camera3P cam = BuildCamera(out player);
+		cam.RaycastHitTrigger = hitTrigger;
+		Box("Blocker", new Vector3(0f, 1f, -0.95f), new Vector3(4f, 4f, thickness), trigger).tag = tag;
+		Engine.Run(3, 0.02f);
+		float z = cam.transform.position.z;
+		Assert.True(pulled ? z > -0.9f : Mathf.Abs(z + 3f) < 0.001f, "camera at z " + z);
+	}
+
+	[Fact]
+	public void CameraInsidePlayerHidesBodyUntilZoomedOut()
+	{
+		GameObject player;
+		Camera3P cam = BuildCamera(out player);
+		player.AddComponent<CharacterController>();
+		GameObject body = new GameObject("Body");
+		body.transform.parent = player.transform;
+		body.AddComponent<SkinnedMeshRenderer>();
+		cam.DistanceNearLimit = 0.1f;
+		cam.Distance = 0.2f;
+		cam.PreventCameraOcclusion = false;
+		Engine.Run(2, 0.02f);
+		Assert.False(body.activeSelf);
+		Input.SetAxis("Mouse ScrollWheel", -1f);
+		Engine.Run(2, 0.02f);
+		Assert.Equal(-3.6f, cam.transform.position.z, 3);
+		Assert.True(body.activeSelf);
+	}
+
+	[Theory]
+	[InlineData(HeadTargetType.CameraForward, 0f, 1f, 2f)]
+	[InlineData(HeadTargetType.HeadTarget, 3f, 2f, 1f)]
+	[InlineData(HeadTargetType.MouseTarget, 0f, 1f, 4f)]
+	public void HeadLookFadesInTowardEachTargetTypeAndOut(HeadTargetType mode, float x, float y, float z)
+	{
+		GameObject player;
+		Camera3P cam = BuildCamera(out player);
+		HeadLookController_IK head = player.AddComponent<HeadLookController_IK>();
+		cam.HeadTargetMode = mode;
+		cam.HeadTargetTransform = new GameObject("HeadTarget").transform;
+		cam.HeadTargetTransform.position = new Vector3(3f, 2f, 1f);
+		Box("Screen", new Vector3(0f, 1f, 5f), new Vector3(2f, 2f, 2f));
+		Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+		Engine.Run(100, 0.02f);
+		Assert.Equal(1f, head.effect);
+		Assert.True(Vector3.Distance(new Vector3(x, y, z), head.target) < 0.001f, "head target " + head.target);
+		cam.EnableHeadLook = false;
+		Engine.Run(100, 0.02f);
+		Assert.Equal(0f, head.effect);
+	}
+
+	private static iTweenGlobalPath PathOf(params Vector3[] points)
+	{
+		iTweenGlobalPath path = new GameObject("Path").AddComponent<iTweenGlobalPath>();
+		foreach (Vector3 p in points)
+		{
+			GameObject node = new GameObject("Node");
+			node.transform.position = p;
+			path.nodes.Add(node.transform);
+		}
+		return path;
+	}
+
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void CameraPathTriggerMovesCameraOrCustomTargetAlongPath(bool custom)
+	{
+		GameObject player;
+		Camera3P cam = BuildCamera(out player);
+		player.AddComponent<CharacterController>();
+		player.transform.position = new Vector3(0f, 0f, 10f);
+		CameraPathTrigger trig = Box("CamPath", Vector3.zero, new Vector3(2f, 2f, 2f), true).AddComponent<CameraPathTrigger>();
+		trig.Path = PathOf(new Vector3(10f, 5f, 0f), new Vector3(20f, 5f, 0f));
+		trig.AnimTime = 1f;
+		GameObject moved = custom ? new GameObject("Dolly") : cam.gameObject;
+		if (custom)
+			trig.CustomTarget = moved.transform;
+		Engine.Step(0.02f);
+		player.transform.position = Vector3.zero;
+		Engine.Run(60, 0.02f);
+		Assert.False(cam.EnableUpdate);
+		Assert.True(Vector3.Distance(new Vector3(20f, 5f, 0f), moved.transform.position) < 0.001f, "at " + moved.transform.position);
+		Assert.Equal(custom, Vector3.Distance(new Vector3(20f, 5f, 0f), cam.transform.position) > 1f);
+	}
+
+	[Theory]
+	[InlineData(PathControl.Resume, true)]
+	[InlineData(PathControl.Stop, false)]
+	[InlineData(PathControl.Delete, false)]
+	public void PathTriggerEnterActsOnPausedTween(PathControl action, bool moves)
+	{
+		GameObject player = Walker(new Vector3(0f, 0f, 10f));
+		PathTrigger pt = Box("PathTrigger", Vector3.zero, new Vector3(2f, 2f, 2f), true).AddComponent<PathTrigger>();
+		pt.Path = PathOf(new Vector3(0f, 0f, 30f), new Vector3(10f, 0f, 30f));
+		pt.RenderPathLine = true;
+		pt.UseLineNodes = true;
+		pt.PathLine = pt.gameObject.AddComponent<LineRenderer>();
+		pt.target = new GameObject("Platform");
+		pt.EnterAction = action;
+		pt.EnterEvents = new System.Collections.Generic.List<EventDelegate>();
+		pt.ExitEvents = new System.Collections.Generic.List<EventDelegate>();
+		iTween.MoveTo(pt.target, iTween.Hash("position", new Vector3(10f, 0f, 0f), "time", 2f, "easeType", iTween.EaseType.linear));
+		Engine.Run(5, 0.02f);
+		iTween.Pause(pt.target);
+		Assert.Equal(new Vector3(10f, 0f, 30f), pt.PathLine.positions[1]);
+		float x = pt.target.transform.position.x;
+		player.transform.position = Vector3.zero;
+		Engine.Run(10, 0.02f);
+		Assert.Equal(moves, pt.target.transform.position.x > x + 0.5f);
+		Assert.Equal(moves, pt.target.GetComponent<iTween>() != null);
+	}
+
+	[Theory]
+	[InlineData("Player", true)]
+	[InlineData("Enemy", false)]
+	public void OrientToTargetTurnsStatueTowardAllowedEntrant(string tag, bool turns)
+	{
+		GameObject walker = Walker(new Vector3(0f, 0f, 10f));
+		walker.tag = tag;
+		OrientToTarget orient = Box("OrientZone", Vector3.zero, new Vector3(2f, 2f, 2f), true).AddComponent<OrientToTarget>();
+		orient.BaseTarget = new GameObject("Statue").transform;
+		orient.BaseTarget.position = new Vector3(5f, 0f, 0f);
+		Engine.Step(0.02f);
+		walker.transform.position = Vector3.zero;
+		Engine.Run(70, 0.02f);
+		Vector3 facing = turns ? Vector3.left : Vector3.forward;
+		Assert.True(Vector3.Distance(facing, orient.BaseTarget.forward) < 0.01f, "facing " + orient.BaseTarget.forward);
+	}
+
+	[Fact]
+	public void SmoothFollowersReachTargetAndControllerStopsWhenDisabled()
+	{
+		GameObject target = new GameObject("Target");
+		target.transform.position = new Vector3(5f, 2f, 0f);
+		target.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+		SmoothFollow3P follow = new GameObject("Follow").AddComponent<SmoothFollow3P>();
+		follow.target = target.transform;
+		SmoothFollowAnim3P anim = new GameObject("FollowAnim").AddComponent<SmoothFollowAnim3P>();
+		anim.cameraForward = target.transform;
+		anim.animatorTarget = target.AddComponent<Animator>();
+		anim.offset = new Vector3(0f, 1f, 0f);
+		GameObject ctrlGo = new GameObject("FollowCtrl");
+		ctrlGo.AddComponent<CharacterController>();
+		SmoothFollowController ctrl = ctrlGo.AddComponent<SmoothFollowController>();
+		ctrl.target = target.transform;
+		// The controller skips steps under 0.015, so it settles a little short of the target.
+		Engine.Run(100, 0.02f);
+		Assert.True(Vector3.Distance(target.transform.position, follow.transform.position) < 0.01f);
+		Assert.True(Vector3.Distance(new Vector3(5f, 3f, 0f), anim.transform.position) < 0.01f);
+		Assert.True(Vector3.Distance(target.transform.position, ctrlGo.transform.position) < 0.15f, "ctrl at " + ctrlGo.transform.position);
+		Assert.True(Vector3.Distance(Vector3.right, follow.transform.forward) < 0.01f);
+		Assert.True(Vector3.Distance(Vector3.right, anim.transform.forward) < 0.01f);
+		ctrl.DisableComponent();
+		target.transform.position = new Vector3(-5f, 2f, 0f);
+		Engine.Run(50, 0.02f);
+		Assert.True(ctrlGo.transform.position.x > 4.9f);
+		ctrl.EnableComponent();
+		Engine.Run(100, 0.02f);
+		Assert.True(Vector3.Distance(target.transform.position, ctrlGo.transform.position) < 0.15f);
+	}
+
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void LayerCullDistancesGoToOwnCameraOrMain(bool own)
+	{
+		Camera main = new GameObject("Main Camera").AddComponent<Camera>();
+		main.gameObject.tag = "MainCamera";
+		Camera other = new GameObject("Other").AddComponent<Camera>();
+		CameraLayerCullDistances cull = other.gameObject.AddComponent<CameraLayerCullDistances>();
+		cull.ApplyToCameraInTransform = own;
+		cull.LayerDistances[8] = 50f;
+		Engine.Step(0.02f);
+		Assert.Equal(own ? 50f : 0f, other.layerCullDistances[8]);
+		Assert.Equal(own ? 0f : 50f, main.layerCullDistances[8]);
+		Assert.Equal(own, other.layerCullSpherical);
+		Assert.Equal(!own, main.layerCullSpherical);
+	}
 }
