@@ -287,6 +287,12 @@ public class EnemyAITests : TestScene
 		anim.runtimeAnimatorController = Controller();
 		anim.SetFloat("F", 8f);
 		anim.SetInteger("I", 8);
+		anim.SetBool("B", true);
+		MecanimParameterCheck b = ai.gameObject.AddComponent<MecanimParameterCheck>();
+		b.Animator = anim;
+		b.VariableName = "B";
+		b.Method = method;
+		b.Parameter = new MecanimParameter { ParameterType = ParameterType.Bool, BoolValue = true };
 		MecanimParameterCheck f = ai.gameObject.AddComponent<MecanimParameterCheck>();
 		f.Animator = anim;
 		f.VariableName = "F";
@@ -301,6 +307,7 @@ public class EnemyAITests : TestScene
 		Assert.Equal(expected, dist.CheckCondition());
 		Assert.Equal(expected, f.CheckCondition());
 		Assert.Equal(expected, i.CheckCondition());
+		Assert.True(b.CheckCondition());
 	}
 
 	[Fact]
@@ -328,5 +335,134 @@ public class EnemyAITests : TestScene
 			Assert.False(attack.executed);
 			Assert.True(attack.eventsReseted);
 		}
+	}
+
+	[Theory]
+	[InlineData(ValueRangeCompareMethod.ValueInsideRange, 30f, true)]
+	[InlineData(ValueRangeCompareMethod.ValueOutsideRange, 30f, false)]
+	[InlineData(ValueRangeCompareMethod.ValueOutsideRange, 90f, true)]
+	public void TargetAngleAndSentryPostFollowTheTransforms(ValueRangeCompareMethod method, float turn, bool expected)
+	{
+		CharacterAI ai = Body<CharacterAI>("Enemy", 0f, 0f);
+		TargetAngle angle = ai.gameObject.AddComponent<TargetAngle>();
+		angle.AngleRanges = new ValueRange[] { new ValueRange { CompareMethod = method, MinValue = 0f, MaxValue = 45f } };
+		angle.Target = Body<CharacterAI>("Target", 2f, 0f).transform;
+		angle.UpdateTransform(ai.transform);
+		SentryPostPresent post = ai.gameObject.AddComponent<SentryPostPresent>();
+		post.Character = ai;
+		Engine.Step();
+		Assert.False(post.CheckCondition());
+		ai.SentryPost = angle.Target;
+		Assert.True(post.CheckCondition());
+		ai.transform.rotation = Quaternion.Euler(0f, turn, 0f);
+		Assert.Equal(expected, angle.CheckCondition());
+		angle.UpdateTransform(null);
+		Assert.False(angle.CheckCondition());
+	}
+
+	[Theory]
+	[InlineData(CompareMethod.Greater, true)]
+	[InlineData(CompareMethod.Less, false)]
+	[InlineData(CompareMethod.Equal, false)]
+	public void AnimatorStateProgressComparesNormalizedTime(CompareMethod method, bool expected)
+	{
+		CharacterLogicGeneral logic = Enemy(Act("Attack", ForceMode.Play));
+		AnimatorStateProgress prog = logic.gameObject.AddComponent<AnimatorStateProgress>();
+		prog.Animator = logic.Animator;
+		prog.StateName = "Attack";
+		prog.AnimProgress = 0.45f;
+		prog.Method = method;
+		Engine.Step(0.1f);
+		Engine.Run(5, 0.1f);
+		Assert.Equal(expected, prog.CheckCondition());
+		logic.Animator.Play(Animator.StringToHash("Base Layer.Idle"), 0, 0.9f);
+		Assert.False(prog.CheckCondition());
+	}
+
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void GroupsRunWhenTheirConditionsPassOrAnExclusiveOnePasses(bool exclusive)
+	{
+		CharacterAction first = Act("Idle", ForceMode.None);
+		first.IsMecanimAction = false;
+		CharacterLogicGeneral logic = Enemy(first);
+		TargetPresent fails = logic.gameObject.AddComponent<TargetPresent>();
+		fails.Character = logic.Character;
+		TargetPresent passes = logic.gameObject.AddComponent<TargetPresent>();
+		passes.Character = logic.Character;
+		passes.InvertResult = true;
+		passes.IsExclusive = exclusive;
+		logic.ActionGroups[0].GroupConditions = new ICondition[] { fails, passes };
+		CharacterAction second = Act("Idle", ForceMode.None);
+		second.IsMecanimAction = false;
+		logic.ActionGroups = new ActionGroup[] { logic.ActionGroups[0], new ActionGroup { Actions = new CharacterAction[] { second }, GroupConditions = new ICondition[0] } };
+		Engine.Step();
+		Engine.Step();
+		Assert.Equal(exclusive, first.executed);
+		Assert.True(second.executed);
+		Assert.Same(second, logic.CurrentAction);
+	}
+
+	[Fact]
+	public void DebugStatesLogsActionBlendingIn()
+	{
+		CharacterAction attack = Act("Attack", ForceMode.CrossFade);
+		CharacterLogicGeneral logic = Enemy(attack);
+		List<string> logs = new List<string>();
+		Application.logMessageReceived += (text, trace, type) => logs.Add(text);
+		Engine.Step(0.05f);
+		logic.DebugStates(attack);
+		Assert.True(attack.IsInTransitionIn());
+		Assert.Contains(logs, l => l.StartsWith("InTransition: Attack"));
+	}
+
+	[Fact]
+	public void TimeConditionPassesAfterWaitAndRestarts()
+	{
+		TimeCondition timer = new GameObject("Timer").AddComponent<TimeCondition>();
+		timer.WaitTime = 0.25f;
+		timer.WaitToRestart = 0.25f;
+		Engine.Run(2, 0.1f);
+		Assert.False(timer.CheckCondition());
+		Engine.Run(2, 0.1f);
+		Assert.True(timer.CheckCondition());
+		Engine.Run(3, 0.1f);
+		Assert.False(timer.CheckCondition());
+	}
+
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void MecanimTriggerResetsEventsAfterBlendOutOrRestartsWhileStaying(bool stay)
+	{
+		new GameObject("Managers").AddComponent<PlayerManager>();
+		MecanimTrigger trig = Zone<MecanimTrigger>();
+		trig.TryExecuteWhileStay = stay;
+		trig.Action = Act("Attack", ForceMode.Play, BoolVar("Hit", true));
+		Counter counter = trig.gameObject.AddComponent<Counter>();
+		trig.Action.ActionEvents.Add(new ActionEvent { Event = new EventDelegate(counter, "Hit"), ResetConditions = new ICondition[0], ExecTimeRange = new EventTimeRange { ExecuteMode = ExecutionMode.AtTime, ExactValue = 0f } });
+		GameObject p = Walker(10f);
+		Animator anim = p.GetComponent<Animator>();
+		anim.runtimeAnimatorController.states[1].transitions.Add(new AnimatorTransition("Base Layer.Idle") { exitTime = 0.5f, duration = 0.5f });
+		AnimatorStateProgress prog = trig.gameObject.AddComponent<AnimatorStateProgress>();
+		prog.Animator = anim;
+		prog.StateName = "Attack";
+		prog.AnimProgress = 0.55f;
+		trig.Action.FinishConditions = new ICondition[] { prog };
+		Engine.Step(0.1f);
+		p.transform.position = Vector3.zero;
+		Engine.Run(7, 0.1f);
+		Assert.False(trig.Action.Running);
+		Assert.False(trig.Action.eventsReseted);
+		Engine.Run(3, 0.1f);
+		Assert.Equal(stay ? 2 : 1, counter.Hits);
+		Assert.Equal(stay, trig.Action.Running);
+		Assert.Equal(!stay, trig.Action.eventsReseted);
+		p.transform.position = new Vector3(10f, 0f, 0f);
+		Engine.Run(4, 0.1f);
+		Assert.False(trig.Action.Running);
+		Assert.False(anim.GetBool("Hit"));
+		Assert.True(trig.Action.eventsReseted);
 	}
 }
