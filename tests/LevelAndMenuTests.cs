@@ -4,22 +4,6 @@ using Xunit;
 
 public class LevelAndMenuTests : TestScene
 {
-	private const float Dt = 0.02f;
-
-	private static void Run(float seconds)
-	{
-		for (float t = 0f; t < seconds; t += Dt) Engine.Step(Dt);
-	}
-
-	private static TomasController Level()
-	{
-		Application.productName = Scenes.Product;
-		Application.companyName = Scenes.Company;
-		Scenes.Level();
-		Run(0.2f);
-		return GameObject.FindWithTag("Player").GetComponent<TomasController>();
-	}
-
 	private static T Trigger<T>(string name, float z) where T : Component
 	{
 		GameObject go = new GameObject(name);

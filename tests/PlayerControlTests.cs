@@ -4,23 +4,6 @@ using Xunit;
 
 public class PlayerControlTests : TestScene
 {
-	private const float Dt = 0.02f;
-
-	private static void Run(float seconds)
-	{
-		for (float t = 0f; t < seconds; t += Dt) Engine.Step(Dt);
-	}
-
-	/// <summary>The example level as its start builds it; returns the player.</summary>
-	private static TomasController Level()
-	{
-		Application.productName = Scenes.Product;
-		Application.companyName = Scenes.Company;
-		Scenes.Level();
-		Run(0.2f);
-		return GameObject.FindWithTag("Player").GetComponent<TomasController>();
-	}
-
 	[Fact]
 	public void TomasWalksForwardFromTheAxesAndRegistersAsPlayer()
 	{

@@ -6,8 +6,6 @@ using Xunit;
 
 public class SaveGameTests : TestScene
 {
-	private const float Dt = 0.02f;
-
 	private static FileSettings Section(FileSettings settings, string name, params string[] keyValues)
 	{
 		NameValueCollection nvc = new NameValueCollection();

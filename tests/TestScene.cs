@@ -20,6 +20,23 @@ public abstract class TestScene : IDisposable
 		Environment.SetEnvironmentVariable("XDG_DATA_HOME", DataHome);
 	}
 
+	protected const float Dt = 0.02f;
+
+	protected static void Run(float seconds)
+	{
+		for (float t = 0f; t < seconds; t += Dt) Engine.Step(Dt);
+	}
+
+	/// <summary>The example level as its start builds it; returns the player.</summary>
+	protected static TomasController Level()
+	{
+		Application.productName = Scenes.Product;
+		Application.companyName = Scenes.Company;
+		Scenes.Level();
+		Run(0.2f);
+		return GameObject.FindWithTag("Player").GetComponent<TomasController>();
+	}
+
 	/// <summary>
 	/// The manager object as the start menu scene holds it: environment, factory and savegame manager.
 	/// </summary>
