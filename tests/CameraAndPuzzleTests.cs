@@ -3,16 +3,6 @@ using Xunit;
 
 public class CameraAndPuzzleTests : TestScene
 {
-	private static GameObject Box(string name, Vector3 pos, Vector3 size, bool trigger = false)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.position = pos;
-		BoxCollider box = go.AddComponent<BoxCollider>();
-		box.size = size;
-		box.isTrigger = trigger;
-		return go;
-	}
-
 	/// <summary>
 	/// Player tagged Player with its targetLookAt child at height 1, a PlayerManager pointing at it,
 	/// and a main camera with Camera3P, three units behind at level pitch.

@@ -3,16 +3,6 @@ using Xunit;
 
 public class PuzzleAndBehaviourTests : TestScene
 {
-	private static GameObject Box(string name, Vector3 pos, Vector3 size, bool trigger = false)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.position = pos;
-		BoxCollider box = go.AddComponent<BoxCollider>();
-		box.size = size;
-		box.isTrigger = trigger;
-		return go;
-	}
-
 	private GameObject Player(Vector3 pos)
 	{
 		GameObject p = new GameObject("Player");

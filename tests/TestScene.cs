@@ -27,6 +27,16 @@ public abstract class TestScene : IDisposable
 		for (float t = 0f; t < seconds; t += Dt) Engine.Step(Dt);
 	}
 
+	protected static GameObject Box(string name, Vector3 pos, Vector3 size, bool trigger = false)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.position = pos;
+		BoxCollider box = go.AddComponent<BoxCollider>();
+		box.size = size;
+		box.isTrigger = trigger;
+		return go;
+	}
+
 	/// <summary>The example level as its start builds it; returns the player.</summary>
 	protected static TomasController Level()
 	{
