@@ -22,6 +22,7 @@ public class GUIManagerGeneral : IGUIManager
     private	PlayerCharacter		playerChar;
     private IPlayerController   playerCtrl;
     private	Camera3P			camer3P;
+    private	WinTrigger			winTrigger;
 
     public	TweenScale			PauseMenu;
     public	TweenScale			DeadMenu;
@@ -124,8 +125,9 @@ public class GUIManagerGeneral : IGUIManager
 
         }
 
-        // handle win menu
-        WinTrigger winTrigger = FindObjectOfType<WinTrigger>();
+        // handle win menu; the trigger is searched for until found, as a level loaded later may bring it
+        if (!winTrigger)
+            winTrigger = FindObjectOfType<WinTrigger>();
         if (winTrigger && winTrigger.Activated && WinMenu && !WinMenu.gameObject.activeSelf)
         {
             ShowMenu(WinMenu);

@@ -17,32 +17,13 @@ public class EventDelegate
 	/// <summary>Arguments of the method, in order; none calls the parameterless method.</summary>
 	public Parameter[] parameters;
 
-	/// <summary>One argument: value when set, else the named field or property of obj, else obj.</summary>
+	/// <summary>One argument of the method.</summary>
 	[Serializable]
 	public class Parameter
 	{
-		public UnityEngine.Object obj;
-		public string field;
-		object given;
+		public object value;
 
-		public Parameter() { }
-		public Parameter(UnityEngine.Object obj, string field) { this.obj = obj; this.field = field; }
-		public Parameter(object value) { given = value; }
-
-		public object value
-		{
-			get
-			{
-				if (given != null || !obj) return given;
-				if (string.IsNullOrEmpty(this.field)) return obj;
-				const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-				FieldInfo f = obj.GetType().GetField(this.field, flags);
-				if (f != null) return f.GetValue(obj);
-				PropertyInfo p = obj.GetType().GetProperty(this.field, flags);
-				return p != null ? p.GetValue(obj) : null;
-			}
-			set { given = value; }
-		}
+		public Parameter(object value) { this.value = value; }
 	}
 
 	public EventDelegate() { }

@@ -306,7 +306,7 @@ public class LevelAndMenuTests : TestScene
 	private static EventDelegate Call(MonoBehaviour target, string method, params object[] args)
 	{
 		EventDelegate d = new EventDelegate(target, method);
-		d.parameters = System.Array.ConvertAll(args, a => a is Object ? new EventDelegate.Parameter((Object)a, null) : new EventDelegate.Parameter(a));
+		d.parameters = System.Array.ConvertAll(args, a => new EventDelegate.Parameter(a));
 		return d;
 	}
 
