@@ -52,15 +52,6 @@ public class CameraAndPuzzleTests : TestScene
 		Assert.False(Physics.Linecast(cam.TargetLookAt.position, cam.transform.position, out hit));
 	}
 
-	private static GameObject Walker(Vector3 pos)
-	{
-		GameObject p = new GameObject("Player");
-		p.tag = "Player";
-		p.transform.position = pos;
-		p.AddComponent<CharacterController>();
-		return p;
-	}
-
 	[Fact]
 	public void CameraControlTriggerDisablesCameraThenRestoresAfterWait()
 	{

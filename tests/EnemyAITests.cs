@@ -409,8 +409,7 @@ public class EnemyAITests : TestScene
 	{
 		CharacterAction attack = Act("Attack", ForceMode.CrossFade);
 		CharacterLogicGeneral logic = Enemy(attack);
-		List<string> logs = new List<string>();
-		Application.logMessageReceived += (text, trace, type) => logs.Add(text);
+		List<string> logs = CaptureLog();
 		Engine.Step(0.05f);
 		logic.DebugStates(attack);
 		Assert.True(attack.IsInTransitionIn());

@@ -6,12 +6,7 @@ public class LevelAndMenuTests : TestScene
 {
 	private static T Trigger<T>(string name, float z) where T : Component
 	{
-		GameObject go = new GameObject(name);
-		go.transform.position = new Vector3(0f, 0f, z);
-		BoxCollider b = go.AddComponent<BoxCollider>();
-		b.size = new Vector3(12f, 4f, 1f);
-		b.isTrigger = true;
-		return go.AddComponent<T>();
+		return Box(name, new Vector3(0f, 0f, z), new Vector3(12f, 4f, 1f), true).AddComponent<T>();
 	}
 
 	private static void Walk(Component player, float z)
@@ -25,12 +20,6 @@ public class LevelAndMenuTests : TestScene
 		Input.SetKey(key, true);
 		Engine.Step(Dt);
 		Input.SetKey(key, false);
-	}
-
-	private static void Click(string button)
-	{
-		GameObject.Find(button).SendMessage("OnClick");
-		Engine.Step(Dt);
 	}
 
 	private static GUIManagerGeneral Gui { get { return (GUIManagerGeneral)Singleton<IManagerFactory>.Instance.GuiManager; } }
@@ -247,9 +236,7 @@ public class LevelAndMenuTests : TestScene
 	[InlineData("bt_Salir", false, 0)]
 	public void MenuButtonsLoadTheirLevel(string button, bool die, int level)
 	{
-		Application.RegisterScene("StartMenu", Scenes.StartMenu);
-		Application.RegisterScene("Level", Scenes.Level);
-		Application.RegisterScene("Level2", Scenes.Level);
+		RegisterScenes();
 		TomasController tomas = Level();
 		GameObject.Find("CheckPoint1").GetComponent<PlayerCheckpoint>().CurrentLevelIndex = 2;
 		if (die) tomas.playerChar.ApplyDamage(1000f);
@@ -296,13 +283,6 @@ public class LevelAndMenuTests : TestScene
 		Assert.Equal(1f, shared.GetColor("_Color").a);
 	}
 
-	private static List<string> Logs()
-	{
-		List<string> logs = new List<string>();
-		Application.logMessageReceived += (text, trace, type) => logs.Add(text);
-		return logs;
-	}
-
 	private static EventDelegate Call(MonoBehaviour target, string method, params object[] args)
 	{
 		EventDelegate d = new EventDelegate(target, method);
@@ -314,7 +294,7 @@ public class LevelAndMenuTests : TestScene
 	public void InteractiveMessageShowsItsPromptAndRunsItsEventsOnItsKey()
 	{
 		TomasController tomas = Level();
-		List<string> logs = Logs();
+		List<string> logs = CaptureLog();
 		GameObject prompt = new GameObject("Prompt");
 		prompt.AddComponent<UILabel>();
 		InteractiveMessage msg = Trigger<InteractiveMessage>("Lever", 3f);
@@ -337,9 +317,7 @@ public class LevelAndMenuTests : TestScene
 	[InlineData(false, "FirstLevel", 0)]
 	public void CinematicTriggerPlaysTheCinematicUntilSkippedOrOverThenLoads(bool skip, string then, int level)
 	{
-		Application.RegisterScene("StartMenu", Scenes.StartMenu);
-		Application.RegisterScene("Level", Scenes.Level);
-		Application.RegisterScene("Level2", Scenes.Level);
+		RegisterScenes();
 		Application.LoadLevel(1);
 		Run(0.2f);
 		TomasController tomas = GameObject.FindWithTag("Player").GetComponent<TomasController>();
@@ -374,7 +352,7 @@ public class LevelAndMenuTests : TestScene
 	public void EventDelegateTestStartAndGenericEventLoaderRunTheirListsInOrder()
 	{
 		TomasController tomas = Level();
-		List<string> logs = Logs();
+		List<string> logs = CaptureLog();
 		Transform a = new GameObject("A").transform, b = new GameObject("B").transform;
 		GameObject go = Inactive("Events");
 		EventDelegateTest t = go.AddComponent<EventDelegateTest>();

@@ -5,10 +5,7 @@ public class PuzzleAndBehaviourTests : TestScene
 {
 	private GameObject Player(Vector3 pos)
 	{
-		GameObject p = new GameObject("Player");
-		p.tag = "Player";
-		p.transform.position = pos;
-		p.AddComponent<CharacterController>();
+		GameObject p = Walker(pos);
 		GameObject mgr = new GameObject("Managers");
 		mgr.AddComponent<PlayerManager>().Player = p.transform;
 		GUIManagerGeneral gui = mgr.AddComponent<GUIManagerGeneral>();

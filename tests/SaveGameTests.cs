@@ -14,31 +14,9 @@ public class SaveGameTests : TestScene
 		return settings;
 	}
 
-	private static void LoadScene(int index)
-	{
-		Application.RegisterScene("StartMenu", Scenes.StartMenu);
-		Application.RegisterScene("Level", Scenes.Level);
-		Application.LoadLevel(index);
-		Engine.Step(Dt);
-	}
-
-	private static void Click(string name)
-	{
-		foreach (UIButton b in Object.FindObjectsOfType<UIButton>())
-			if (b.name == name) b.gameObject.SendMessage("OnClick");
-		Engine.Step(Dt);
-	}
-
 	private static T Find<T>(string name) where T : Component
 	{
 		return GameObject.Find(name).GetComponent<T>();
-	}
-
-	private List<string> CaptureLog()
-	{
-		List<string> log = new List<string>();
-		Application.logMessageReceived += (text, stack, type) => log.Add(text);
-		return log;
 	}
 
 	[Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -35,6 +36,44 @@ public abstract class TestScene : IDisposable
 		box.size = size;
 		box.isTrigger = trigger;
 		return go;
+	}
+
+	/// <summary>A player tagged Player with a CharacterController, to walk into triggers.</summary>
+	protected static GameObject Walker(Vector3 pos)
+	{
+		GameObject p = new GameObject("Player");
+		p.tag = "Player";
+		p.transform.position = pos;
+		p.AddComponent<CharacterController>();
+		return p;
+	}
+
+	/// <summary>The example's start menu and level scenes, with the level again as level 2.</summary>
+	protected static void RegisterScenes()
+	{
+		Application.RegisterScene("StartMenu", Scenes.StartMenu);
+		Application.RegisterScene("Level", Scenes.Level);
+		Application.RegisterScene("Level2", Scenes.Level);
+	}
+
+	protected static void LoadScene(int index)
+	{
+		RegisterScenes();
+		Application.LoadLevel(index);
+		Engine.Step(Dt);
+	}
+
+	protected static void Click(string button)
+	{
+		GameObject.Find(button).SendMessage("OnClick");
+		Engine.Step(Dt);
+	}
+
+	protected static List<string> CaptureLog()
+	{
+		List<string> log = new List<string>();
+		Application.logMessageReceived += (text, stack, type) => log.Add(text);
+		return log;
 	}
 
 	/// <summary>The example level as its start builds it; returns the player.</summary>
