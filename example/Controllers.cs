@@ -61,13 +61,17 @@ public static class Controllers
 		return c;
 	}
 
-	/// <summary>A door, closed until Abrir.</summary>
+	/// <summary>A door, closed until Abrir, then opening for two seconds and standing open.</summary>
 	public static RuntimeAnimatorController Door()
 	{
 		RuntimeAnimatorController c = new RuntimeAnimatorController();
 		AnimatorState closed = c.AddState("Base Layer.Cerrada", 0);
+		AnimatorState opening = c.AddState("Base Layer.Abrir", 0);
+		opening.length = 2f;
+		opening.loop = false;
 		AnimatorState open = c.AddState("Base Layer.Abierta", 0);
-		Go(closed, open, 0f, If("Abrir"));
+		Go(closed, opening, 0f, If("Abrir"));
+		Go(opening, open, 1f);
 		return c;
 	}
 

@@ -1,7 +1,8 @@
 /*
  * The start of the game outside the engine: does the engine's part only. It registers the two
  * scenes built in Scenes.cs, loads scene 0 and runs frames from host actions, one per line, read
- * from the file given as first argument or from stdin, printing one status line after each.
+ * from the file given as first argument or from stdin, printing one status line after each:
+ * the player, a totem that follows, a used switch and its door, the time scale and the menus.
  * The savegame folder is the local application data folder: set XDG_DATA_HOME to choose it.
  */
 using System;
@@ -57,12 +58,25 @@ public static class Program
 		Console.WriteLine("no shown button for " + name);
 	}
 
+	/// <summary>The short name of the state an animator's base layer is in.</summary>
+	private static string State(Animator a)
+	{
+		AnimatorStateInfo info = a.GetCurrentAnimatorStateInfo(0);
+		AnimatorState s = a.runtimeAnimatorController.states.Find(st => info.IsName(st.name));
+		return s == null ? "?" : s.name.Substring(s.name.LastIndexOf('.') + 1);
+	}
+
 	private static void Status(string action)
 	{
 		string s = "[" + action + "] level " + Application.loadedLevel + " " + Application.loadedLevelName;
 		GameObject p = GameObject.FindWithTag("Player");
 		PlayerCharacter pc = p != null ? p.GetComponent<PlayerCharacter>() : null;
 		if (pc != null) s += " | player " + p.transform.position + " hp " + pc.CurrentHitPoints + " " + pc.CurrentState;
+		foreach (TotemActivator t in UnityEngine.Object.FindObjectsOfType<TotemActivator>())
+			if (t.IsActive()) s += " | " + t.name + " following";
+		foreach (DoorSwitchLogic d in UnityEngine.Object.FindObjectsOfType<DoorSwitchLogic>())
+			if (d.IsActive) s += " | " + d.name + " " + State(d.SwitchAnim) + ", " + d.DoorAnimator.name + " " + State(d.DoorAnimator)
+				+ (d.DoorAnimator.GetComponent<DoorLogic>().DoorAudio.isPlaying ? " (sound)" : "");
 		s += " | timeScale " + Time.timeScale + " | menus:";
 		foreach (TweenScale t in UnityEngine.Object.FindObjectsOfType<TweenScale>()) s += " " + t.name;
 		Console.WriteLine(s);

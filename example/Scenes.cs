@@ -120,7 +120,8 @@ public static class Scenes
 		bar.HitPoints = Add<UILabel>(Make("HitPoints", 0f, 0f, 0f, hud));
 		bar.LbScore = Add<UILabel>(Make("Score", 0f, 0f, 0f, hud));
 
-		// The level along +Z: floor, checkpoints, door, damage, death, and the win beyond.
+		// The level along +Z: floor, checkpoints, a totem, the door and its switch, damage, death, and
+		// the win beyond.
 		Box(Make("Floor", 0f, -1f, 20f), 12f, 1f, 60f, false);
 		PlayerCheckpoint cp1 = Checkpoint("CheckPoint1", 0f, 0);
 		PlayerCheckpoint cp2 = Checkpoint("CheckPoint2", 6f, 1);
@@ -134,14 +135,18 @@ public static class Scenes
 		doorLogic.DoorAnimator = Add<Animator>(door);
 		doorLogic.DoorAnimator.runtimeAnimatorController = Controllers.Door();
 		doorLogic.DoorAudio = Add<AudioSource>(door);
-		GameObject sw = Make("DoorSwitch", 4f, 0f, 9f);
-		Box(sw, 1f, 2f, 1f, true);
+		doorLogic.DoorAudio.clip = new AudioClip { name = "DoorSound", length = 3f };
+		SmoothFollowController follow = Totem(2f, 4f);
+		GameObject sw = Make("DoorSwitch", 2f, 0f, 9f);
+		Box(sw, 4f, 2f, 3f, true);
 		DoorSwitchLogic swLogic = Add<DoorSwitchLogic>(sw);
 		swLogic.DoorAnimator = doorLogic.DoorAnimator;
 		swLogic.SwitchAnim = Add<Animator>(sw);
 		swLogic.SwitchAnim.runtimeAnimatorController = Controllers.Switch();
 		swLogic.Message = Add<InteractiveMessage>(sw);
 		swLogic.Message.Events.Add(new EventDelegate(swLogic, "OpenDoor"));
+		swLogic.TotemFollowControl = follow;
+		swLogic.CustomTarget = Make("TotemSocket", 1f, 0f, 0f, sw).transform;
 		DoorSwitchRestore swRestore = Add<DoorSwitchRestore>(sw);
 		swRestore.SwitchAnim = swLogic.SwitchAnim;
 		swRestore.Logic = swLogic;
@@ -190,6 +195,29 @@ public static class Scenes
 		Add<Camera>(cam);
 		Add<Camera3P>(cam);
 		ActivateAll();
+	}
+
+	/// <summary>
+	/// A totem resting beside the path, which the player activates at its message trigger to
+	/// follow them; its follow controller stays off until then.
+	/// </summary>
+	private static SmoothFollowController Totem(float x, float z)
+	{
+		GameObject go = Make("Totem", x, 0f, z);
+		TotemActivator totem = Add<TotemActivator>(go);
+		totem.Controller = Add<CharacterController>(go);
+		totem.Controller.radius = 0.4f;
+		totem.Controller.height = 1f;
+		totem.Controller.center = new Vector3(0f, 0.5f, 0f);
+		totem.Controller.enabled = false;
+		totem.TotemTarget = Make("TotemTarget", 0f, 0f, 0f, go).transform;
+		totem.FollowControl = Add<SmoothFollowController>(go);
+		totem.FollowControl.target = totem.TotemTarget;
+		totem.FollowControl.enabled = false;
+		GameObject message = Make("TotemMessage", 0f, 0f, 0f, go);
+		totem.MessageTrigger = Box(message, 5f, 2f, 2f, true);
+		Add<InteractiveMessage>(message).Events.Add(new EventDelegate(totem, "ActivateTotemFollow"));
+		return totem.FollowControl;
 	}
 
 	private static PlayerCheckpoint Checkpoint(string name, float z, int id)

@@ -111,11 +111,13 @@ namespace UnityEngine
 	public struct AnimatorStateInfo
 	{
 		public int nameHash;
+		public int shortNameHash;
 		public float normalizedTime;
 		public float length;
 		public bool loop;
 
-		public bool IsName(string name) { return Animator.StringToHash(name) == nameHash; }
+		/// <summary>True for the state's full name ("Base Layer.Abrir") or its short name ("Abrir").</summary>
+		public bool IsName(string name) { int hash = Animator.StringToHash(name); return hash == nameHash || hash == shortNameHash; }
 	}
 
 	public struct AnimatorTransitionInfo
@@ -280,7 +282,7 @@ namespace UnityEngine
 		private static AnimatorStateInfo Info(AnimatorState s, float time)
 		{
 			if (s == null) return new AnimatorStateInfo();
-			return new AnimatorStateInfo { nameHash = StringToHash(s.name), normalizedTime = time / s.length, length = s.length, loop = s.loop };
+			return new AnimatorStateInfo { nameHash = StringToHash(s.name), shortNameHash = StringToHash(s.name.Substring(s.name.LastIndexOf('.') + 1)), normalizedTime = time / s.length, length = s.length, loop = s.loop };
 		}
 
 		private void Begin(Layer l, AnimatorState to, float duration)

@@ -658,7 +658,7 @@ namespace UnityEngine
 		private static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 
 		/// <summary>
-		/// Runs one frame of dt unscaled seconds: pending level loads, Start, FixedUpdate and
+		/// Runs one frame of dt unscaled seconds: pending level loads, FixedUpdate and
 		/// physics, Update, Invoke and coroutines, built-in components, LateUpdate, OnGUI, end of
 		/// frame coroutines and the destroys that are due.
 		/// </summary>
@@ -670,28 +670,22 @@ namespace UnityEngine
 			Time.time += Time.deltaTime;
 			Time.realtimeSinceStartup += dt;
 
-			foreach (Behaviour b in Live<Behaviour>(true))
-				if (!b.started && b.awoken)
-				{
-					b.started = true;
-					Call(b, "Start", null, false);
-				}
 			if (Time.deltaTime > 0f)
 			{
-				foreach (Behaviour b in Live<Behaviour>(true)) Call(b, "FixedUpdate", null, false);
+				Phase("FixedUpdate");
 				Resume(c => c.waitFor is WaitForFixedUpdate);
 				Physics.Simulate(Time.deltaTime);
 			}
-			foreach (Behaviour b in Live<Behaviour>(true)) Call(b, "Update", null, false);
+			Phase("Update");
 			foreach (MonoBehaviour m in Live<MonoBehaviour>(false)) m.RunInvocations();
 			Resume(c => c.waitFor == null ? Time.frameCount >= c.resumeFrame
 				: c.waitFor is WaitForSeconds ? Time.time >= c.resumeTime
 				: c.waitFor is Coroutine ? ((Coroutine)c.waitFor).done
 				: c.waitFor is AsyncOperation && ((AsyncOperation)c.waitFor).isDone);
 			foreach (Component c in Live<Component>(true)) c.EngineUpdate();
-			foreach (Behaviour b in Live<Behaviour>(true)) Call(b, "LateUpdate", null, false);
+			Phase("LateUpdate");
 			GUI.BeginFrame();
-			foreach (Behaviour b in Live<Behaviour>(true)) Call(b, "OnGUI", null, false);
+			Phase("OnGUI");
 			Resume(c => c.waitFor is WaitForEndOfFrame);
 
 			foreach (KeyValuePair<Object, float> d in pendingDestroy.ToArray())
@@ -702,6 +696,23 @@ namespace UnityEngine
 				}
 			Input.EndFrame();
 			Time.frameCount++;
+		}
+
+		/// <summary>
+		/// Calls Start on the enabled behaviours that have not had it yet, then the named message
+		/// on every started one, so that no update method runs before Start, even for a behaviour
+		/// enabled or added earlier in the frame.
+		/// </summary>
+		private static void Phase(string name)
+		{
+			foreach (Behaviour b in Live<Behaviour>(true))
+				if (!b.started && b.awoken)
+				{
+					b.started = true;
+					Call(b, "Start", null, false);
+				}
+			foreach (Behaviour b in Live<Behaviour>(true))
+				if (b.started) Call(b, name, null, false);
 		}
 
 		public static void Step() { Step(0.02f); }

@@ -13,7 +13,7 @@ public class ExampleTests : TestScene
 	}
 
 	[Fact]
-	public void NewGameSavesAtSecondCheckpointAndLoadGameContinuesThere()
+	public void NewGameSavesAtSecondCheckpointLoadGameContinuesThereAndTotemAtSwitchOpensDoor()
 	{
 		StringWriter output = new StringWriter();
 		TextWriter console = Console.Out;
@@ -27,12 +27,18 @@ public class ExampleTests : TestScene
 
 			Engine.Reset();
 			Program.Main(new[] { ActionsFile("loadgame.txt") });
+			Assert.Equal(1, Application.loadedLevel);
+			Assert.Equal(new Vector3(0f, 0f, 7.5f), GameObject.FindWithTag("Player").transform.position);
+
+			Engine.Reset();
+			Program.Main(new[] { ActionsFile("door.txt") });
+			Assert.Contains("[seconds 2] level 1 Level | player (0.00, 0.00, 8.06) hp 100 Normal | Totem following | DoorSwitch Activado, Door Cerrada |", output.ToString());
+			Assert.Contains("[seconds 4] level 1 Level | player (0.00, 0.00, 8.06) hp 100 Normal | Totem following | DoorSwitch Activado, Door Abrir (sound) |", output.ToString());
+			Assert.Contains("[seconds 3] level 1 Level | player (0.00, 0.00, 8.06) hp 100 Normal | Totem following | DoorSwitch Desactivado, Door Abierta |", output.ToString());
 		}
 		finally
 		{
 			Console.SetOut(console);
 		}
-		Assert.Equal(1, Application.loadedLevel);
-		Assert.Equal(new Vector3(0f, 0f, 7.5f), GameObject.FindWithTag("Player").transform.position);
 	}
 }

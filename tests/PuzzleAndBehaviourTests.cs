@@ -28,6 +28,17 @@ public class PuzzleAndBehaviourTests : TestScene
 		return a;
 	}
 
+	/// <summary>Brings the player into the trigger at the origin and presses Interaction for a frame.</summary>
+	private static void InteractAtOrigin(GameObject player)
+	{
+		Engine.Step(0.02f);
+		player.transform.position = Vector3.zero;
+		Engine.Step(0.02f);
+		Input.SetAxis("Interaction", 1f);
+		Engine.Step(0.02f);
+		Input.SetAxis("Interaction", 0f);
+	}
+
 	[Theory]
 	[InlineData(false)]
 	[InlineData(true)]
@@ -36,7 +47,7 @@ public class PuzzleAndBehaviourTests : TestScene
 		GameObject player = Player(new Vector3(0f, 0f, -10f));
 		GameObject door = new GameObject("Door");
 		DoorLogic doorLogic = door.AddComponent<DoorLogic>();
-		doorLogic.DoorAnimator = Anim(door, "Cerrada", "Abrir", "Abrir");
+		doorLogic.DoorAnimator = Anim(door, "Base Layer.Cerrada", "Base Layer.Abrir", "Abrir");
 		doorLogic.DoorAudio = door.AddComponent<AudioSource>();
 		doorLogic.DoorAudio.clip = new AudioClip { length = 5f };
 		doorLogic.AudioStartAt = 0.5f;
@@ -54,7 +65,7 @@ public class PuzzleAndBehaviourTests : TestScene
 		GameObject sw = Box("DoorSwitch", new Vector3(0f, 0f, 0f), new Vector3(2f, 2f, 2f), true);
 		dynamic logic = final ? sw.AddComponent<FinalDoorSwitchLogic>() : sw.AddComponent<DoorSwitchLogic>();
 		logic.DoorAnimator = doorLogic.DoorAnimator;
-		logic.SwitchAnim = Anim(sw, "Desactivado", "Activado", "Activo");
+		logic.SwitchAnim = Anim(sw, "Base Layer.Desactivado", "Base Layer.Activado", "Activo");
 		logic.Fire = fire;
 		logic.TotemFollowControl = follow;
 		logic.CustomTarget = new GameObject("Socket").transform;
@@ -63,12 +74,7 @@ public class PuzzleAndBehaviourTests : TestScene
 		logic.DoorCamera = new GameObject("DoorCamera");
 		logic.Message = sw.AddComponent<InteractiveMessage>();
 		logic.Message.Events.Add(new EventDelegate(logic, "OpenDoor"));
-		Engine.Step(0.02f);
-		player.transform.position = Vector3.zero;
-		Engine.Step(0.02f);
-		Input.SetAxis("Interaction", 1f);
-		Engine.Step(0.02f);
-		Input.SetAxis("Interaction", 0f);
+		InteractAtOrigin(player);
 		Assert.True(doorLogic.IsOpen && logic.IsActive && logic.DoorCamera.activeSelf);
 		Assert.Same(logic.CustomTarget, follow.target);
 		Assert.False(totemAnim.enabled);
@@ -89,6 +95,22 @@ public class PuzzleAndBehaviourTests : TestScene
 		Assert.Same(player.transform, follow.target);
 		Assert.Equal(8f, follow.SmoothTime);
 		Assert.True(totemAnim.enabled && light.enabled && fire.GetComponent<ParticleSystem>().isPlaying);
+	}
+
+	[Fact]
+	public void FollowControllerEnabledByMessageEventStartsBeforeItFollows()
+	{
+		GameObject player = Player(new Vector3(0f, 0f, -10f));
+		GameObject totem = new GameObject("Totem");
+		totem.AddComponent<CharacterController>();
+		SmoothFollowController follow = totem.AddComponent<SmoothFollowController>();
+		follow.target = player.transform;
+		follow.enabled = false;
+		InteractiveMessage message = Box("Message", Vector3.zero, new Vector3(2f, 2f, 2f), true).AddComponent<InteractiveMessage>();
+		message.Events.Add(new EventDelegate(follow, "EnableComponent"));
+		InteractAtOrigin(player);
+		Engine.Run(50, 0.02f);
+		Assert.True(Vector3.Distance(player.transform.position, totem.transform.position) < 0.1f, "totem at " + totem.transform.position);
 	}
 
 	[Fact]
