@@ -2,7 +2,8 @@
  * The start of the game outside the engine: does the engine's part only. It registers the two
  * scenes built in Scenes.cs, loads scene 0 and runs frames from host actions, one per line, read
  * from the file given as first argument or from stdin, printing one status line after each:
- * the player, a totem that follows, a used switch and its door, the time scale and the menus.
+ * the player, a prompt that is up, a totem that follows, a used switch and its door, the time
+ * scale and the menus.
  * The savegame folder is the local application data folder: set XDG_DATA_HOME to choose it.
  */
 using System;
@@ -72,6 +73,8 @@ public static class Program
 		GameObject p = GameObject.FindWithTag("Player");
 		PlayerCharacter pc = p != null ? p.GetComponent<PlayerCharacter>() : null;
 		if (pc != null) s += " | player " + p.transform.position + " hp " + pc.CurrentHitPoints + " " + pc.CurrentState;
+		foreach (UILabel l in UnityEngine.Object.FindObjectsOfType<UILabel>())
+			if (l.transform.parent != null && l.transform.parent.name == "UI Root") s += " | prompt " + l.name.Replace("(Clone)", "");
 		foreach (TotemActivator t in UnityEngine.Object.FindObjectsOfType<TotemActivator>())
 			if (t.IsActive()) s += " | " + t.name + " following";
 		foreach (DoorSwitchLogic d in UnityEngine.Object.FindObjectsOfType<DoorSwitchLogic>())

@@ -144,6 +144,7 @@ public static class Scenes
 		swLogic.SwitchAnim = Add<Animator>(sw);
 		swLogic.SwitchAnim.runtimeAnimatorController = Controllers.Switch();
 		swLogic.Message = Add<InteractiveMessage>(sw);
+		swLogic.Message.MessagePrefab = Prompt("SwitchPrompt");
 		swLogic.Message.Events.Add(new EventDelegate(swLogic, "OpenDoor"));
 		swLogic.TotemFollowControl = follow;
 		swLogic.CustomTarget = Make("TotemSocket", 1f, 0f, 0f, sw).transform;
@@ -216,8 +217,21 @@ public static class Scenes
 		totem.FollowControl.enabled = false;
 		GameObject message = Make("TotemMessage", 0f, 0f, 0f, go);
 		totem.MessageTrigger = Box(message, 5f, 2f, 2f, true);
-		Add<InteractiveMessage>(message).Events.Add(new EventDelegate(totem, "ActivateTotemFollow"));
+		InteractiveMessage interact = Add<InteractiveMessage>(message);
+		interact.MessagePrefab = Prompt("TotemPrompt");
+		interact.Events.Add(new EventDelegate(totem, "ActivateTotemFollow"));
 		return totem.FollowControl;
+	}
+
+	/// <summary>
+	/// The prompt an interactive message shows under the UI root while the player is inside its
+	/// trigger: a plain label, kept outside the UI root as the prefab it stands for.
+	/// </summary>
+	private static GameObject Prompt(string name)
+	{
+		GameObject go = Make(name, 0f, 0f, 0f);
+		Add<UILabel>(go);
+		return go;
 	}
 
 	private static PlayerCheckpoint Checkpoint(string name, float z, int id)

@@ -87,8 +87,6 @@ public class InteractiveMessage : MonoBehaviour
 	private void DestroyGUIMessage()
 	{
 		messageCreated = false;
-		if (!guiMessage)
-			return;
 		// Destroy only takes effect at the end of the frame, so the prompt is detached first to
 		// leave the UI hierarchy at once.
 		guiMessage.transform.parent = null;

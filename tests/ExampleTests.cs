@@ -32,6 +32,7 @@ public class ExampleTests : TestScene
 
 			Engine.Reset();
 			Program.Main(new[] { ActionsFile("door.txt") });
+			Assert.Contains("hp 100 Normal | prompt SwitchPrompt | Totem following | timeScale", output.ToString());
 			Assert.Contains("[seconds 2] level 1 Level | player (0.00, 0.00, 8.06) hp 100 Normal | Totem following | DoorSwitch Activado, Door Cerrada |", output.ToString());
 			Assert.Contains("[seconds 4] level 1 Level | player (0.00, 0.00, 8.06) hp 100 Normal | Totem following | DoorSwitch Activado, Door Abrir (sound) |", output.ToString());
 			Assert.Contains("[seconds 3] level 1 Level | player (0.00, 0.00, 8.06) hp 100 Normal | Totem following | DoorSwitch Desactivado, Door Abierta |", output.ToString());

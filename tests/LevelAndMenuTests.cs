@@ -304,6 +304,10 @@ public class LevelAndMenuTests : TestScene
 		Assert.Same(Gui.UIRootTransform, GameObject.Find("Prompt(Clone)").transform.parent);
 		Walk(tomas, 1.5f);
 		Assert.Null(GameObject.Find("Prompt(Clone)"));
+		// Leaving disarms the message: the key pressed outside runs no event.
+		Input.SetAxis("Interaction", 1f);
+		Run(0.2f);
+		Input.SetAxis("Interaction", 0f);
 		Walk(tomas, 3f);
 		Assert.NotNull(GameObject.Find("Prompt(Clone)"));
 		Input.SetAxis("Interaction", 1f);

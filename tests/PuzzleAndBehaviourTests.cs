@@ -73,6 +73,7 @@ public class PuzzleAndBehaviourTests : TestScene
 		logic.RenderCamera = true;
 		logic.DoorCamera = new GameObject("DoorCamera");
 		logic.Message = sw.AddComponent<InteractiveMessage>();
+		logic.Message.MessagePrefab = new GameObject("Prompt").AddComponent<UILabel>().gameObject;
 		logic.Message.Events.Add(new EventDelegate(logic, "OpenDoor"));
 		InteractAtOrigin(player);
 		Assert.True(doorLogic.IsOpen && logic.IsActive && logic.DoorCamera.activeSelf);
@@ -107,6 +108,7 @@ public class PuzzleAndBehaviourTests : TestScene
 		follow.target = player.transform;
 		follow.enabled = false;
 		InteractiveMessage message = Box("Message", Vector3.zero, new Vector3(2f, 2f, 2f), true).AddComponent<InteractiveMessage>();
+		message.MessagePrefab = new GameObject("Prompt").AddComponent<UILabel>().gameObject;
 		message.Events.Add(new EventDelegate(follow, "EnableComponent"));
 		InteractAtOrigin(player);
 		Engine.Run(50, 0.02f);
