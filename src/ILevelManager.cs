@@ -24,7 +24,7 @@ public abstract class ILevelManager : Singleton<ILevelManager>
     /// </summary>
     public void AddLevelSettings(FileSettings fileSettings)
     {
-        if( fileSettings == null && LastCheckpoint == null )
+        if( fileSettings == null || LastCheckpoint == null )
         {
             return;
         }
@@ -212,9 +212,9 @@ public abstract class ILevelManager : Singleton<ILevelManager>
     }
 
     /// <summary>
-    /// Saves each object under checkpoint index, CurrentLevelIndex and object index. objIndex
-    /// restarts at 0 for each checkpoint, so the second object of the first checkpoint is saved as
-    /// checkpoint 0, object 1.
+    /// Saves each object under checkpoint index, the level index AddLevelSettings stores and object
+    /// index. objIndex restarts at 0 for each checkpoint, so the second object of the first
+    /// checkpoint is saved as checkpoint 0, object 1.
     /// </summary>
     public void SaveLevelObjects(FileSettings savegame)
     {
@@ -228,7 +228,7 @@ public abstract class ILevelManager : Singleton<ILevelManager>
 
             foreach (var restoreObj in checkPoint.RestoreObjects)
             {
-                restoreObj.SaveObjectState(savegame, checkPointIndex, CurrentLevelIndex, objIndex);
+                restoreObj.SaveObjectState(savegame, checkPointIndex, LevelIndexOverride ? CurrentLevelIndex : Application.loadedLevel, objIndex);
                 objIndex++;
             }
             checkPointIndex++;

@@ -17,7 +17,7 @@ public class LevelManagerGeneral : ILevelManager
         // otherwise the first element of children checkpoints
         if (LastCheckpoint == null && FirstLevelCheckpoint)
             LastCheckpoint = FirstLevelCheckpoint;
-        else if (CheckPoints.Length > 0)
+        else if (LastCheckpoint == null && CheckPoints.Length > 0)
             LastCheckpoint = CheckPoints[0];
 
         // load game from file

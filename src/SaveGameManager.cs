@@ -180,6 +180,9 @@ public class SaveGameManager : Singleton<SaveGameManager>
 
         usePlainText = UsePlainTextSavegame;
 
+        // The savegames subfolder may be missing when the save folder already existed at Start.
+        Directory.CreateDirectory(Path.GetDirectoryName(SaveFolderPath + CurrentSavegame));
+
         // FileMode.Create truncates an existing file, so the slot's previous contents are
         // replaced.
         SaveFileSettings(savegame, SaveFolderPath + CurrentSavegame, FileMode.Create);
@@ -282,9 +285,9 @@ public class SaveGameManager : Singleton<SaveGameManager>
     /// <summary>
     /// Parses the format SaveFileSettings writes. When FileSettings.IsFileSerialized reports a
     /// serialized file, each line is first Base64-decoded and unpacked. A "[Name]" line then starts
-    /// a section, and any other line is split at its last '=', so "a=b=c" gives key "a=b" and value
-    /// "c". Repeated keys accumulate values through NameValueCollection.Add. A missing file yields
-    /// empty settings.
+    /// a section, and any other line holding '=' is split at its last '=', so "a=b=c" gives key "a=b"
+    /// and value "c"; lines without one are skipped. Repeated keys accumulate values through
+    /// NameValueCollection.Add. A missing file yields empty settings.
     /// </summary>
     public FileSettings LoadFileSettingsFromFile(string Path)
     {
@@ -302,54 +305,59 @@ public class SaveGameManager : Singleton<SaveGameManager>
         MemoryStream stream = null;
 
         StreamReader sr = new StreamReader(fsIn);
-        line = sr.ReadLine();
-        while (line != null)
+        try
         {
-            if (serialized)
-            {
-                try
-                {
-                    byte[] b = Convert.FromBase64String(line);
-                    stream = new MemoryStream(b);
-                    line = ReadSerializedString(stream);
-                }
-                finally
-                {
-                    stream.Close();
-                }
-            }
-
-            // A section is stored only when the next header arrives, so the collected pairs go
-            // under the previous name before a new collection starts.
-            if (line.StartsWith("["))
-            {
-                // If new section, add the settings to savegame's collection.
-                if (section != string.Empty)
-                {
-                    tempSettings.Settings.Add(section, nvc);
-                    nvc = new NameValueCollection();
-                }
-
-                section = line.Trim(new char[] { '[', ']' });
-            }
-            else
-            {
-                int splitIndex = line.LastIndexOf('=');
-                string key = line.Substring(0, splitIndex);
-                string value = line.Substring(splitIndex + 1);
-                nvc.Add(key, value);
-            }
-
             line = sr.ReadLine();
-        }
+            while (line != null)
+            {
+                if (serialized)
+                {
+                    try
+                    {
+                        byte[] b = Convert.FromBase64String(line);
+                        stream = new MemoryStream(b);
+                        line = ReadSerializedString(stream);
+                    }
+                    finally
+                    {
+                        stream.Close();
+                    }
+                }
+
+                // A section is stored only when the next header arrives, so the collected pairs go
+                // under the previous name before a new collection starts.
+                if (line.StartsWith("["))
+                {
+                    // If new section, add the settings to savegame's collection.
+                    if (section != string.Empty)
+                    {
+                        tempSettings.Settings.Add(section, nvc);
+                        nvc = new NameValueCollection();
+                    }
+
+                    section = line.Trim(new char[] { '[', ']' });
+                }
+                else if (line.IndexOf('=') >= 0)
+                {
+                    int splitIndex = line.LastIndexOf('=');
+                    string key = line.Substring(0, splitIndex);
+                    string value = line.Substring(splitIndex + 1);
+                    nvc.Add(key, value);
+                }
+
+                line = sr.ReadLine();
+            }
         
 
-        // Add the last section.
-        if (section != string.Empty && nvc.Count > 0)
-             tempSettings.Settings.Add(section, nvc);
-
-        sr.Close();
-        fsIn.Close();
+            // Add the last section.
+            if (section != string.Empty && nvc.Count > 0)
+                 tempSettings.Settings.Add(section, nvc);
+        }
+        finally
+        {
+            sr.Close();
+            fsIn.Close();
+        }
 
         return tempSettings;
     }
@@ -419,7 +427,8 @@ public class SaveGameManager : Singleton<SaveGameManager>
 	public void LoadConfigSettings()
 	{
         // Expects a "Profiles" section with LastProfile and one or more PlayerProfile values, plus
-        // one section per profile name holding LastSavegame and SavegameFile values.
+        // one section per profile name holding LastSavegame and SavegameFile values. A profile
+        // without its section or files keeps an empty file list.
         string path = SaveFolderPath + GameConfigName;
 		GameConfigSettings = LoadFileSettingsFromFile(path);
 		CurrentProfile = GameConfigSettings.Settings["Profiles"].Get("LastProfile");
@@ -443,11 +452,13 @@ public class SaveGameManager : Singleton<SaveGameManager>
 		// SavedFiles.First.
 		foreach (UserProfile profile in GameConfig.UserProfiles)
 		{
-			NameValueCollection savegames = GameConfigSettings.Settings[profile.Name];
+			NameValueCollection savegames;
+			if (!GameConfigSettings.Settings.TryGetValue(profile.Name, out savegames))
+				continue;
 			
 			profile.LastSavegame = savegames.Get("LastSavegame");
 						
-			string[] files = savegames.GetValues("SavegameFile");
+			string[] files = savegames.GetValues("SavegameFile") ?? new string[0];
 			foreach (string fileNd in files)
 			{
 				profile.SavedFiles.AddLast(fileNd);

@@ -30,6 +30,21 @@ public class SaveGameTests : TestScene
 		Assert.True(File.Exists(save.SaveFolderPath + "GameConfig.cfg"));
 	}
 
+	[Fact]
+	public void StartInAnExistingFolderReadsProfilesWithoutFilesAndSaves()
+	{
+		string folder = DataHome + "\\TestCompany/TestGame/";
+		Directory.CreateDirectory(folder);
+		File.WriteAllLines(folder + "GameConfig.cfg", new[] { "[Profiles]", "LastProfile=Ana", "PlayerProfile=Ana", "PlayerProfile=Eva", "", "[Ana]", "LastSavegame=" });
+		SaveGameManager save = AddManagers(new GameObject("Managers"));
+		Engine.Step();
+		Assert.Empty(save.GameConfig.GetUserProfile("Eva").SavedFiles);
+		Assert.Equal("Ana", save.CurrentProfile);
+
+		save.SaveGameToFile(Section(new FileSettings(), "Level", "LevelIndex", "1"));
+		Assert.True(save.IsSavegameCreated());
+	}
+
 	[Theory]
 	[InlineData(true)]
 	[InlineData(false)]
@@ -246,6 +261,18 @@ public class SaveGameTests : TestScene
 		Assert.True(gate.collider.enabled);
 		Assert.Equal(Vector3.zero, totem.transform.position);
 		Assert.False(doorSwitch.IsActive || door.IsOpen);
+
+		// With the override off, objects are saved and loaded under the scene's build index.
+		level.LevelIndexOverride = false;
+		level.CurrentLevelIndex = 3;
+		bridge.SetActive(false);
+		saved = new FileSettings();
+		level.AddLevelSettings(saved);
+		level.SaveLevelObjects(saved);
+		SaveGameManager.Instance.SaveGameToFile(saved);
+		bridge.SetActive(true);
+		level.LoadLevelObjectsFromSettings();
+		Assert.False(bridge.activeSelf);
 	}
 
 	[Fact]
