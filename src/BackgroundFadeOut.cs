@@ -19,12 +19,14 @@ public class BackgroundFadeOut : MonoBehaviour
 	void OnTriggerEnter(Collider other) 
 	{
 		if(other.tag == "Player" && Background != null)
+		{
 			FadingColor = true;
 		
-		// Save a copy of the material then place it back on the object
-		// This keeps Unity from piling up unsaved materials in memory
-		BackGroundMat = new Material(Background.renderer.sharedMaterial);
-		Background.renderer.sharedMaterial = BackGroundMat;
+			// Save a copy of the material then place it back on the object
+			// This keeps Unity from piling up unsaved materials in memory
+			BackGroundMat = new Material(Background.renderer.sharedMaterial);
+			Background.renderer.sharedMaterial = BackGroundMat;
+		}
 	}
 	
 	void FixedUpdate()

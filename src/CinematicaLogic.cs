@@ -1,9 +1,9 @@
 /*
  * Plays a MovieTexture on this object's renderer, with its soundtrack on the required AudioSource.
  * It toggles sets of objects and runs NGUI event lists when the video starts and when it ends.
- * PlayCinematic schedules StopCinematic just before the movie ends, and holding Space calls it
- * early. PlayingCinematic and FinishCinematic freeze and release the player, and the last two
- * methods load the next scene or the first one.
+ * PlayCinematic schedules StopCinematic just before the movie ends, and holding Space while it
+ * plays calls it early. PlayingCinematic and FinishCinematic freeze and release the player, and
+ * the last two methods load the next scene or the first one.
  */
 using UnityEngine;
 using System.Collections.Generic;
@@ -58,6 +58,7 @@ public class CinematicaLogic : MonoBehaviour
     /// </summary>
     public void StopCinematic()
     {
+        CancelInvoke("StopCinematic");
         EventDelegate.Execute(OnKey);
 
         for (int i = 0; i < ToActivateAfterVideo.Length; i++)
@@ -78,7 +79,7 @@ public class CinematicaLogic : MonoBehaviour
     /// </summary>
     void Update()
     {
-        if (Input.GetKey(KeyCode.Space))
+        if (Input.GetKey(KeyCode.Space) && Movie.isPlaying)
         {
             StopCinematic();
         }

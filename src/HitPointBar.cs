@@ -89,7 +89,7 @@ public class HitPointBar : MonoBehaviour
 			
 		}
 		
-		if (Character.CurrentState != CharacterStatus.Dead)
+		if (Character && Character.CurrentState != CharacterStatus.Dead)
 		{
 			if (ActivateTimeReduction && !guiMgr.IsPaused) {
 				// The amounts passed add up to 1 / TimeRate per second, for example 2 per second

@@ -569,5 +569,10 @@ public class CombatTests : TestScene
 		Assert.Equal(1f, bar.BarDelay.value);
 		Engine.Run(120, 0.02f);
 		Assert.Equal(0.6f, bar.BarDelay.value, 1);
+
+		// A bar with no character, while the player manager has no player, stays idle.
+		PlayerManager.Instance.Player = null;
+		new GameObject("EmptyBar").AddComponent<HitPointBar>();
+		Engine.Run(3, 0.02f);
 	}
 }

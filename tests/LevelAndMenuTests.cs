@@ -269,6 +269,7 @@ public class LevelAndMenuTests : TestScene
 		BackgroundFadeOut fade = Trigger<BackgroundFadeOut>("Fade", 3f);
 		fade.Background = new GameObject("Background");
 		Material shared = fade.Background.AddComponent<Renderer>().sharedMaterial = new Material();
+		Trigger<BackgroundFadeOut>("FadeWithoutBackground", 3f);
 		DevelopmentMessage dev = new GameObject("Dev").AddComponent<DevelopmentMessage>();
 		dev.Message = new GameObject("DevText").AddComponent<GUIText>();
 		dev.MessageShowTime = 1f;
@@ -350,6 +351,26 @@ public class LevelAndMenuTests : TestScene
 		Assert.Equal(skip, SaveGameManager.Instance.IsSavegameCreated());
 		Engine.Step(Dt);
 		Assert.Equal(level, Application.loadedLevel);
+	}
+
+	[Fact]
+	public void CinematicStopsOnceOnSpacePressedWhilePlaying()
+	{
+		List<string> logs = CaptureLog();
+		GameObject screen = new GameObject("Screen");
+		screen.AddComponent<Renderer>().sharedMaterial = new Material();
+		screen.AddComponent<AudioSource>();
+		CinematicaLogic cine = screen.AddComponent<CinematicaLogic>();
+		cine.Movie = new MovieTexture { duration = 2f };
+		cine.ToDeactivateOnVideo = cine.ToActivateOnVideo = cine.ToDeactivateAfterVideo = cine.ToActivateAfterVideo = new GameObject[0];
+		cine.OnKey = new List<EventDelegate> { Call(new GameObject().AddComponent<EventDelegateTest>(), "EventStringTest", "stop") };
+		Key(KeyCode.Space);
+		cine.PlayCinematic();
+		Input.SetKey(KeyCode.Space, true);
+		Run(0.2f);
+		Input.SetKey(KeyCode.Space, false);
+		Run(2f);
+		Assert.Single(logs, "String test executed: stop");
 	}
 
 	[Fact]
