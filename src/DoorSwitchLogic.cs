@@ -80,7 +80,7 @@ public class DoorSwitchLogic : MonoBehaviour
         }
 
         // Marks the door's DoorLogic as open, if the door has one.
-        DoorLogic doorLgc = DoorAnimator.GetComponent<DoorLogic>();
+        DoorLogic doorLgc = DoorAnimator ? DoorAnimator.GetComponent<DoorLogic>() : null;
         if (doorLgc)
         {
             doorLgc.IsOpen = true;
@@ -192,7 +192,7 @@ public class DoorSwitchLogic : MonoBehaviour
     /// </summary>
     public void StopRenderCamera()
     {
-        if (RenderCamera)
+        if (RenderCamera && DoorCamera)
         {
             DoorCamera.SetActive(false);
         }

@@ -68,8 +68,9 @@ public class DoorSwitchRestore : ICheckpointRestore
             return;
         }
         // Cancelling the logic's pending Invoke calls keeps a delayed action from overriding the
-        // restored state.
+        // restored state, so a door camera still on is turned off here.
         Logic.CancelInvoke();
+        Logic.StopRenderCamera();
         Logic.RestoreTotemFollow();
         Logic.IsActive = active;
         if (active)

@@ -78,7 +78,7 @@ public class FinalDoorSwitchLogic : MonoBehaviour
         }
 
         // Flags the door's DoorLogic as open, when the door has that component.
-        DoorLogic doorLgc = DoorAnimator.GetComponent<DoorLogic>();
+        DoorLogic doorLgc = DoorAnimator ? DoorAnimator.GetComponent<DoorLogic>() : null;
         if (doorLgc)
         {
             doorLgc.IsOpen = true;
@@ -192,7 +192,7 @@ public class FinalDoorSwitchLogic : MonoBehaviour
     /// </summary>
     public void StopRenderCamera()
     {
-        if (RenderCamera)
+        if (RenderCamera && DoorCamera)
         {
             DoorCamera.SetActive(false);
         }

@@ -43,10 +43,9 @@ public class InteractiveMessage : MonoBehaviour
 	{
 		if (!messageCreated && ShowMessage && !guiMessage && col.tag == "Player")
 		{
-			messageCreated = true;
-			
 			if (MessagePrefab && UIRootTransform)
 			{
+				messageCreated = true;
 				guiMessage = NGUITools.AddChild(UIRootTransform.gameObject, MessagePrefab);
 				guiMessage.transform.localPosition = LocalPosition;
 				UILabel tmpBar = guiMessage.GetComponent<UILabel>();

@@ -168,10 +168,10 @@ public class LevelManagerMultiplePieces : MonoBehaviour
                 GameObject newPiece = (GameObject)Instantiate(pieceToCreate);
 
                 // take our last piece to use as reference
-                GameObject previousPiece = currentPiecesInternal.Last.Value;
+                GameObject previousPiece = currentPiecesInternal.Last != null ? currentPiecesInternal.Last.Value : null;
 
                 // locate the AnchorPoint object (marker), which we'll use to place our new piece, side by side
-                Transform nextSpawnTrans = previousPiece.transform.FindChild("AnchorPoint");
+                Transform nextSpawnTrans = previousPiece ? previousPiece.transform.FindChild("AnchorPoint") : null;
 
                 // make sure we really got our new piece as an object
                 if (newPiece)
@@ -194,6 +194,7 @@ public class LevelManagerMultiplePieces : MonoBehaviour
                     else
                     {
                         // get out of the while loop, since the anchor point is missing
+                        Destroy(newPiece);
                         debugInterupt = true;
                         Debug.Log("Object named 'AnchorPoint' wasn't found.");
                     }
