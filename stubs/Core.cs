@@ -656,6 +656,7 @@ namespace UnityEngine
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
 		private static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+		private static float fixedTime;
 
 		/// <summary>
 		/// Runs one frame of dt unscaled seconds: pending level loads, FixedUpdate and
@@ -670,12 +671,16 @@ namespace UnityEngine
 			Time.time += Time.deltaTime;
 			Time.realtimeSinceStartup += dt;
 
-			if (Time.deltaTime > 0f)
+			// Physics steps of fixedDeltaTime catch up with game time: none, one or several a frame,
+			// with deltaTime reading fixedDeltaTime meanwhile.
+			for (fixedTime += Time.deltaTime; fixedTime >= Time.fixedDeltaTime; fixedTime -= Time.fixedDeltaTime)
 			{
+				Time.deltaTime = Time.fixedDeltaTime;
 				Phase("FixedUpdate");
 				Resume(c => c.waitFor is WaitForFixedUpdate);
-				Physics.Simulate(Time.deltaTime);
+				Physics.Simulate(Time.fixedDeltaTime);
 			}
+			Time.deltaTime = dt * Time.timeScale;
 			Phase("Update");
 			foreach (MonoBehaviour m in Live<MonoBehaviour>(false)) m.RunInvocations();
 			Resume(c => c.waitFor == null ? Time.frameCount >= c.resumeFrame
@@ -737,6 +742,7 @@ namespace UnityEngine
 			Time.frameCount = 0;
 			Time.timeScale = 1f;
 			Time.fixedDeltaTime = 0.02f;
+			fixedTime = 0f;
 			Input.Reset();
 			GUI.Reset();
 		}
