@@ -21,6 +21,15 @@ public class MeniqueCharacterController : MonoBehaviour
 	/// parameter on every physics step that has both components.
 	/// </summary>
 	public bool isGrounded;
+	/// <summary>
+	/// The collider whose contact last set isGrounded; only a collision with it can clear the flag.
+	/// </summary>
+	private Collider ground;
+	/// <summary>
+	/// Set by Update on the frame Jump goes down and cleared by the next physics step, which may
+	/// come a frame later or run twice in one frame.
+	/// </summary>
+	private bool jumpDown;
 
 	private Animator anim;				// a reference to the animator on the character
 	private CapsuleCollider mCollider;	// a reference to the capsule collider on the character
@@ -41,6 +50,12 @@ public class MeniqueCharacterController : MonoBehaviour
 		// initialising reference variables
 		anim = GetComponent<Animator>();
 		mCollider = GetComponent<CapsuleCollider>();
+	}
+	
+	void Update()
+	{
+		if (Input.GetButtonDown("Jump"))
+			jumpDown = true;
 	}
 	
 	void FixedUpdate()
@@ -64,7 +79,7 @@ public class MeniqueCharacterController : MonoBehaviour
 				mCollider.height = 1.2f;
 			
 				// JUMP
-				if (Input.GetButtonDown("Jump"))	// if space is pressed OR button "a"
+				if (jumpDown)	// if space is pressed OR button "a"
 				{
 					// AddForce uses the default force mode, so JumpForce acts for this single
 					// physics step.
@@ -104,6 +119,7 @@ public class MeniqueCharacterController : MonoBehaviour
 			// depending on if we are on the ground or not
 			anim.SetBool("Grounded", isGrounded);
 		}
+		jumpDown = false;
 	}
 		
 	// SetPlayer if is grounded when they enter
@@ -134,6 +150,7 @@ public class MeniqueCharacterController : MonoBehaviour
 			float maxangle = 58.0f;
 			if(angle < maxangle){
 				isGrounded = true;
+				ground = collisionInfo.collider;
 				// The first contact under the limit decides the result, and the remaining contacts
 				// are not checked.
 				return;
@@ -143,8 +160,9 @@ public class MeniqueCharacterController : MonoBehaviour
 			}
 		}
 		// Reached only when no contact passes, which includes a collision that reports no
-		// contacts.
-		isGrounded = false;
+		// contacts; a steep collider leaves the ground the character stands on as it is.
+		if (collisionInfo.collider == ground)
+			isGrounded = false;
 	}
 
 }

@@ -226,13 +226,20 @@ public class PlayerControlTests : TestScene
 		GameObject go = Menique<MeniqueCharacterController>(true);
 		Animator anim = go.GetComponent<Animator>();
 		Assert.True(anim.GetBool("Grounded"));
+		// A wall touched while standing on the floor leaves the character grounded.
+		go.transform.position = new Vector3(0f, 0.6f, 0f);
+		Box("Wall", new Vector3(0.7f, 1f, 0f), new Vector3(0.4f, 2f, 2f));
+		Run(0.1f);
+		Assert.True(anim.GetBool("Grounded"));
 		Input.SetAxis("Horizontal", 0.5f);
 		Engine.Step(Dt);
 		Assert.Equal(0.5f, anim.GetFloat("Direction"));
 		Input.SetAxis("Horizontal", 0f);
+		// A press on a frame too short for a physics step is taken by the next step.
 		Input.SetButton("Jump", true);
-		Engine.Step(Dt);
+		Engine.Step(Dt / 2f);
 		Input.SetButton("Jump", false);
+		Engine.Step(Dt);
 		Assert.True(anim.GetBool("ForwardJump"));
 		Run(0.2f);
 		Assert.True(anim.GetCurrentAnimatorStateInfo(0).IsName("Base Layer.ForwardJump"));
