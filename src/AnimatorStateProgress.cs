@@ -60,7 +60,7 @@ public class AnimatorStateProgress : ICondition
 					//Compares the normalized time with the animation progress to determine if is player
 					//correctly upon the given conditions else, returns the invert result.
 					result = TimeCompare(tmpState);
-					return InvertResult ? !result : result;
+					return result;
 				}
 				//If we dont want to check the next state we must return the invert result specified in the condition.
 				return InvertResult ? true : false;
@@ -73,7 +73,7 @@ public class AnimatorStateProgress : ICondition
 			//Compares the normalized time with the animation progress to determine if is player
 			//correctly upon the given conditions else, returns the invert result.
 			result = TimeCompare(tmpState);
-			return InvertResult ? !result : result;
+			return result;
 		}
 
 		return InvertResult ? true : false;

@@ -375,6 +375,9 @@ public class EnemyAITests : TestScene
 		Engine.Step(0.1f);
 		Engine.Run(5, 0.1f);
 		Assert.Equal(expected, prog.CheckCondition());
+		prog.InvertResult = true;
+		Assert.Equal(!expected, prog.CheckCondition());
+		prog.InvertResult = false;
 		logic.Animator.Play(Animator.StringToHash("Base Layer.Idle"), 0, 0.9f);
 		Assert.False(prog.CheckCondition());
 	}
