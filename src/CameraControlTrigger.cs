@@ -1,9 +1,10 @@
 /*
  * Pauses the camera's update, player input and occlusion handling whenever anything enters the
  * trigger, and restores them after DeactivateControlTime seconds. DisableCameraControl saves the
- * current values into private fields before switching them off. RestoreCameraSettings, run by the
- * WaitThread coroutine, writes them back. Without a Camera3P it falls back to a SmoothFollow3P on
- * the main camera, where only EnableUpdate is saved and restored.
+ * current values into private fields, unless a restore is still waiting, before switching them
+ * off. RestoreCameraSettings, run by the WaitThread coroutine, writes them back. Without a
+ * Camera3P it falls back to a SmoothFollow3P on the main camera, where only EnableUpdate is saved
+ * and restored.
  */
 using System.Collections;
 using UnityEngine;
@@ -17,6 +18,11 @@ public class CameraControlTrigger : MonoBehaviour
 	private bool update;
 	private bool input;
 	private bool occCalc;
+	/// <summary>
+	/// True while WaitThread waits. The flags are off meanwhile, so a second disable keeps the
+	/// values saved before and only starts the wait again.
+	/// </summary>
+	private bool waiting;
 	
 	public float DeactivateControlTime = 3.0f;
 	
@@ -38,15 +44,19 @@ public class CameraControlTrigger : MonoBehaviour
 
 		if (cameraController)
 		{
-			update = cameraController.EnableUpdate;
+			if (!waiting)
+				update = cameraController.EnableUpdate;
 			cameraController.EnableUpdate = false;
 
-			input = cameraController.EnablePlayerInput;
+			if (!waiting)
+				input = cameraController.EnablePlayerInput;
 			cameraController.EnablePlayerInput = false;
 
-			occCalc = cameraController.PreventCameraOcclusion;
+			if (!waiting)
+				occCalc = cameraController.PreventCameraOcclusion;
 		    cameraController.PreventCameraOcclusion = false;
 
+			StopAllCoroutines();
 			StartCoroutine(WaitThread());
 		}
 		else
@@ -58,8 +68,10 @@ public class CameraControlTrigger : MonoBehaviour
 			SmoothFollow3P sm3P = mainCamera.GetComponent<SmoothFollow3P>();
 			if (sm3P)
 			{
-				update = sm3P.EnableUpdate;
+				if (!waiting)
+					update = sm3P.EnableUpdate;
 				sm3P.EnableUpdate = false;
+				StopAllCoroutines();
 				StartCoroutine(WaitThread());
 			}
 		}
@@ -101,8 +113,10 @@ public class CameraControlTrigger : MonoBehaviour
 	
 	IEnumerator WaitThread()
 	{
+		waiting = true;
 		yield return new WaitForSeconds(DeactivateControlTime);
 		
 		RestoreCameraSettings();
+		waiting = false;
 	}
 }

@@ -67,6 +67,10 @@ public class CameraAndPuzzleTests : TestScene
 		Assert.False(cam.EnableUpdate);
 		Assert.False(cam.EnablePlayerInput);
 		Assert.False(cam.PreventCameraOcclusion);
+		// Leaving and entering again before the restore keeps the values saved at the first entry.
+		player.transform.position = new Vector3(0f, 0f, 10f);
+		Engine.Step(0.02f);
+		player.transform.position = Vector3.zero;
 		Engine.Run(60, 0.02f);
 		Assert.True(cam.EnableUpdate);
 		Assert.True(cam.EnablePlayerInput);
