@@ -97,6 +97,10 @@ public class CharacterAction
     /// Execute knows to cut it short.
     /// </summary>
     private bool continuousResetActive;
+    /// <summary>
+    /// The pending ResetEventsContinuously coroutine, kept so that StopResetActionEvents stops it.
+    /// </summary>
+    private Coroutine resetCoroutine;
 
     [Header("Events Settings")]
     public List<ActionEvent> ActionEvents = new List<ActionEvent>();
@@ -381,12 +385,12 @@ public class CharacterAction
         // otherwise the first MonoBehaviour on the PlayerManager singleton's object.
         if (Logic)
         {
-            Logic.StartCoroutine(ResetEventsContinuously());
+            resetCoroutine = Logic.StartCoroutine(ResetEventsContinuously());
         }
         else
         {
             MonoBehaviour monob = ((Component)Singleton<PlayerManager>.Instance.transform).GetComponent<MonoBehaviour>();
-            monob.StartCoroutine(ResetEventsContinuously());
+            resetCoroutine = monob.StartCoroutine(ResetEventsContinuously());
         }
     }
 
@@ -395,13 +399,14 @@ public class CharacterAction
         // Uses the same host choice as TryResetActionEvents.
         if (Logic)
         {
-            Logic.StopCoroutine(ResetEventsContinuously());
+            Logic.StopCoroutine(resetCoroutine);
         }
         else
         {
             MonoBehaviour monob = ((Component)Singleton<PlayerManager>.Instance.transform).GetComponent<MonoBehaviour>();
-            monob.StopCoroutine(ResetEventsContinuously());
+            monob.StopCoroutine(resetCoroutine);
         }
+        continuousResetActive = false;
     }
 
     public IEnumerator ResetEventsContinuously()

@@ -467,4 +467,22 @@ public class EnemyAITests : TestScene
 		Assert.False(anim.GetBool("Hit"));
 		Assert.True(trig.Action.eventsReseted);
 	}
+
+	[Fact]
+	public void ExecuteStopsTheResetLeftPendingByFinish()
+	{
+		new GameObject("Managers").AddComponent<PlayerManager>();
+		CharacterAction act = Act("Attack", ForceMode.Play);
+		act.Animator = new GameObject("Enemy").AddComponent<Animator>();
+		act.Animator.runtimeAnimatorController = Controller();
+		act.Animator.runtimeAnimatorController.states[1].transitions.Add(new AnimatorTransition("Base Layer.Idle") { exitTime = 0.5f, duration = 0.5f });
+		act.Start();
+		act.Execute();
+		Engine.Run(7, 0.1f);
+		act.Finish();
+		act.Execute();
+		// The new run's state plays out; only its own Finish may reset its events.
+		Engine.Run(12, 0.1f);
+		Assert.False(act.eventsReseted);
+	}
 }
