@@ -38,9 +38,9 @@ public class PlayerTurn : MonoBehaviour
 
 			float rotY = playerEulerAngles.y;
 
-			// Worked step: with yaw 0, DestAngle 90 and timeSlider 0.5, LerpAngle gives 45, which
-			// is clamped to 12, so the new yaw is 12.
-			rotY = Mathf.LerpAngle(rotY, DestAngle, timeSlider);
+			// Worked step: with yaw 0, DestAngle 90 and timeSlider 0.5, LerpAngle gives 45, a step
+			// of 45 that is clamped to 12, so the new yaw is 12.
+			rotY = Mathf.LerpAngle(rotY, DestAngle, timeSlider) - rotY;
 
 			// limitamos o valor de rotação para o máximo por frame predeterminado para a curva
 			rotY = Mathf.Clamp(rotY, -MaxTurnAngle , MaxTurnAngle);
@@ -48,20 +48,20 @@ public class PlayerTurn : MonoBehaviour
 			// somamos o resultado com o valor atual de rotação para o frame atual
 			rotY = playerEulerAngles.y + rotY;
 
-			if (DestAngle < 0)
+			if (RotationAngle < 0)
             {
 				// For example, DestAngle -90 gives a limit of 270, and a new yaw of 280 becomes
-				// -(280 - 360) = 80.
+				// 280 - 360 = -80, the same heading counted below zero.
 				if (rotY > 360 + DestAngle)
                 {
 					Debug.Log("Negative Angle: " + rotY + " > " + (360+DestAngle) + " clamping...");
-					rotY = -(rotY - 360);
+					rotY = rotY - 360;
 					Debug.Log("New Angle: " + rotY);
 				}
 			}
             else
             {
-				// Passing a positive target snaps the yaw to it and ends the turn.
+				// On a positive turn, passing the target snaps the yaw to it and ends the turn.
 				if (rotY > DestAngle)
 				{
 					rotY = Mathf.Clamp(rotY, 0, DestAngle);
@@ -91,9 +91,8 @@ public class PlayerTurn : MonoBehaviour
         {
 			ApplyTurn = true;
 			currentTime = 0;
-			// Player.rotation.y is the quaternion component, so facing world forward (y 0) makes
-			// DestAngle equal RotationAngle, for example 90.
-			DestAngle = Player.rotation.y + RotationAngle;
+			// The current yaw plus RotationAngle, for example 90 when facing world forward (yaw 0).
+			DestAngle = Player.eulerAngles.y + RotationAngle;
 		}
 	}
 }

@@ -282,6 +282,25 @@ public class PlayerControlTests : TestScene
 		Assert.Equal(90f, player.transform.eulerAngles.y, 0);
 	}
 
+	[Theory]
+	[InlineData(90f, 90f, 180f)]
+	[InlineData(0f, -90f, 270f)]
+	[InlineData(200f, -90f, 110f)]
+	public void PlayerTurnTurnsByItsAngleFromTheEntryHeading(float yaw, float angle, float end)
+	{
+		GameObject player = Walker(new Vector3(0f, 0f, 10f));
+		player.transform.rotation = Quaternion.Euler(0f, yaw, 0f);
+		PlayerTurn turn = Trigger<PlayerTurn>("Turn", Vector3.zero, new Vector3(2f, 4f, 2f)).GetComponent<PlayerTurn>();
+		turn.Player = player.transform;
+		turn.RotationAngle = angle;
+		Engine.Step(Dt);
+		player.transform.position = Vector3.zero;
+		Run(0.1f);
+		Assert.True(Mathf.Abs(Mathf.DeltaAngle(player.transform.eulerAngles.y, end)) > 45f, "yaw " + player.transform.eulerAngles.y);
+		Run(2f);
+		Assert.Equal(end, player.transform.eulerAngles.y, 0);
+	}
+
 	/// <summary>Adds a one-second state to the player's controller, entered from idle by a bool and left at its end.</summary>
 	private static void AddState(TomasController t, string name, string flag)
 	{
