@@ -66,7 +66,7 @@ public class TargetAngle : ICondition
 				else // ExactValue
 				{
 					bool result;
-					result = (angle == current.ExactValue);
+					result = Mathf.Approximately(angle, current.ExactValue);
 
 					return InvertResult ? !result : result;
 				}

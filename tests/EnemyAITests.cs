@@ -341,6 +341,7 @@ public class EnemyAITests : TestScene
 	[InlineData(ValueRangeCompareMethod.ValueInsideRange, 30f, true)]
 	[InlineData(ValueRangeCompareMethod.ValueOutsideRange, 30f, false)]
 	[InlineData(ValueRangeCompareMethod.ValueOutsideRange, 90f, true)]
+	[InlineData(ValueRangeCompareMethod.ExactValue, 45f, true)]
 	public void TargetAngleAndSentryPostFollowTheTransforms(ValueRangeCompareMethod method, float turn, bool expected)
 	{
 		CharacterAI ai = Body<CharacterAI>("Enemy", 0f, 0f);
