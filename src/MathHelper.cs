@@ -17,13 +17,13 @@ public static class MathHelper
 
     public static float ClampAngle(float angle, float min, float max)
     {
-		// Inside ±360 the angle is clamped as is; outside that range it is first divided by 360,
-		// so 720 becomes 2 before clamping.
+		// Inside ±360 the angle is clamped as is; outside that range it is first wrapped by 360,
+		// so 720 becomes 0 and -400 becomes -40 before clamping.
 		if (angle >= -360 && angle <= 360)
         {
 			return Mathf.Clamp(angle, min, max);
 		}
-		angle = angle / 360;
+		angle = angle % 360;
 		return Mathf.Clamp(angle, min, max);
 	}
 
@@ -34,12 +34,12 @@ public static class MathHelper
             return Mathf.Clamp(currentValue, min, max);
         }
 
-		// This is reached only for values outside ±clampBase. A base of 0 becomes 1 so the
-		// division is defined, and 10 stays 10.
+		// This is reached only for values outside ±clampBase, which are wrapped by it. A base of 0
+		// becomes 1 so the remainder is defined, and 10 stays 10.
 		if (clampBase == 0)
 			clampBase = 1f;
 
-        currentValue = currentValue / clampBase;
+        currentValue = currentValue % clampBase;
         return Mathf.Clamp(currentValue, min, max);
     }
 

@@ -145,7 +145,8 @@ public class CameraAndPuzzleTests : TestScene
 	[Theory]
 	[InlineData(100f, -45f, 85f, 85f)]
 	[InlineData(-50f, -45f, 85f, -45f)]
-	[InlineData(720f, -45f, 85f, 2f)]
+	[InlineData(720f, -45f, 85f, 0f)]
+	[InlineData(-400f, -45f, 85f, -40f)]
 	public void ClampAngleClampsWithinLimits(float angle, float min, float max, float expected)
 	{
 		Assert.Equal(expected, MathHelper.ClampAngle(angle, min, max), 3);

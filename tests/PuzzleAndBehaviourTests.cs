@@ -246,9 +246,9 @@ public class PuzzleAndBehaviourTests : TestScene
 	}
 
 	[Theory]
-	[InlineData(5f, -1f, 1f, 0f, 1f)]
-	[InlineData(25f, 0f, 5f, 10f, 2.5f)]
-	public void ClampOnBaseScalesValuesOutsideBase(float value, float min, float max, float clampBase, float expected)
+	[InlineData(5f, -1f, 1f, 0f, 0f)]
+	[InlineData(25f, 0f, 5f, 10f, 5f)]
+	public void ClampOnBaseWrapsValuesOutsideBase(float value, float min, float max, float clampBase, float expected)
 	{
 		Assert.Equal(expected, MathHelper.ClampOnBase(value, min, max, clampBase), 3);
 	}
