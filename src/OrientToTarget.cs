@@ -66,12 +66,13 @@ public class OrientToTarget : MonoBehaviour
             }
 
             // Zeroing the X and Z components leaves only Y and W, so the target becomes a rotation
-            // about the vertical axis.
+            // about the vertical axis once normalized again.
             if (RestrictOrientToY)
             {
                 //Bloquear el eje X y Z
                 targetRotation.x = 0;
                 targetRotation.z = 0;
+                targetRotation = targetRotation.normalized;
             }
 
             BaseTarget.rotation = Quaternion.Slerp(BaseTarget.rotation, targetRotation, lerpTime);
@@ -127,6 +128,7 @@ public class OrientToTarget : MonoBehaviour
                 //Bloquear el eje X y Z
                 targetRotation.x = 0;
                 targetRotation.z = 0;
+                targetRotation = targetRotation.normalized;
             }
 
             BaseTarget.rotation = Quaternion.Slerp(BaseTarget.rotation, targetRotation, lerpTime);

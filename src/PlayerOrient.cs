@@ -68,6 +68,7 @@ public class PlayerOrient : MonoBehaviour
 			{
 				newRot.x = 0;
 				newRot.z = 0;
+				newRot = newRot.normalized;
 			}
 
 			// Slerping from the current rotation with a growing fraction converges smoothly. For
