@@ -28,10 +28,10 @@ public class ParentPlayerOnPlatform : MonoBehaviour {
         if (other.tag == "Player")
         {
             var playerController = other.GetComponent<IPlayerController>();
-            if (playerController)
+            // Only this platform is cleared, so leaving one of two overlapping platforms keeps the
+            // other one current.
+            if (playerController && playerController.CurrentPlatform == transform)
             {
-                // Exit sets null whichever platform is current, so leaving one of two overlapping
-                // platforms clears it.
                 playerController.CurrentPlatform = null;
             }
 
