@@ -2,9 +2,9 @@
  * Moves a target GameObject along an iTweenGlobalPath when a collider with ObjectTag enters, and
  * controls that movement on entry and exit. If the target already has an iTween component,
  * EnterAction or ExitAction pauses, resumes, stops or deletes it. Otherwise entering always starts
- * a new MoveTo built by FillPathOptions, while exiting starts one only for Play or Resume. The
- * enter and exit event lists run after that. Start can copy the path's node positions into a
- * LineRenderer to show the path.
+ * a new MoveTo built by FillPathOptions, while exiting starts one only for Play or Resume; both
+ * need a Path. The enter and exit event lists run after that. Start can copy the path's node
+ * positions into a LineRenderer to show the path.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -149,7 +149,7 @@ public class PathTrigger : MonoBehaviour
                         break;
                 }
             }
-            else if (ExitAction == PathControl.Play || ExitAction == PathControl.Resume)
+            else if (Path && (ExitAction == PathControl.Play || ExitAction == PathControl.Resume))
             {                
                 var hash = new Hashtable();
 
