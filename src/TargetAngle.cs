@@ -3,7 +3,8 @@
  * Quaternion.Angle, which runs from 0 to 180 degrees, and tests it against ValueRange entries in
  * order. An inside or outside entry returns true on a match and otherwise moves on to the next
  * entry. An ExactValue entry returns its own result at once, so entries after it are never
- * reached. If nothing matches, or a transform is missing, the result is false even when inverted.
+ * reached. If nothing matches the result is InvertResult's value; a missing transform gives false
+ * even when inverted.
  */
 using UnityEngine;
 
@@ -72,6 +73,8 @@ public class TargetAngle : ICondition
 				}
 
 			}
+			// No entry matched.
+			return InvertResult ? true : false;
 		}
 		else
 		{

@@ -357,6 +357,9 @@ public class EnemyAITests : TestScene
 		Assert.True(post.CheckCondition());
 		ai.transform.rotation = Quaternion.Euler(0f, turn, 0f);
 		Assert.Equal(expected, angle.CheckCondition());
+		angle.InvertResult = true;
+		Assert.Equal(!expected, angle.CheckCondition());
+		angle.InvertResult = false;
 		angle.UpdateTransform(null);
 		Assert.False(angle.CheckCondition());
 	}
