@@ -341,6 +341,7 @@ public class EnemyAITests : TestScene
 	[InlineData(ValueRangeCompareMethod.ValueInsideRange, 30f, true)]
 	[InlineData(ValueRangeCompareMethod.ValueOutsideRange, 30f, false)]
 	[InlineData(ValueRangeCompareMethod.ValueOutsideRange, 90f, true)]
+	[InlineData(ValueRangeCompareMethod.ExactValue, 45f, true)]
 	public void TargetAngleAndSentryPostFollowTheTransforms(ValueRangeCompareMethod method, float turn, bool expected)
 	{
 		CharacterAI ai = Body<CharacterAI>("Enemy", 0f, 0f);
@@ -356,6 +357,9 @@ public class EnemyAITests : TestScene
 		Assert.True(post.CheckCondition());
 		ai.transform.rotation = Quaternion.Euler(0f, turn, 0f);
 		Assert.Equal(expected, angle.CheckCondition());
+		angle.InvertResult = true;
+		Assert.Equal(!expected, angle.CheckCondition());
+		angle.InvertResult = false;
 		angle.UpdateTransform(null);
 		Assert.False(angle.CheckCondition());
 	}
@@ -375,6 +379,9 @@ public class EnemyAITests : TestScene
 		Engine.Step(0.1f);
 		Engine.Run(5, 0.1f);
 		Assert.Equal(expected, prog.CheckCondition());
+		prog.InvertResult = true;
+		Assert.Equal(!expected, prog.CheckCondition());
+		prog.InvertResult = false;
 		logic.Animator.Play(Animator.StringToHash("Base Layer.Idle"), 0, 0.9f);
 		Assert.False(prog.CheckCondition());
 	}
@@ -463,5 +470,23 @@ public class EnemyAITests : TestScene
 		Assert.False(trig.Action.Running);
 		Assert.False(anim.GetBool("Hit"));
 		Assert.True(trig.Action.eventsReseted);
+	}
+
+	[Fact]
+	public void ExecuteStopsTheResetLeftPendingByFinish()
+	{
+		new GameObject("Managers").AddComponent<PlayerManager>();
+		CharacterAction act = Act("Attack", ForceMode.Play);
+		act.Animator = new GameObject("Enemy").AddComponent<Animator>();
+		act.Animator.runtimeAnimatorController = Controller();
+		act.Animator.runtimeAnimatorController.states[1].transitions.Add(new AnimatorTransition("Base Layer.Idle") { exitTime = 0.5f, duration = 0.5f });
+		act.Start();
+		act.Execute();
+		Engine.Run(7, 0.1f);
+		act.Finish();
+		act.Execute();
+		// The new run's state plays out; only its own Finish may reset its events.
+		Engine.Run(12, 0.1f);
+		Assert.False(act.eventsReseted);
 	}
 }

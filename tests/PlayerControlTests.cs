@@ -226,13 +226,20 @@ public class PlayerControlTests : TestScene
 		GameObject go = Menique<MeniqueCharacterController>(true);
 		Animator anim = go.GetComponent<Animator>();
 		Assert.True(anim.GetBool("Grounded"));
+		// A wall touched while standing on the floor leaves the character grounded.
+		go.transform.position = new Vector3(0f, 0.6f, 0f);
+		Box("Wall", new Vector3(0.7f, 1f, 0f), new Vector3(0.4f, 2f, 2f));
+		Run(0.1f);
+		Assert.True(anim.GetBool("Grounded"));
 		Input.SetAxis("Horizontal", 0.5f);
 		Engine.Step(Dt);
 		Assert.Equal(0.5f, anim.GetFloat("Direction"));
 		Input.SetAxis("Horizontal", 0f);
+		// A press on a frame too short for a physics step is taken by the next step.
 		Input.SetButton("Jump", true);
-		Engine.Step(Dt);
+		Engine.Step(Dt / 2f);
 		Input.SetButton("Jump", false);
+		Engine.Step(Dt);
 		Assert.True(anim.GetBool("ForwardJump"));
 		Run(0.2f);
 		Assert.True(anim.GetCurrentAnimatorStateInfo(0).IsName("Base Layer.ForwardJump"));
@@ -273,6 +280,25 @@ public class PlayerControlTests : TestScene
 		player.transform.position = p + Vector3.left * 3f;
 		Run(2f);
 		Assert.Equal(90f, player.transform.eulerAngles.y, 0);
+	}
+
+	[Theory]
+	[InlineData(90f, 90f, 180f)]
+	[InlineData(0f, -90f, 270f)]
+	[InlineData(200f, -90f, 110f)]
+	public void PlayerTurnTurnsByItsAngleFromTheEntryHeading(float yaw, float angle, float end)
+	{
+		GameObject player = Walker(new Vector3(0f, 0f, 10f));
+		player.transform.rotation = Quaternion.Euler(0f, yaw, 0f);
+		PlayerTurn turn = Trigger<PlayerTurn>("Turn", Vector3.zero, new Vector3(2f, 4f, 2f)).GetComponent<PlayerTurn>();
+		turn.Player = player.transform;
+		turn.RotationAngle = angle;
+		Engine.Step(Dt);
+		player.transform.position = Vector3.zero;
+		Run(0.1f);
+		Assert.True(Mathf.Abs(Mathf.DeltaAngle(player.transform.eulerAngles.y, end)) > 45f, "yaw " + player.transform.eulerAngles.y);
+		Run(2f);
+		Assert.Equal(end, player.transform.eulerAngles.y, 0);
 	}
 
 	/// <summary>Adds a one-second state to the player's controller, entered from idle by a bool and left at its end.</summary>
