@@ -315,7 +315,7 @@ public class MeniqueController : MonoBehaviour
 	// Check player input
 	void HandlePlayerInput()
 	{
-		lateralMov = (float)(Input.GetAxis("Horizontal") / LateralMovSensitivity);
+		lateralMov = Input.GetAxis("Horizontal") / LateralMovSensitivity;
 		forwardMov = Input.GetAxis("Vertical");
 
 		// The rigidbody is not used in this method, but its absence still skips all input

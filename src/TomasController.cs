@@ -1004,7 +1004,7 @@ public class TomasController : IPlayerController {
 		start.y += offset;
 		Vector3 end = start + Vector3.down * height;
 
-		int layerMask = (int)(~RaycastExcludeLayers.value);
+		int layerMask = ~RaycastExcludeLayers.value;
 
 		//Use linecast instead because of character culling.
 		if (Physics.Linecast(start, end, out hit, layerMask)) {
