@@ -796,24 +796,24 @@ public class Camera3P : MonoBehaviour
         bool  updatePosition = false;       
 
         float nearClip = camera.nearClipPlane;
-        float target = CheckCameraPoints(TargetLookAt.position, desiredPosition);
+        float nearestDistance = CheckCameraPoints(TargetLookAt.position, desiredPosition);
 
-        if (target != -1)
+        if (nearestDistance != -1)
         {
 
-            if (target < 0f) 
+            if (nearestDistance < 0f) 
             {
-                target = Mathf.Abs(target);
+                nearestDistance = Mathf.Abs(nearestDistance);
             }
 
             // Subtracting the near-clip distance keeps the near plane in front of the blocker; if
             // that would go below zero, the raw hit distance is used. Example: a hit at 1.5 with
             // near clip 0.3 gives 1.2.
-            float hitDistance = target - nearClip;
+            float hitDistance = nearestDistance - nearClip;
 
             if (hitDistance < 0f)
             {
-                hitDistance = target;
+                hitDistance = nearestDistance;
             }            
 
             if (count < MaxOcclusionChecks)
@@ -914,14 +914,13 @@ public class Camera3P : MonoBehaviour
 
         RaycastHit hit;       
         MathHelper.ClipPlanePoints clipPlane = MathHelper.GetClipPlaneAtNear(targetPos, camera, 0.15f);
-        // A point, not a direction: targetPos moved back by nearClipPlane against the camera's
-        // forward.
-        Vector3 direction = targetPos + thisTransform.forward * -camera.nearClipPlane;
+        // targetPos moved back by nearClipPlane against the camera's forward.
+        Vector3 backPoint = targetPos + thisTransform.forward * -camera.nearClipPlane;
 
         //-Draw Debug Lines
         if (ShowDebugRays)
         {
-            Debug.DrawLine(fromPos, direction, Color.cyan);
+            Debug.DrawLine(fromPos, backPoint, Color.cyan);
             Debug.DrawLine(fromPos, clipPlane.UpperLeft);
             Debug.DrawLine(fromPos, clipPlane.LowerLeft);
             Debug.DrawLine(fromPos, clipPlane.UpperRight);
@@ -1204,7 +1203,7 @@ public class Camera3P : MonoBehaviour
         }
 
         // Same test for the pulled-back point behind targetPos.
-        if (Physics.Linecast(fromPos, direction, out hit, inverseMask) && CanCollideIfTrigger(hit.collider) && hit.collider.tag != "Player")
+        if (Physics.Linecast(fromPos, backPoint, out hit, inverseMask) && CanCollideIfTrigger(hit.collider) && hit.collider.tag != "Player")
         {
             
             if (ShowDebugRays)
@@ -1229,18 +1228,18 @@ public class Camera3P : MonoBehaviour
 
                 if (CheckObjectWidth)
                 {
-                    if (Physics.Linecast(direction, fromPos, out hit, inverseMask) && hit.collider.tag != "Player")
+                    if (Physics.Linecast(backPoint, fromPos, out hit, inverseMask) && hit.collider.tag != "Player")
                     {
-                        Vector3 wallLowerRight = pos - hit.point;
-                        float distLowerRight = Mathf.Abs(wallLowerRight.magnitude);
+                        Vector3 wallBackPoint = pos - hit.point;
+                        float distBackPoint = Mathf.Abs(wallBackPoint.magnitude);
 
                         if (ShowDebugRays)
                         {
                             Debug.DrawLine(fromPos, pos, Color.red);
-                            Debug.DrawLine(direction, hit.point, Color.red);
+                            Debug.DrawLine(backPoint, hit.point, Color.red);
                         }
 
-                        if (distLowerRight > ObjectOccMaxWidth)
+                        if (distBackPoint > ObjectOccMaxWidth)
                         {
                             if (distance == -1 || d < distance)
                             {
