@@ -356,7 +356,7 @@ public class Camera3P : MonoBehaviour
 	    // Order matters: input changes mouseX, mouseY and desiredDistance,
 	    // CalculateDesiredPosition turns them into desiredPosition, and UpdatePosition moves the
 	    // camera there.
-	    HandlerPlayerInput();           
+	    HandlePlayerInput();           
 	    CalculateDesiredPosition();
 	 
 	    // With player input off, the desired position is still computed but the camera is not
@@ -592,7 +592,7 @@ public class Camera3P : MonoBehaviour
 
     }
 
-    void HandlerPlayerInput()
+    void HandlePlayerInput()
     {
 
         if (EnablePlayerInput)
@@ -680,7 +680,7 @@ public class Camera3P : MonoBehaviour
             Distance = desiredDistance;
         }
 
-        desiredPosition = CalculatePostion(mouseY, mouseX, Distance);
+        desiredPosition = CalculatePosition(mouseY, mouseX, Distance);
     }
 
     /// <summary>
@@ -688,7 +688,7 @@ public class Camera3P : MonoBehaviour
     /// through Quaternion.Euler and adds it to the target. Example: pitch 0, yaw 90 and distance 2
     /// give the target plus (-2, 0, 0).
     /// </summary>
-    private Vector3 CalculatePostion(float rotationX, float rotationY, float distance)
+    private Vector3 CalculatePosition(float rotationX, float rotationY, float distance)
     {
         Vector3 direction = new Vector3(0, 0, -distance);
         Quaternion rotation = Quaternion.Euler(rotationX, rotationY, 0);
@@ -841,7 +841,7 @@ public class Camera3P : MonoBehaviour
 		if(desiredDistance < preOccludedDistance)
 		{
 
-            Vector3 pos = CalculatePostion(mouseY, mouseX, preOccludedDistance);
+            Vector3 pos = CalculatePosition(mouseY, mouseX, preOccludedDistance);
 
             // The thickness test is off during these probes, so thin objects count too; the saved
             // flag is put back at the end.
@@ -859,7 +859,7 @@ public class Camera3P : MonoBehaviour
 			{
 
 				float dist = preOccludedDistance * 0.7f;
-                pos = CalculatePostion(mouseY, mouseX, dist);
+                pos = CalculatePosition(mouseY, mouseX, dist);
 
                 nearestDistance = CheckCameraPoints(TargetLookAt.position, pos);
 
@@ -870,7 +870,7 @@ public class Camera3P : MonoBehaviour
 				{
 				
 					dist = preOccludedDistance * 0.4f;
-                    pos = CalculatePostion(mouseY, mouseX, dist);
+                    pos = CalculatePosition(mouseY, mouseX, dist);
 
                     nearestDistance = CheckCameraPoints(TargetLookAt.position, pos);
 					
