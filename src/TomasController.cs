@@ -1009,11 +1009,11 @@ public class TomasController : IPlayerController {
 		//Use linecast instead because of character culling.
 		if (Physics.Linecast(start, end, out hit, layerMask)) {
 		
-			float mag = hit.distance;
+			float hitDistance = hit.distance;
 
 			// Only hits inside the probe length count; fixCount caps how many push-outs happen
 			// before timeFix resets it.
-			if (mag > 0.0F && mag < (ColliderHeight / 2) && fixCount < 3) {
+			if (hitDistance > 0.0F && hitDistance < (ColliderHeight / 2) && fixCount < 3) {
 				if (ShowDebugRays) {
 					Debug.DrawLine(start, hit.point, Color.cyan);
 				}
@@ -1036,33 +1036,33 @@ public class TomasController : IPlayerController {
 
 					// The backward push is the obstacle distance plus FixDistance.
 					float dist = hitCheck.distance + FixDistance;
-					Vector3 vecDir = (thisTransform.rotation * Vector3.back);
-					vecDir = (vecDir.normalized * dist);
-					vecDir = thisTransform.position + vecDir;
-					vecDir.y += 0.28f;
+					Vector3 pushTarget = (thisTransform.rotation * Vector3.back);
+					pushTarget = (pushTarget.normalized * dist);
+					pushTarget = thisTransform.position + pushTarget;
+					pushTarget.y += 0.28f;
 
 					// The hit lies straight below the probe start, so the move is dist backward
 					// plus a vertical shift of the hit distance minus (0.6 × height − 0.28): with
 					// height 1.2, a hit 0.5 down lifts the character by 0.06.
-					thisTransform.position = thisTransform.position + (vecDir - hit.point);
+					thisTransform.position = thisTransform.position + (pushTarget - hit.point);
 
 					if (ShowDebugRays) {
-						Debug.DrawLine(hit.point, vecDir, Color.magenta);
+						Debug.DrawLine(hit.point, pushTarget, Color.magenta);
 					}
 				}
 				else {
 					// With nothing ahead the push uses FixDistance × FixMultiplier, 0.25 by
 					// default, with the same vertical shift.
 					float dist = FixDistance * FixMultiplier;
-					Vector3 vecDir = (thisTransform.rotation * Vector3.back);
-					vecDir = (vecDir.normalized * dist);
-					vecDir = thisTransform.position + vecDir;
-					vecDir.y += 0.28f;
+					Vector3 pushTarget = (thisTransform.rotation * Vector3.back);
+					pushTarget = (pushTarget.normalized * dist);
+					pushTarget = thisTransform.position + pushTarget;
+					pushTarget.y += 0.28f;
 
-					thisTransform.position = thisTransform.position + (vecDir - hit.point);
+					thisTransform.position = thisTransform.position + (pushTarget - hit.point);
 					
 					if (ShowDebugRays) {
-						Debug.DrawLine(hit.point, vecDir, Color.magenta);
+						Debug.DrawLine(hit.point, pushTarget, Color.magenta);
 					}
 				}
 
@@ -1077,21 +1077,21 @@ public class TomasController : IPlayerController {
 		
 		// Draws debug lines matching the probe lengths used above: 0.4 forward, and 0.28 back
 		// raised 0.22.
-		Vector3 start = (thisTransform.rotation * Vector3.forward);
-		start = (start.normalized * 0.4f);
-		start = thisTransform.position + start;
+		Vector3 forwardEnd = (thisTransform.rotation * Vector3.forward);
+		forwardEnd = (forwardEnd.normalized * 0.4f);
+		forwardEnd = thisTransform.position + forwardEnd;
 
 		if (ShowDebugRays) {
-			Debug.DrawLine(thisTransform.position, start, Color.cyan);
+			Debug.DrawLine(thisTransform.position, forwardEnd, Color.cyan);
 		}
 		
-		float end = 0.28f;
-		Vector3 back = (thisTransform.rotation * Vector3.back);
-		back = (back.normalized * end);
-		back = thisTransform.position + back;
-		back.y += 0.22f;
+		float backDistance = 0.28f;
+		Vector3 backEnd = (thisTransform.rotation * Vector3.back);
+		backEnd = (backEnd.normalized * backDistance);
+		backEnd = thisTransform.position + backEnd;
+		backEnd.y += 0.22f;
 		if (ShowDebugRays) {
-			Debug.DrawLine(thisTransform.position, back, Color.magenta);
+			Debug.DrawLine(thisTransform.position, backEnd, Color.magenta);
 		}
 	}
 	
