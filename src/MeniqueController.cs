@@ -695,12 +695,12 @@ public class MeniqueController : MonoBehaviour
 		upcapsule.y += startFix;
 		// With the default height 1.2, the line runs down from 0.72 to 0.12 above the character's
 		// origin.
-		Vector3 dirCapsule = upcapsule + Vector3.down * rayLength;
+		Vector3 downCapsule = upcapsule + Vector3.down * rayLength;
 
 		// Every layer except the excluded ones is tested.
 		int layerMask = ~this.RaycastExcludeLayers.value;	// LayerMask
 		
-		if (Physics.Linecast (upcapsule, dirCapsule, out hit, layerMask))
+		if (Physics.Linecast (upcapsule, downCapsule, out hit, layerMask))
 		{
 			float colDist = hit.distance;
 
@@ -740,21 +740,21 @@ public class MeniqueController : MonoBehaviour
 					// backward.
 					float movDistance = (extraHitDist + FixDistance);
 					
-					Vector3 forwardCenter = transform.rotation * Vector3.back;
-					forwardCenter = forwardCenter.normalized * movDistance;
-					forwardCenter = transform.position + forwardCenter;
-					forwardCenter.y += 0.28f;			// Check collisions on same height that player center collider
+					Vector3 pushTarget = transform.rotation * Vector3.back;
+					pushTarget = pushTarget.normalized * movDistance;
+					pushTarget = transform.position + pushTarget;
+					pushTarget.y += 0.28f;			// Check collisions on same height that player center collider
 
 					// The move equals the vector from the hit point to a point behind the
 					// character and 0.28 above its origin. Example with height 1.2: a hit 0.3 down
 					// the line lies 0.42 above the origin, so the character moves movDistance back
 					// and 0.14 down.
-					transform.position = transform.position + (forwardCenter - hit.point);
+					transform.position = transform.position + (pushTarget - hit.point);
 
 					// Debug visualization
 					if (ShowDebugRays)
 					{
-						Debug.DrawLine(hit.point, forwardCenter, Color.magenta);
+						Debug.DrawLine(hit.point, pushTarget, Color.magenta);
 					}
 				}
 				// Forward its ok move backwards as best it could with some multiplier for more height
@@ -764,17 +764,17 @@ public class MeniqueController : MonoBehaviour
 					// 2.5 = 0.25 back.
 					float movDistance = (FixDistance * FixMultiplier);
 
-					Vector3 forwardCenter = transform.rotation * Vector3.back;
-					forwardCenter = forwardCenter.normalized * movDistance;
-					forwardCenter = transform.position + forwardCenter;
-					forwardCenter.y += 0.28f;			// Check collisions on same height that player center collider
+					Vector3 pushTarget = transform.rotation * Vector3.back;
+					pushTarget = pushTarget.normalized * movDistance;
+					pushTarget = transform.position + pushTarget;
+					pushTarget.y += 0.28f;			// Check collisions on same height that player center collider
 					
-					transform.position = transform.position + (forwardCenter - hit.point);
+					transform.position = transform.position + (pushTarget - hit.point);
 
 					// Debug visualization
 					if (ShowDebugRays)
 					{
-						Debug.DrawLine(hit.point, forwardCenter, Color.magenta);
+						Debug.DrawLine(hit.point, pushTarget, Color.magenta);
 					}
 				}
 				// Up the counter to control the frequency of calls to this function
@@ -795,22 +795,22 @@ public class MeniqueController : MonoBehaviour
 		// Do not detect penetration in the ground zero collider
 		Vector3 upcapsule = gameObject.transform.position;
 		upcapsule.y += startFix;
-		Vector3 dirCapsule = upcapsule + Vector3.down * rayLength;
+		Vector3 downCapsule = upcapsule + Vector3.down * rayLength;
 		
 		// Make a line almost of the same lenght backwards
 		Vector3 upcapsuleBehind = transform.TransformPoint(Vector3.back*0.14f);
 		upcapsuleBehind.y += startFix;
-		Vector3 dirCapsuleBehind = upcapsuleBehind + Vector3.down * rayLength;
+		Vector3 downCapsuleBehind = upcapsuleBehind + Vector3.down * rayLength;
 
 		int layerMask = ~this.RaycastExcludeLayers.value;	// LayerMask
 		
 		// If hit
-		if (Physics.Linecast (upcapsule, dirCapsule, out hit, layerMask))
+		if (Physics.Linecast (upcapsule, downCapsule, out hit, layerMask))
 		{
 			// Distance to the ground
 			float colDist = hit.distance;
 
-			if (Physics.Linecast (upcapsuleBehind, dirCapsuleBehind, out hit2, layerMask))
+			if (Physics.Linecast (upcapsuleBehind, downCapsuleBehind, out hit2, layerMask))
 			{
 				// If the ground behind is more than 0.012 higher than the ground under the
 				// character, as when backing up a rising slope, no snap is made.
