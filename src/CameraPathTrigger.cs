@@ -53,11 +53,11 @@ public class CameraPathTrigger : MonoBehaviour
 			// run.
 			Vector3[] nodes = new Vector3[Path.nodes.Count];
 
-			var temp = Path.nodes;
-			var nodeCount = temp.Count;
+			var pathNodes = Path.nodes;
+			var nodeCount = pathNodes.Count;
 			for (int i = 0; i < nodeCount; i++)
 			{
-				nodes[i] = temp[i].transform.position;
+				nodes[i] = pathNodes[i].transform.position;
 			}
 
 			args.Add("globalpath", nodes);

@@ -58,9 +58,9 @@ public class JumpTrigger : MonoBehaviour
                 }
                 else
                 {
-                    var dist1 = currentPosition - climbPoint.transform.position;
-                    var dist2 = currentPosition - closestPoint.position;
-                    if (Mathf.Abs(dist1.magnitude) < Mathf.Abs(dist2.magnitude))
+                    var fromClimbPoint = currentPosition - climbPoint.transform.position;
+                    var fromClosestPoint = currentPosition - closestPoint.position;
+                    if (Mathf.Abs(fromClimbPoint.magnitude) < Mathf.Abs(fromClosestPoint.magnitude))
                     {
                         closestPoint = climbPoint;
 

@@ -137,13 +137,13 @@ public class MeniqueCharacterController : MonoBehaviour
 	// Check the colition to detect if is in ground
 	void CheckIfGrounded(Collision collisionInfo){
 		foreach(ContactPoint contact in collisionInfo.contacts){
-			Quaternion v1 = new Quaternion(0.0f, 1.0f, 0.0f, 0.0f);
-			Vector3 v2p = contact.normal;
-			Quaternion v2 = new Quaternion(v2p.x, v2p.y, v2p.z, 0.0f);
+			Quaternion upQuat = new Quaternion(0.0f, 1.0f, 0.0f, 0.0f);
+			Vector3 normal = contact.normal;
+			Quaternion normalQuat = new Quaternion(normal.x, normal.y, normal.z, 0.0f);
 			// Quaternion.Angle works from the absolute dot product of the two quaternions, which
 			// here is just the normal's y. The result is twice the normal's tilt from vertical.
 			// Example: flat ground (y = 1) gives 0; a 30° slope (y ≈ 0.866) gives about 60.
-			float angle = Quaternion.Angle(v1, v2);
+			float angle = Quaternion.Angle(upQuat, normalQuat);
 
 			// Because the angle is doubled, 58 accepts contacts tilted less than about 29° from
 			// vertical.
