@@ -18,15 +18,15 @@ public class TerrainRaycastDebug : MonoBehaviour {
             return;
 
         // This is an end point RayDistance below the origin, which Linecast uses.
-        Vector3 rayDirection = RayOrigin.position + Vector3.down * RayDistance;
+        Vector3 rayEnd = RayOrigin.position + Vector3.down * RayDistance;
 
         int layerMask = ~ExcludeLayers.value;
-        if (Physics.Linecast(RayOrigin.position, rayDirection, out hitInfo, layerMask))
+        if (Physics.Linecast(RayOrigin.position, rayEnd, out hitInfo, layerMask))
         {
             // ajusta a direção do raio para ser igual a distancia da colisão
-            rayDirection = RayOrigin.position + Vector3.down * hitInfo.distance;
+            rayEnd = RayOrigin.position + Vector3.down * hitInfo.distance;
 
-            Debug.DrawLine(RayOrigin.position, rayDirection, Color.cyan);
+            Debug.DrawLine(RayOrigin.position, rayEnd, Color.cyan);
             this.HitDistance = hitInfo.distance;
         }
         else

@@ -34,10 +34,10 @@ public class VerticalPlacement : MonoBehaviour {
         Vector3 startPoint = RayOrigin.position + OriginOffset;
         Vector3 endPoint = startPoint + Vector3.down * RayDistance;
         // The mask is inverted so that the cast hits every layer except ExcludeLayers.
-        int excludeLayers = ~ExcludeLayers.value;
+        int layerMask = ~ExcludeLayers.value;
 
         // Detect ground
-        if (Physics.Linecast(startPoint, endPoint, out hitInfo, excludeLayers))
+        if (Physics.Linecast(startPoint, endPoint, out hitInfo, layerMask))
         {
             // For example, a hit 3.5 units down puts endPoint 3.5 below the start, and the object
             // is moved there plus EndOffset.
