@@ -16,13 +16,13 @@ public class PlayerSoundEffect : MonoBehaviour {
     public AudioSource DeslizarTierra;
     public AudioSource Salto;
     public AudioSource Deslizando;
-    private AudioSource LocomomotionAudio;
+    private AudioSource LocomotionAudio;
     private bool landing;
     private bool toLanding;
 
     void Update()
     {
-        this.LocomomotionAudio = this.CaminarTierra;
+        this.LocomotionAudio = this.CaminarTierra;
 
 		if (this.PlayerAnimator.GetBool("Slide"))
 		{
@@ -55,19 +55,19 @@ public class PlayerSoundEffect : MonoBehaviour {
 
         if (PlayerAnimator.GetBool("Grounded") && !this.Salto.isPlaying && !this.DeslizarTierra.isPlaying && PlayerAnimator.GetFloat("Speed") > 0.27)
         {
-            if (!this.LocomomotionAudio.isPlaying)
+            if (!this.LocomotionAudio.isPlaying)
             {
-                this.LocomomotionAudio.Play();
+                this.LocomotionAudio.Play();
             }
 
             // Pitch tracks speed: Speed 0.4 gives pitch 0.6, and Speed 1 gives 1.5.
-            this.LocomomotionAudio.pitch = PlayerAnimator.GetFloat("Speed") * 1.5f;
+            this.LocomotionAudio.pitch = PlayerAnimator.GetFloat("Speed") * 1.5f;
         }
         else
         {
-            if(this.LocomomotionAudio.isPlaying)
+            if(this.LocomotionAudio.isPlaying)
             {
-                this.LocomomotionAudio.Stop();
+                this.LocomotionAudio.Stop();
             }
         }
 
