@@ -389,8 +389,8 @@ public class CharacterAction
         }
         else
         {
-            MonoBehaviour monob = ((Component)Singleton<PlayerManager>.Instance.transform).GetComponent<MonoBehaviour>();
-            resetCoroutine = monob.StartCoroutine(ResetEventsContinuously());
+            MonoBehaviour host = Singleton<PlayerManager>.Instance.transform.GetComponent<MonoBehaviour>();
+            resetCoroutine = host.StartCoroutine(ResetEventsContinuously());
         }
     }
 
@@ -403,8 +403,8 @@ public class CharacterAction
         }
         else
         {
-            MonoBehaviour monob = ((Component)Singleton<PlayerManager>.Instance.transform).GetComponent<MonoBehaviour>();
-            monob.StopCoroutine(resetCoroutine);
+            MonoBehaviour host = Singleton<PlayerManager>.Instance.transform.GetComponent<MonoBehaviour>();
+            host.StopCoroutine(resetCoroutine);
         }
         continuousResetActive = false;
     }
