@@ -69,7 +69,7 @@ public class CharacterLogicGeneral : ICharacterLogic
 
         foreach (ActionGroup group in ActionGroups)
         {
-            bool groupConditional = false;
+            bool actionConditionsApply = false;
 
             // Check group confitions
             CharacterAction[] actions = group.Actions;
@@ -99,10 +99,10 @@ public class CharacterLogicGeneral : ICharacterLogic
             {
                 if (action.Enabled == false) continue;
 
-                // groupConditional holds this action's Conditions result and is reused below to
+                // actionConditionsApply holds this action's Conditions result and is reused below to
                 // avoid running events twice.
-                groupConditional = action.ConditionsApply();
-                if (groupConditional)
+                actionConditionsApply = action.ConditionsApply();
+                if (actionConditionsApply)
                 {
                     // Execute action, if its not executed yet
                     if (!action.executed)
@@ -129,7 +129,7 @@ public class CharacterLogicGeneral : ICharacterLogic
                     CurrentAction = action;
 
                     // Execute events only if conditions where not checked
-                    if (!groupConditional && action.CanExecuteEvents())
+                    if (!actionConditionsApply && action.CanExecuteEvents())
                     {
                         // Skipped when the conditions passed, because ExecuteEvents(true) has
                         // already run in this call.
@@ -242,17 +242,17 @@ public class CharacterLogicGeneral : ICharacterLogic
 
     public void DebugStates(CharacterAction act)
     {
-        AnimatorStateInfo stateInfo1 = Animator.GetCurrentAnimatorStateInfo(0);
+        AnimatorStateInfo currentInfo = Animator.GetCurrentAnimatorStateInfo(0);
         // Keeps the fractional part of normalizedTime, which is the progress within the current
         // loop: 2.3 gives 0.3. Both reads use layer 0.
-        float stateTime1 = stateInfo1.normalizedTime - (int)stateInfo1.normalizedTime;
+        float currentTime = currentInfo.normalizedTime - (int)currentInfo.normalizedTime;
 
         if (act.IsInTransitionIn())
         {
-            AnimatorStateInfo stateInfo2 = Animator.GetNextAnimatorStateInfo(0);
-            float stateTime2 = stateInfo2.normalizedTime - (int)stateInfo2.normalizedTime;
+            AnimatorStateInfo nextInfo = Animator.GetNextAnimatorStateInfo(0);
+            float nextTime = nextInfo.normalizedTime - (int)nextInfo.normalizedTime;
 
-            Debug.Log("InTransition: " + act.StateName + " Current Time: " + stateTime1 + " Next Norm Time: " + stateTime2);
+            Debug.Log("InTransition: " + act.StateName + " Current Time: " + currentTime + " Next Norm Time: " + nextTime);
         }
     }
 
