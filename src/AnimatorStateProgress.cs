@@ -37,10 +37,9 @@ public class AnimatorStateProgress : ICondition
 		//If animator isnt null get the state info and compare the progress with the param given
 		if (Animator)
 		{
-			AnimatorStateInfo tmpState = Animator.GetCurrentAnimatorStateInfo(LayerIndex);
-			bool result = false;
+			AnimatorStateInfo stateInfo = Animator.GetCurrentAnimatorStateInfo(LayerIndex);
 			//Check if the current state info is the state we are looking for
-			if(tmpState.nameHash != animStateId)
+			if(stateInfo.nameHash != animStateId)
 			{
 				if(CheckNextState)
 				{
@@ -51,16 +50,15 @@ public class AnimatorStateProgress : ICondition
 					}
 					//Gets the next state info and compares its ID with the state previously specified in this condition
 					//if the ID is different from the one supllied, must return false
-					tmpState = Animator.GetNextAnimatorStateInfo(LayerIndex);
+					stateInfo = Animator.GetNextAnimatorStateInfo(LayerIndex);
 
-					if (tmpState.nameHash != animStateId)
+					if (stateInfo.nameHash != animStateId)
 					{
 						return InvertResult ? true : false;
 					}
 					//Compares the normalized time with the animation progress to determine if is player
 					//correctly upon the given conditions else, returns the invert result.
-					result = TimeCompare(tmpState);
-					return result;
+					return TimeCompare(stateInfo);
 				}
 				//If we dont want to check the next state we must return the invert result specified in the condition.
 				return InvertResult ? true : false;
@@ -72,8 +70,7 @@ public class AnimatorStateProgress : ICondition
 			}
 			//Compares the normalized time with the animation progress to determine if is player
 			//correctly upon the given conditions else, returns the invert result.
-			result = TimeCompare(tmpState);
-			return result;
+			return TimeCompare(stateInfo);
 		}
 
 		return InvertResult ? true : false;
