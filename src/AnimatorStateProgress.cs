@@ -46,7 +46,7 @@ public class AnimatorStateProgress : ICondition
 					//Check if the animator is in transition
 					if(!AllowTransition || !Animator.IsInTransition(LayerIndex))
 					{
-						return InvertResult ? true : false;
+						return InvertResult;
 					}
 					//Gets the next state info and compares its ID with the state previously specified in this condition
 					//if the ID is different from the one supllied, must return false
@@ -54,26 +54,26 @@ public class AnimatorStateProgress : ICondition
 
 					if (stateInfo.nameHash != animStateId)
 					{
-						return InvertResult ? true : false;
+						return InvertResult;
 					}
 					//Compares the normalized time with the animation progress to determine if is player
 					//correctly upon the given conditions else, returns the invert result.
 					return TimeCompare(stateInfo);
 				}
 				//If we dont want to check the next state we must return the invert result specified in the condition.
-				return InvertResult ? true : false;
+				return InvertResult;
 			}
 			//Check if we must retreive the value when in transition between states (if stop is enable - the condition is not met)
 			if (!AllowTransition && Animator.IsInTransition(LayerIndex))
 			{
-				return InvertResult ? true : false;
+				return InvertResult;
 			}
 			//Compares the normalized time with the animation progress to determine if is player
 			//correctly upon the given conditions else, returns the invert result.
 			return TimeCompare(stateInfo);
 		}
 
-		return InvertResult ? true : false;
+		return InvertResult;
 	}
 
 	void Start()
@@ -106,24 +106,24 @@ public class AnimatorStateProgress : ICondition
 			if (animInfo.normalizedTime == AnimProgress)
 			{
 				///if checking exact normalzed time, the ReturnValue will become true
-				return InvertResult ? false : true;
+				return !InvertResult;
 			}
 		}
 		else if (Method == CompareMethod.Greater)
 		{
 			if (animInfo.normalizedTime > AnimProgress)
 			{
-				return InvertResult ? false : true;
+				return !InvertResult;
 			}
 		}
 		else if (Method == CompareMethod.Less)
 		{
 			if (animInfo.normalizedTime < AnimProgress)
 			{
-				return InvertResult ? false : true;
+				return !InvertResult;
 			}
 		}
 
-		return InvertResult ? true : false;
+		return InvertResult;
 	}
 }

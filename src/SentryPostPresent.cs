@@ -12,7 +12,7 @@ public class SentryPostPresent : ICondition
 	{
 		if (Character && Character.SentryPost)
 		{
-			return InvertResult ? false : true;
+			return !InvertResult;
 		}
 		else
 		{

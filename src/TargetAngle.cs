@@ -54,14 +54,14 @@ public class TargetAngle : ICondition
 					// 45, and a 30-degree difference passes.
 					if (current.MinValue <= angle && angle <= current.MaxValue)
 					{
-						return InvertResult ? false : true;
+						return !InvertResult;
 					}
 				}
 				else if (current.CompareMethod == ValueRangeCompareMethod.ValueOutsideRange)
 				{
 					if (angle < current.MinValue || current.MaxValue < angle)
 					{
-						return InvertResult ? false : true;
+						return !InvertResult;
 					}
 				}
 				else // ExactValue
@@ -74,7 +74,7 @@ public class TargetAngle : ICondition
 
 			}
 			// No entry matched.
-			return InvertResult ? true : false;
+			return InvertResult;
 		}
 		else
 		{

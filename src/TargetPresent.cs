@@ -12,9 +12,9 @@ public class TargetPresent : ICondition
 	{
 		if(Character && Character.Target)
 		{
-			return InvertResult ? false : true;
+			return !InvertResult;
 		}
 
-		return InvertResult ? true : false;
+		return InvertResult;
 	}
 }

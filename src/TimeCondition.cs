@@ -35,10 +35,10 @@ public class TimeCondition : ICondition
 	{
 		if (CurrentTime > WaitTime || CurrentRestartTime > 0f)
 		{
-			return InvertResult ? false : true;
+			return !InvertResult;
 		}
 
-		return InvertResult ? true : false;
+		return InvertResult;
 	}
 
 	/// <summary>
