@@ -66,8 +66,7 @@ public class TargetAngle : ICondition
 				}
 				else // ExactValue
 				{
-					bool result;
-					result = Mathf.Approximately(angle, current.ExactValue);
+					bool result = Mathf.Approximately(angle, current.ExactValue);
 
 					return InvertResult ? !result : result;
 				}
