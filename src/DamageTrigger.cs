@@ -79,12 +79,12 @@ public class DamageTrigger : MonoBehaviour
 
                     otherEnemy.ApplyDamage(Damage.DamageInfo);
 
-                    if ((bool)AudioEffect)
+                    if (AudioEffect)
                     {
                         AudioEffect.Play();
                     }
 
-                    if ((bool)EffectPrefab)
+                    if (EffectPrefab)
                     {
                         var tr = transform;
 
@@ -100,10 +100,10 @@ public class DamageTrigger : MonoBehaviour
 
                         // The effect's lifetime comes from the prefab's ParticleSystem duration
                         // when it has one, otherwise from EffectDuration (0.3 s by default).
-                        var pep = EffectPrefab.GetComponent<ParticleSystem>();
-                        if (pep != null)
+                        var particles = EffectPrefab.GetComponent<ParticleSystem>();
+                        if (particles != null)
                         {
-                            Destroy(effectInstance, pep.duration);
+                            Destroy(effectInstance, particles.duration);
                         }
                         else
                         {
