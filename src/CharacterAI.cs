@@ -46,13 +46,13 @@ public class CharacterAI : ICharacter
 		Collider[] triggers = attack.AttackTriggers;
 		foreach(Collider c in triggers)
 		{
-			DamageTrigger t = c.GetComponent<DamageTrigger>();
-			if(t)
+			DamageTrigger damageTrigger = c.GetComponent<DamageTrigger>();
+			if(damageTrigger)
 			{
 				// Clearing the receivers and loading this attack's damage before enabling the
 				// collider starts each swing with no receivers carried over from the last one.
-				t.DamageReceivers.Clear();
-				t.Damage = attack.AttackDamage;
+				damageTrigger.DamageReceivers.Clear();
+				damageTrigger.Damage = attack.AttackDamage;
 			}
 			c.enabled = true;
 		}

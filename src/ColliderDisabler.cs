@@ -21,9 +21,9 @@ public class ColliderDisabler : MonoBehaviour
             }
         }
 
-		foreach(Collider col2 in Colliders)
+		foreach(Collider c in Colliders)
 		{
-			col2.enabled = false;
+			c.enabled = false;
 		}	
 	}
 }

@@ -11,9 +11,9 @@ public class CombatSystemGeneral : ICombatSystem
         if (caster && receiver)
         {
             DamageInfo damage = caster.GetCurrentDamage();
-            float TotalResistance = receiver.GetDamageResistance(damage.DamageType);
+            float totalResistance = receiver.GetDamageResistance(damage.DamageType);
             // For example, 20 damage against 5 resistance leaves 15.
-            damage.DamageAmount -= TotalResistance;
+            damage.DamageAmount -= totalResistance;
             return damage;
         }
         return null;
