@@ -110,8 +110,8 @@ public class HitPointBar : MonoBehaviour
 		//the bar that Character is taking when is damaged
 		if(Bar && BarDelay && HitPoints)
 		{
-			float val = Mathf.Abs(BarDelay.value - Bar.value);
-			if (val >= 0.01)
+			float gap = Mathf.Abs(BarDelay.value - Bar.value);
+			if (gap >= 0.01)
 			{
 				//Do not attempt to call the actual bardelay value to synch with Bar
 				//Wait fot a number of seconds to make the deceleration of the bardelay visible
@@ -124,10 +124,10 @@ public class HitPointBar : MonoBehaviour
 					// The lerp factor grows from 0 to 1 over TimeDelay seconds (2.25 by default),
 					// so the delayed bar closes the gap faster and faster and meets the main bar
 					// by the time the factor reaches 1.
-					float delta = currentTime/TimeDelay;
-					BarDelay.value = Mathf.Lerp(BarDelay.value, Bar.value, delta);
-					val = Mathf.Abs(BarDelay.value - Bar.value);
-					if (val < 0.01)
+					float lerpFactor = currentTime/TimeDelay;
+					BarDelay.value = Mathf.Lerp(BarDelay.value, Bar.value, lerpFactor);
+					gap = Mathf.Abs(BarDelay.value - Bar.value);
+					if (gap < 0.01)
 					{
 						currentTime = 0.0f;
 						synchBarDelay = false;
