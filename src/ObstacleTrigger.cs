@@ -16,17 +16,17 @@ public class ObstacleTrigger : MonoBehaviour
         {
             if (TriggerType == TypeOfTrigger.Activator)
             {
-                foreach (var objectToActivete in Obstacle)
+                foreach (var obstacle in Obstacle)
                 {
-                    objectToActivete.SetActive(true);
+                    obstacle.SetActive(true);
                 }
             }
 
             if (TriggerType == TypeOfTrigger.Deactivator)
             {
-                foreach (var objectToActivete in Obstacle)
+                foreach (var obstacle in Obstacle)
                 {
-                    objectToActivete.SetActive(false);
+                    obstacle.SetActive(false);
                 }
             }
         }
