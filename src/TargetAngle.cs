@@ -54,27 +54,26 @@ public class TargetAngle : ICondition
 					// 45, and a 30-degree difference passes.
 					if (current.MinValue <= angle && angle <= current.MaxValue)
 					{
-						return InvertResult ? false : true;
+						return !InvertResult;
 					}
 				}
 				else if (current.CompareMethod == ValueRangeCompareMethod.ValueOutsideRange)
 				{
 					if (angle < current.MinValue || current.MaxValue < angle)
 					{
-						return InvertResult ? false : true;
+						return !InvertResult;
 					}
 				}
 				else // ExactValue
 				{
-					bool result;
-					result = Mathf.Approximately(angle, current.ExactValue);
+					bool result = Mathf.Approximately(angle, current.ExactValue);
 
 					return InvertResult ? !result : result;
 				}
 
 			}
 			// No entry matched.
-			return InvertResult ? true : false;
+			return InvertResult;
 		}
 		else
 		{
