@@ -260,7 +260,7 @@ public class MeniqueController : MonoBehaviour
 			// If we ara in the air we add deltaTime to notGrounded time
 			notGroundedTime += Time.deltaTime;
 			// Example with the default 1.25: after 1.3 seconds in the air, Falling becomes true.
-			Falling = notGroundedTime > TimeNotGroundedToFall ? true : false;
+			Falling = notGroundedTime > TimeNotGroundedToFall;
 			
 			// Handle falling states
 			if((animInfo.nameHash == locomState && forwardMov > 0.1)  // We are moving
@@ -269,7 +269,7 @@ public class MeniqueController : MonoBehaviour
 					// animInfo here is the state read during the previous frame's
 					// HandlePlayerInput. With the default 0.7, Grounded stays true for the first
 					// 0.7 seconds in the air.
-					Grounded = notGroundedTime < TimeToDeactivateGrounded ? true : false; // Control extra time grounded
+					Grounded = notGroundedTime < TimeToDeactivateGrounded; // Control extra time grounded
 			}
 		}
 
