@@ -39,7 +39,7 @@ public class DoorRestore : ICheckpointRestore
             // below instead of acting on a leftover open or close request.
             DoorAnim.SetBool("Abrir", false);
             DoorAnim.SetBool("Cerrar", false);
-            System.Collections.Specialized.NameValueCollection settings = (System.Collections.Specialized.NameValueCollection)fileSettings.Settings[ObjectID];
+            System.Collections.Specialized.NameValueCollection settings = fileSettings.Settings[ObjectID];
             if (settings.Get("Opened") == "True")
             {
                 Logic.IsOpen = true;

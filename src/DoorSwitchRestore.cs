@@ -35,7 +35,7 @@ public class DoorSwitchRestore : ICheckpointRestore
         string ObjectID = GenerateObjectID(pointIndex, levelIndex, objectIndex);
         if (fileSettings.Settings.ContainsKey(ObjectID))
         {
-            System.Collections.Specialized.NameValueCollection settings = (System.Collections.Specialized.NameValueCollection)fileSettings.Settings[ObjectID];
+            System.Collections.Specialized.NameValueCollection settings = fileSettings.Settings[ObjectID];
             // Any stored value other than the exact text "True" counts as inactive.
             if (settings.Get("Active") == "True")
             {

@@ -34,7 +34,7 @@ public class GameObjectRestore : ICheckpointRestore
         string ObjectID = GenerateObjectID(pointIndex, levelIndex, objectIndex);
         if (fileSettings.Settings.ContainsKey(ObjectID))
         {
-            System.Collections.Specialized.NameValueCollection settings = (System.Collections.Specialized.NameValueCollection)fileSettings.Settings[ObjectID];
+            System.Collections.Specialized.NameValueCollection settings = fileSettings.Settings[ObjectID];
             // Inverted mode applies whichever of "True" or "False" was stored; any other text
             // falls through to the inverted default.
             if (this.InvertResult)

@@ -61,7 +61,7 @@ public class TotemRestore : ICheckpointRestore
         string ObjectID = GenerateObjectID(pointIndex, levelIndex, objectIndex);
         if (fileSettings.Settings.ContainsKey(ObjectID))
         {
-            System.Collections.Specialized.NameValueCollection settings = (System.Collections.Specialized.NameValueCollection)fileSettings.Settings[ObjectID];
+            System.Collections.Specialized.NameValueCollection settings = fileSettings.Settings[ObjectID];
             if (settings.Get("Enabled") == "True")
             {
                 // While active the saved position is not used; ForcePosition places the object

@@ -43,7 +43,7 @@ public class TriggerRestore : ICheckpointRestore
         // no reset happens here.
         if (fileSettings.Settings.ContainsKey(ObjectID))
         {
-            System.Collections.Specialized.NameValueCollection settings = (System.Collections.Specialized.NameValueCollection)fileSettings.Settings[ObjectID];
+            System.Collections.Specialized.NameValueCollection settings = fileSettings.Settings[ObjectID];
             // Only the exact text "True" enables it.
             mCollider.enabled = (settings.Get("Enabled") == "True");
         }
