@@ -109,11 +109,11 @@ public class LevelLoader : MonoBehaviour
 
                 if (nextSetup)
                 {
-                    var lm = Singleton<IManagerFactory>.Instance.LevelManager;
+                    var levelManager = Singleton<IManagerFactory>.Instance.LevelManager;
 
-                    var li = nextSetup.GetComponent<LevelInfo>();
+                    var levelInfo = nextSetup.GetComponent<LevelInfo>();
 
-                    lm.LoadNextLevelObjectsFromSettings(li, LevelIndex);
+                    levelManager.LoadNextLevelObjectsFromSettings(levelInfo, LevelIndex);
                 }
             }
 
@@ -122,16 +122,16 @@ public class LevelLoader : MonoBehaviour
                 LevelNextRemover = LevelNext.FindChild(RemoverName);
                 if (LevelNextRemover)
                 {
-                    var lr = LevelNextRemover.GetComponent<LevelRemover>();
-                    if (lr == null)
+                    var remover = LevelNextRemover.GetComponent<LevelRemover>();
+                    if (remover == null)
                     {
                         // Falls back to a child when the remover component is not on the named
                         // object itself.
-                        lr = LevelNextRemover.GetComponentInChildren<LevelRemover>();
+                        remover = LevelNextRemover.GetComponentInChildren<LevelRemover>();
                     }
                     // Stepping into the next section's remover will then destroy the section this
                     // loader belongs to.
-                    lr.TransformToDelete = CurrentLevel;
+                    remover.TransformToDelete = CurrentLevel;
                 }
             }
         }

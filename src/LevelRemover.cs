@@ -22,17 +22,17 @@ public class LevelRemover : MonoBehaviour
                 return;
             }
 
-            var lm = Singleton<IManagerFactory>.Instance.LevelManager;
+            var levelManager = Singleton<IManagerFactory>.Instance.LevelManager;
 
-            var pccp = PlayerCheckPoint.GetComponent<IPlayerCheckpoint>();
-            var lmlccp = lm.LastCheckpoint.GetComponent<IPlayerCheckpoint>();
-            var pcls = Singleton<PlayerManager>.Instance.Player.GetComponent<PlayerCharacter>();
+            var checkpoint = PlayerCheckPoint.GetComponent<IPlayerCheckpoint>();
+            var lastCheckpoint = levelManager.LastCheckpoint.GetComponent<IPlayerCheckpoint>();
+            var player = Singleton<PlayerManager>.Instance.Player.GetComponent<PlayerCharacter>();
 						
             // When crossing into a different level index, state is first saved at the previous
             // checkpoint, before this one becomes current.
-            if (pccp.CurrentLevelIndex != lmlccp.CurrentLevelIndex)
+            if (checkpoint.CurrentLevelIndex != lastCheckpoint.CurrentLevelIndex)
             {
-                lmlccp.SaveGameState(pcls);
+                lastCheckpoint.SaveGameState(player);
             }
 
             if (LevelInfo)
@@ -45,11 +45,11 @@ public class LevelRemover : MonoBehaviour
                 Destroy(TransformToDelete.gameObject);
             }
 
-            lm.LastCheckpoint = this.PlayerCheckPoint;
+            levelManager.LastCheckpoint = this.PlayerCheckPoint;
 
-            lm.CurrentLevelIndex = pccp.CurrentLevelIndex;
+            levelManager.CurrentLevelIndex = checkpoint.CurrentLevelIndex;
 
-            pccp.SaveGameState(pcls);
+            checkpoint.SaveGameState(player);
         }
 	}
 
