@@ -139,13 +139,13 @@ public class SaveGameManager : Singleton<SaveGameManager>
 			// The > 0 test skips a prefix with no separator or one at index 0.
 			if ( SaveFilePrefix.LastIndexOf("/") > 0 )
 			{
-				string sufixPath = SaveFilePrefix.Substring(0, SaveFilePrefix.LastIndexOf("/"));
-				Directory.CreateDirectory(SaveFolderPath + sufixPath);					
+				string prefixFolder = SaveFilePrefix.Substring(0, SaveFilePrefix.LastIndexOf("/"));
+				Directory.CreateDirectory(SaveFolderPath + prefixFolder);					
 			}
 			else if ( SaveFilePrefix.LastIndexOf( "\\" ) > 0 )
 			{
-				string sufixPath = SaveFilePrefix.Substring(0, SaveFilePrefix.LastIndexOf("\\"));
-				Directory.CreateDirectory(SaveFolderPath + sufixPath);					
+				string prefixFolder = SaveFilePrefix.Substring(0, SaveFilePrefix.LastIndexOf("\\"));
+				Directory.CreateDirectory(SaveFolderPath + prefixFolder);					
 			}
 			
 			// A new folder cannot hold a config yet, so a default one is written right away.
@@ -205,13 +205,13 @@ public class SaveGameManager : Singleton<SaveGameManager>
 
         StreamWriter sw = new StreamWriter(fsOut);
 
-        foreach (KeyValuePair<string, NameValueCollection> S in fileSettings.Settings)
+        foreach (KeyValuePair<string, NameValueCollection> section in fileSettings.Settings)
         {
-            NameValueCollection nvc = S.Value;
+            NameValueCollection nvc = section.Value;
 
             if (usePlainText)
             {
-                sw.WriteLine("[" + S.Key + "]");
+                sw.WriteLine("[" + section.Key + "]");
 
                 string[] keys = nvc.AllKeys;
                 for (int i = 0; i < keys.Length; i++)
@@ -227,11 +227,11 @@ public class SaveGameManager : Singleton<SaveGameManager>
                 MemoryStream stream = new MemoryStream();
                 try
                 {
-                    formatter.Serialize(stream, "[" + S.Key + "]");
+                    formatter.Serialize(stream, "[" + section.Key + "]");
 
                     stream.Position = 0;
-                    String bfrString = Convert.ToBase64String(stream.ToArray());
-                    sw.WriteLine(bfrString);
+                    String line = Convert.ToBase64String(stream.ToArray());
+                    sw.WriteLine(line);
 
                     string[] keys = nvc.AllKeys;
                     for (int i = 0; i < keys.Length; i++)
@@ -242,13 +242,13 @@ public class SaveGameManager : Singleton<SaveGameManager>
                             // serialized string, which is the layout ReadSerializedString accepts.
                             stream = new MemoryStream();
 
-                            bfrString = keys[i] + "=" + value;
+                            line = keys[i] + "=" + value;
 
-                            formatter.Serialize(stream, bfrString);
+                            formatter.Serialize(stream, line);
                             stream.Position = 0;
 
-                            bfrString = Convert.ToBase64String(stream.ToArray());
-                            sw.WriteLine(bfrString);
+                            line = Convert.ToBase64String(stream.ToArray());
+                            sw.WriteLine(line);
                         }
                     }
                 }
@@ -437,13 +437,13 @@ public class SaveGameManager : Singleton<SaveGameManager>
 		string[] profiles = nvc.GetValues("PlayerProfile");
 
 		// Profiles already in GameConfig are kept, and only names not found are added.
-		foreach(string profileNd in profiles)
+		foreach(string profileName in profiles)
 		{
-			UserProfile profile = GameConfig.GetUserProfile(profileNd);
+			UserProfile profile = GameConfig.GetUserProfile(profileName);
 			if (profile == null)
 			{
 				profile = new UserProfile();
-				profile.Name = profileNd;
+				profile.Name = profileName;
 				GameConfig.UserProfiles.AddLast(profile);
 			}
 		}
@@ -459,9 +459,9 @@ public class SaveGameManager : Singleton<SaveGameManager>
 			profile.LastSavegame = savegames.Get("LastSavegame");
 						
 			string[] files = savegames.GetValues("SavegameFile") ?? new string[0];
-			foreach (string fileNd in files)
+			foreach (string file in files)
 			{
-				profile.SavedFiles.AddLast(fileNd);
+				profile.SavedFiles.AddLast(file);
 			}
 		}
 		
@@ -581,7 +581,7 @@ public class SaveGameManager : Singleton<SaveGameManager>
 	        string filename = string.Empty;
 
 			// While file exists, search for a new filename
-	        for (int i = 1, j = 1000; i < j; i++)
+	        for (int i = 1; i < 1000; i++)
 	        {
 	            filename = SaveFolderPath + SaveFilePrefix + i.ToString() + SaveFileExtension;
 	            // If file doesn't exist return Filename path.
@@ -656,13 +656,13 @@ public class SaveGameManager : Singleton<SaveGameManager>
         if (GameConfig != null)
         {
             // An unknown profile name changes nothing.
-            UserProfile token = GameConfig.GetUserProfile(profileName);
-            if (token != null)
+            UserProfile profile = GameConfig.GetUserProfile(profileName);
+            if (profile != null)
             {
-                CurrentProfile = token.Name;
+                CurrentProfile = profile.Name;
                 // Switches to the profile's latest savegame. Loading returns null when that file
                 // is missing, and passing false clears the previous settings instead.
-                CurrentSavegame = token.LastSavegame;
+                CurrentSavegame = profile.LastSavegame;
 
                 if (loadSavegameSettings)
                 {
