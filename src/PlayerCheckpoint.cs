@@ -87,20 +87,20 @@ public class PlayerCheckpoint : IPlayerCheckpoint
 
 	public void SaveCurrentGameState()
 	{
-		PlayerCharacter pc = null;
+		PlayerCharacter player = null;
 
 		if (lastCollider)
 		{
-			pc = lastCollider.GetComponent<PlayerCharacter>();
+			player = lastCollider.GetComponent<PlayerCharacter>();
 		}
 		else
 		{
-			pc = Singleton<PlayerManager>.Instance.Player.GetComponent<PlayerCharacter>();
+			player = Singleton<PlayerManager>.Instance.Player.GetComponent<PlayerCharacter>();
 		}
 
-		if (pc && pc.CurrentState != CharacterStatus.Dead)
+		if (player && player.CurrentState != CharacterStatus.Dead)
 		{
-			this.SaveGameState(pc);
+			this.SaveGameState(player);
 			this.PlaySaveEffect();
 			this.PlayEffectSound();
 			
@@ -161,8 +161,7 @@ public class PlayerCheckpoint : IPlayerCheckpoint
 			if (string.IsNullOrEmpty (newCategory) || newCategory == "Level" || newCategory == "Checkpoint" || newCategory.StartsWith("Level" + CurrentLevelIndex + "_CheckPoint"))
 				continue;
 
-			var nvc = item.Value;
-			newFileSettings.Settings.Add (newCategory, nvc);
+			newFileSettings.Settings.Add (newCategory, item.Value);
 		}
 
 		saveManager.CurrentSavegameSettings = newFileSettings;
@@ -215,12 +214,12 @@ public class PlayerCheckpoint : IPlayerCheckpoint
 
 		NameValueCollection entries = fileSettings.Settings ["Checkpoint"];
 
-		string phpStr = entries.Get ("PlayerHitPoints");
-		string pScore = entries.Get("PlayerScore");
+		string hitPointsText = entries.Get ("PlayerHitPoints");
+		string scoreText = entries.Get("PlayerScore");
 
 		// TryParse writes 0 for a missing or unreadable entry, so such an entry loads as 0.
-		float.TryParse (phpStr, out PlayerHitPoints);
-		float.TryParse (pScore, out PlayerScore);
+		float.TryParse (hitPointsText, out PlayerHitPoints);
+		float.TryParse (scoreText, out PlayerScore);
 
 		if (!ForceSpecificHitPoints)
 		{
@@ -243,11 +242,11 @@ public class PlayerCheckpoint : IPlayerCheckpoint
 
 			LevelStarter.EnableInstancer = true;
 			level.LastCheckpoint = level.CheckPoints[0];
-            int id = level.GetLevelIndexFromSettings ();
+            int levelIndex = level.GetLevelIndexFromSettings ();
             // Any index below 0 falls back to scene build index 1.
-            if (id > -1)
+            if (levelIndex > -1)
             {
-			    Application.LoadLevel (id);			
+			    Application.LoadLevel (levelIndex);			
             }
             else
             {
