@@ -25,12 +25,12 @@ public class EventDelegateTest : MonoBehaviour
 	void Start ()
     {
         EventDelegate.Execute(EventList);
-        List<EventDelegate> LD = new List<EventDelegate>();
-        // Execute is given lists, so the array's delegates are copied in order into LD first.
+        List<EventDelegate> arrayEvents = new List<EventDelegate>();
+        // Execute is given lists, so the array's delegates are copied in order into a list first.
         foreach (EventDelegate e in EventArray)
-            LD.Add(e);
+            arrayEvents.Add(e);
         
-        EventDelegate.Execute(LD);
+        EventDelegate.Execute(arrayEvents);
         EventDelegate.Execute(NGUIEventList);
 	}
 	

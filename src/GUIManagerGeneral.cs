@@ -21,7 +21,7 @@ public class GUIManagerGeneral : IGUIManager
     private	Transform			player;
     private	PlayerCharacter		playerChar;
     private IPlayerController   playerCtrl;
-    private	Camera3P			camer3P;
+    private	Camera3P			camera3P;
     private	WinTrigger			winTrigger;
 
     public	TweenScale			PauseMenu;
@@ -46,7 +46,7 @@ public class GUIManagerGeneral : IGUIManager
 		player		= PlayerManager.Instance.Player;
 		playerChar	= player.GetComponent<PlayerCharacter>();
         playerCtrl  = player.GetComponent<IPlayerController>();
-        camer3P		= Camera3P.Instance;
+        camera3P		= Camera3P.Instance;
 
         // Update repeats these same checks every frame, so a missing reference only disables menu
         // handling.
@@ -287,10 +287,10 @@ public class GUIManagerGeneral : IGUIManager
         // cursor visibility and player input change together.
         IsPaused = false;
 
-        if (camer3P)
+        if (camera3P)
         {
-            camer3P.CameraSettings.RestoreSettings();
-            camer3P.ShowCursor = false;
+            camera3P.CameraSettings.RestoreSettings();
+            camera3P.ShowCursor = false;
             Screen.showCursor = false;
         }
 
@@ -307,10 +307,10 @@ public class GUIManagerGeneral : IGUIManager
     {
         IsPaused = true;
 
-        if (camer3P)
+        if (camera3P)
         {
-            camer3P.CameraSettings.DisableControl();
-            camer3P.ShowCursor = true;
+            camera3P.CameraSettings.DisableControl();
+            camera3P.ShowCursor = true;
             Screen.showCursor = true;
         }
 

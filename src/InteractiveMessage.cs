@@ -48,13 +48,13 @@ public class InteractiveMessage : MonoBehaviour
 				messageCreated = true;
 				guiMessage = NGUITools.AddChild(UIRootTransform.gameObject, MessagePrefab);
 				guiMessage.transform.localPosition = LocalPosition;
-				UILabel tmpBar = guiMessage.GetComponent<UILabel>();
+				UILabel label = guiMessage.GetComponent<UILabel>();
 				
 				// The prefab needs a UILabel. Its left and top anchors are pointed at the UI root
 				// and refreshed so the label positions itself against the root.
-				tmpBar.leftAnchor.target = UIRootTransform;
-				tmpBar.topAnchor.target = UIRootTransform;
-				tmpBar.ResetAndUpdateAnchors();
+				label.leftAnchor.target = UIRootTransform;
+				label.topAnchor.target = UIRootTransform;
+				label.ResetAndUpdateAnchors();
 			}
 		}
 	}
