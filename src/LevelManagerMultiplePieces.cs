@@ -84,21 +84,21 @@ public class LevelManagerMultiplePieces : MonoBehaviour
     {
         if (showRestartWindow)
         {
-            // Centres the 300 x 75 box. On a 1280 x 720 screen, for example, w = 490 and h = 315.
-            float h = Screen.height/2 - 45;
-            float w = Screen.width/2 - 150;
+            // Centres the 300 x 75 box. On a 1280 x 720 screen, for example, left = 490 and top = 315.
+            float top = Screen.height/2 - 45;
+            float left = Screen.width/2 - 150;
 
-            GUI.Box(new Rect(w, h, 300, 75), "Game Over. Desea reiniciar?");
+            GUI.Box(new Rect(left, top, 300, 75), "Game Over. Desea reiniciar?");
 
             // OnGUI runs in immediate mode, so the buttons are checked on each GUI event for as
             // long as the flag stays set.
-            if (GUI.Button(new Rect(w + 75, h + 40, 70, 22), "Reiniciar"))
+            if (GUI.Button(new Rect(left + 75, top + 40, 70, 22), "Reiniciar"))
             {
                 PlayerManager.Instance.RespawnPlayer();
                 showRestartWindow = false;
             }
 
-            if (GUI.Button(new Rect(w + 150, h + 40, 70, 22), "Salir"))
+            if (GUI.Button(new Rect(left + 150, top + 40, 70, 22), "Salir"))
             {
                 showRestartWindow = false;
                 Application.Quit();
@@ -128,7 +128,7 @@ public class LevelManagerMultiplePieces : MonoBehaviour
         // short, and the next call tries again.
         while (currentPiecesInternal.Count < MaxPiecesAllowed && !debugInterupt)
         {
-            int randomIndex = 0;
+            int pieceIndex = 0;
 
             // randomly generate pieces
             if (GeneratePiecesRandomly)
@@ -138,7 +138,7 @@ public class LevelManagerMultiplePieces : MonoBehaviour
                 {
                     // The upper bound is exclusive, so every option index from 0 to Length - 1 can
                     // be chosen.
-                    randomIndex = UnityEngine.Random.Range(0, PiecesOptions.Length);
+                    pieceIndex = UnityEngine.Random.Range(0, PiecesOptions.Length);
                 }
             }
             else // generate pieces sequentially
@@ -150,7 +150,7 @@ public class LevelManagerMultiplePieces : MonoBehaviour
                 // reaches 3, wraps to 0 and uses piece 0, then continues 1, 2 and so on.
                 if (currentPieceIndex < PiecesOptions.Length)
                 {
-                    randomIndex = currentPieceIndex;
+                    pieceIndex = currentPieceIndex;
                 }
                 else
                 {
@@ -159,7 +159,7 @@ public class LevelManagerMultiplePieces : MonoBehaviour
             }
 
             // fetch the new piece selection
-            GameObject pieceToCreate = PiecesOptions[randomIndex];
+            GameObject pieceToCreate = PiecesOptions[pieceIndex];
 
             // if we get a piece, let's continue...            
             if (pieceToCreate)
@@ -180,11 +180,9 @@ public class LevelManagerMultiplePieces : MonoBehaviour
                     if (nextSpawnTrans)
                     {
                         // set its position and rotation from the anchor point
-                        Vector3 sTransPos = nextSpawnTrans.position;
-
                         // The new piece takes both the position and the rotation of the anchor, so
                         // a rotated anchor turns the rest of the track.
-                        newPiece.transform.position = new Vector3(sTransPos.x, sTransPos.y, sTransPos.z);
+                        newPiece.transform.position = nextSpawnTrans.position;
                         newPiece.transform.rotation = nextSpawnTrans.rotation;
 
                         // add the new object piece to our list of current level pieces                  
@@ -261,9 +259,7 @@ public class LevelManagerMultiplePieces : MonoBehaviour
     public GameObject GetFirstPiece()
     {
         // Returns the oldest piece still in the list, which changes after each AdvanceLevelPiece.
-        GameObject firstPiece = currentPiecesInternal.First.Value;
-
-        return firstPiece;
+        return currentPiecesInternal.First.Value;
     }
 
     #endregion THIRD PARTY METHODS
