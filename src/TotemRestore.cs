@@ -74,13 +74,13 @@ public class TotemRestore : ICheckpointRestore
                 string posX = settings.Get("PositionX");
                 string posY = settings.Get("PositionY");
                 string posZ = settings.Get("PositionZ");
-                Vector3 position = Vector3.zero;
+                Vector3 savedPosition = Vector3.zero;
                 // A coordinate that fails to parse stays at 0, and rotation is not saved, so the
                 // object keeps the rotation it has now.
-                float.TryParse(posX, out position.x);
-                float.TryParse(posY, out position.y);
-                float.TryParse(posZ, out position.z);
-                thisTransform.position = position;
+                float.TryParse(posX, out savedPosition.x);
+                float.TryParse(posY, out savedPosition.y);
+                float.TryParse(posZ, out savedPosition.z);
+                thisTransform.position = savedPosition;
                 Activator.DeactivateTotemFollow();
             }
         }
