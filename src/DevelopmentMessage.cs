@@ -30,8 +30,7 @@ public class DevelopmentMessage : MonoBehaviour
         if (ShowMessage)
         {
             Message.gameObject.SetActive(true);
-            Vector2 ptOffset = new Vector2(0, ((Screen.height / 2) - 50));
-            Message.pixelOffset = ptOffset;
+            Message.pixelOffset = new Vector2(0, ((Screen.height / 2) - 50));
         }
         else
         {
