@@ -61,7 +61,7 @@ public class TotemRestore : ICheckpointRestore
         string ObjectID = GenerateObjectID(pointIndex, levelIndex, objectIndex);
         if (fileSettings.Settings.ContainsKey(ObjectID))
         {
-            System.Collections.Specialized.NameValueCollection settings = (System.Collections.Specialized.NameValueCollection)fileSettings.Settings[ObjectID];
+            System.Collections.Specialized.NameValueCollection settings = fileSettings.Settings[ObjectID];
             if (settings.Get("Enabled") == "True")
             {
                 // While active the saved position is not used; ForcePosition places the object
@@ -74,13 +74,13 @@ public class TotemRestore : ICheckpointRestore
                 string posX = settings.Get("PositionX");
                 string posY = settings.Get("PositionY");
                 string posZ = settings.Get("PositionZ");
-                Vector3 position = Vector3.zero;
+                Vector3 savedPosition = Vector3.zero;
                 // A coordinate that fails to parse stays at 0, and rotation is not saved, so the
                 // object keeps the rotation it has now.
-                float.TryParse(posX, out position.x);
-                float.TryParse(posY, out position.y);
-                float.TryParse(posZ, out position.z);
-                thisTransform.position = position;
+                float.TryParse(posX, out savedPosition.x);
+                float.TryParse(posY, out savedPosition.y);
+                float.TryParse(posZ, out savedPosition.z);
+                thisTransform.position = savedPosition;
                 Activator.DeactivateTotemFollow();
             }
         }
